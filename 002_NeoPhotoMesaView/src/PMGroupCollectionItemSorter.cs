@@ -1,0 +1,113 @@
+using System.Collections;
+
+namespace NeoPhotoMesaView
+{
+	/// <summary>
+	/// Orders PMGroup items by the CollectionInfo in their Tag, except for title sorts, which read
+	/// the group's own Title.
+	/// </summary>
+	public class PMGroupCollectionItemSorter : IComparer
+	{
+		private NeoPhotoMesaModel.CollectionSortTypes ColumnToSort;
+		private int OrderOfSort;
+		private CaseInsensitiveComparer ObjectCompare;
+
+		public PMGroupCollectionItemSorter()
+		{
+			// Ascending by default; Order is derived from the sort type only by the other
+			// constructor.
+			ColumnToSort = (NeoPhotoMesaModel.CollectionSortTypes)0;
+			OrderOfSort = 1;
+			ObjectCompare = new CaseInsensitiveComparer();
+		}
+
+		public NeoPhotoMesaModel.CollectionSortTypes SortBy
+		{
+			get{ return ColumnToSort; }
+			set{ ColumnToSort = value; }
+		}
+
+		public PMGroupCollectionItemSorter(NeoPhotoMesaModel.CollectionSortTypes sortIndex)
+		{
+			SortBy = sortIndex;
+
+			// A sort type outside these cases leaves Order at 0, so Compare always returns 0.
+			switch( sortIndex )
+			{
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingEndingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingStartingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingTitle :
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingPhotoCount :
+					Order = 1; break;				
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingEndingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingStartingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingTitle :
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingPhotoCount :
+					Order = -1; break;				
+			}
+
+			// Initialize a CaseInsensitiveComparer object.
+			ObjectCompare = new CaseInsensitiveComparer();
+		}
+
+		/// <summary>
+		/// Date and count keys dereference the Tag without a null check; a group with no
+		/// CollectionInfo fails for those sorts.
+		/// </summary>
+		public int Compare(object x, object y) 
+		{
+			int compareResult = 0;
+			NeoPhotoMesaModel.CollectionInfo pi1 = null, pi2= null ;
+		
+			Fenrofen.PhotoMesaControl.PMGroup pmimg1, pmimg2;
+		
+			pmimg1 = (Fenrofen.PhotoMesaControl.PMGroup) x;
+			pmimg2 = (Fenrofen.PhotoMesaControl.PMGroup) y;
+		
+			//x, y can't be null
+			if( pmimg1!=null )
+				pi1 = (NeoPhotoMesaModel.CollectionInfo) pmimg1.Tag ; 
+			if( pmimg2!=null )
+				pi2 = (NeoPhotoMesaModel.CollectionInfo) pmimg2.Tag ; 
+
+			switch( ColumnToSort )
+			{
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingEndingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingEndingDate :
+					compareResult = ObjectCompare.Compare(pi1.EndingDate , pi2.EndingDate );
+					break;
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingStartingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingStartingDate :
+					compareResult = ObjectCompare.Compare(pi1.StartingDate , pi2.StartingDate );
+					break;
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingTitle :
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingTitle :
+					// Title sorting alone tolerates a null group, returning 0 for such a pair.
+					if( pmimg1!=null && pmimg2!=null )
+						compareResult = ObjectCompare.Compare(pmimg1.Title , pmimg2.Title );
+					break;
+				case NeoPhotoMesaModel.CollectionSortTypes.AscendingPhotoCount :// Photo
+				case NeoPhotoMesaModel.CollectionSortTypes.DescendingPhotoCount ://Photo
+					compareResult = ObjectCompare.Compare(pi1.PhotoCount, pi2.PhotoCount );
+					break;;
+			}//switch
+		
+			// Calculate the correct return value based on the object
+			// comparison and the sort order.
+			return ( Order * compareResult);
+		}//Compare
+
+      // Allow the access to private fields as property
+      public NeoPhotoMesaModel.CollectionSortTypes SortColumn
+ 	   {
+        	get{ return ColumnToSort; }
+         set{ ColumnToSort = value; }
+      }//SortColumn
+
+	   public int Order
+	   {
+   	   get{ return OrderOfSort; }
+      	set{ OrderOfSort = value; }
+	   }//Order
+	}//PMGroupCollectionItemSorter class
+}//NeoPhotoMesaView
