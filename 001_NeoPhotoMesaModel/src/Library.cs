@@ -451,8 +451,6 @@ namespace NeoPhotoMesaModel
                 nowCount = 0;
                 foreach (PhotoInfo pi2 in piList)
                 {
-                    //DB接続
-                    cnn.Open();
                     cmd = new OleDbCommand("SELECT People.FamilyName, People.GivenName, Appearance.X, Appearance.Y FROM People INNER JOIN (Photos INNER JOIN Appearance ON Photos.PhotoID = Appearance.PhotoID) ON People.PersonID = Appearance.PersonID WHERE (((Photos.PhotoID)=?));", cnn);
                     // The Jet OLE DB provider binds parameters by position, so the "?" placeholder
                     // receives this value whatever name it is given.
