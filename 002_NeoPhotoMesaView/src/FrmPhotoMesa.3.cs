@@ -12,7 +12,6 @@ using System.CodeDom.Compiler ;
 using Microsoft.CSharp;
 using Microsoft.VisualBasic;
 
-using OBVITO.PhotoMesaControl;
 using NeoPhotoMesaModel;
 
 using Atalasoft.Imaging;

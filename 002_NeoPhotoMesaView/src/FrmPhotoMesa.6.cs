@@ -624,7 +624,7 @@ private void ShowSearchResults()
             menuItemShowRepresentativePhotos.Checked = true;
             menuItemShowFavoritePhotosOnly.Checked = false;
             windowstate.ThumbnailShowPhotosOption = 2;
-            library.searchPhotoList.SearchResultType = SearchResultTypes.RepresentativePhoto;
+            library.searchPhotoList.SearchResultType = SearchResultTypes.ShowRepresentativePhotos;
             pmControlThumbnails.RepresentativeImageMode = true;
         }
     }

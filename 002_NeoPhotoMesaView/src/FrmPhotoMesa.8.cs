@@ -9,10 +9,7 @@ using Microsoft.Win32;
 using System.Xml.Serialization;
 using System.Reflection;
 using Fenrofen.PhotoMesaControl;
-using Fenrofen.PhotoMesaModel;
 using NeoPhotoMesaModel;
-using Fenrofen.Toolkit;
-using PhotoArchive.Utils;
 
 namespace NeoPhotoMesaView
 {
@@ -41,16 +38,16 @@ namespace NeoPhotoMesaView
                         // = (0.2,0.3) becomes (1-y, x) = (0.7,0.2).
                         switch ((PMOrientation)photo.Orientation)
                         {
-                            case PMOrientation.RotateRight90:
+                            case PMOrientation.ROTATE90:
                                 // Rotating right by 90 degrees maps (x,y) to (1-y, x).
                                 image.AddLabel(personwrapper.PLI.Text, 1 - personwrapper.Pos.Y, personwrapper.Pos.X, personwrapper.PLI.BackColor);
                                 break;
-                            case PMOrientation.Rotate180:
+                            case PMOrientation.ROTATE180:
                                 // Rotating 180 degrees mirrors both axes: (0.2,0.3) becomes
                                 // (0.8,0.7).
                                 image.AddLabel(personwrapper.PLI.Text, 1 - personwrapper.Pos.X, 1 - personwrapper.Pos.Y, personwrapper.PLI.BackColor);
                                 break;
-                            case PMOrientation.RotateLeft90:
+                            case PMOrientation.ROTATE270:
                                 // Rotating left by 90 degrees maps (x,y) to (y, 1-x). For example,
                                 // (0.2,0.3) becomes (0.3,0.8).
                                 image.AddLabel(personwrapper.PLI.Text, personwrapper.Pos.Y, 1 - personwrapper.Pos.X, personwrapper.PLI.BackColor);
@@ -73,13 +70,13 @@ namespace NeoPhotoMesaView
                         // stay aligned with the rotated photo.
                         switch ((PMOrientation)photo.Orientation)
                         {
-                            case PMOrientation.RotateRight90:
+                            case PMOrientation.ROTATE90:
                                 image.AddLabel(categorywrapper.CLI.Text, 1 - categorywrapper.Pos.Y, categorywrapper.Pos.X, categorywrapper.CLI.BackColor);
                                 break;
-                            case PMOrientation.Rotate180:
+                            case PMOrientation.ROTATE180:
                                 image.AddLabel(categorywrapper.CLI.Text, 1 - categorywrapper.Pos.X, 1 - categorywrapper.Pos.Y, categorywrapper.CLI.BackColor);
                                 break;
-                            case PMOrientation.RotateLeft90:
+                            case PMOrientation.ROTATE270:
                                 image.AddLabel(categorywrapper.CLI.Text, categorywrapper.Pos.Y, 1 - categorywrapper.Pos.X, categorywrapper.CLI.BackColor);
                                 break;
                             default:
@@ -96,11 +93,11 @@ namespace NeoPhotoMesaView
             PMControl.DecoratorStyles decorator;
             if (this.windowstate.ThumbnailFrame)
             {
-                decorator = PMControl.DecoratorStyles.RoundedRectangular;
+                decorator = PMControl.DecoratorStyles.Frame;
             }
             else
             {
-                decorator = PMControl.DecoratorStyles.NoFrame;
+                decorator = PMControl.DecoratorStyles.None;
             }
             // The style is assigned only when it differs, so the control is not reset when nothing
             // changed.
@@ -346,20 +343,20 @@ namespace NeoPhotoMesaView
         {
             // The grouped layout manages its own zoom, so the manual zoom controls are disabled
             // and rubber-band selection is switched on.
-            if (pmControlThumbnails.LayoutStyle != PMControl.LayoutStyles.Grouped)
+            if (pmControlThumbnails.LayoutStyle != PMControl.LayoutStyles.TreeMap)
             {
                 menuItemShowRepresentativePhotos.Enabled = true;
                 this.btnCVZoomIn.Enabled = false;
                 this.btnCVZoomOut.Enabled = false;
                 this.trackBarCVSlider.Enabled = false;
-                this.pmControlThumbnails.LayoutStyle = PMControl.LayoutStyles.Grouped;
-                this.pmControlThumbnails.InputMode = PMControl.InputModes.RubberBand;
+                this.pmControlThumbnails.LayoutStyle = PMControl.LayoutStyles.TreeMap;
+                this.pmControlThumbnails.InputMode = PMControl.InputModes.Selection;
             }
         }
 
         private void radioScroll_CheckedChanged(object sender, System.EventArgs e)
         {
-            if (pmControlThumbnails.LayoutStyle != PMControl.LayoutStyles.Scrolled)
+            if (pmControlThumbnails.LayoutStyle != PMControl.LayoutStyles.Column)
             {
                 // Representative-photo mode is available only in the grouped layout. If it is
                 // active, the view switches back to showing unhidden photos before the layout
@@ -372,7 +369,7 @@ namespace NeoPhotoMesaView
                 this.btnCVZoomIn.Enabled = true;
                 this.btnCVZoomOut.Enabled = true;
                 this.trackBarCVSlider.Enabled = true;
-                this.pmControlThumbnails.LayoutStyle = PMControl.LayoutStyles.Scrolled;
+                this.pmControlThumbnails.LayoutStyle = PMControl.LayoutStyles.Column;
             }
         }
 
@@ -411,7 +408,7 @@ namespace NeoPhotoMesaView
                 library.searchPhotoList.SortType = (PhotoSortTypes)Index;
                 // For these sort types the aspect ratio is copied from the thumbnails into the
                 // photo records before sorting.
-                if (library.searchPhotoList.SortType == PhotoSortTypes.AspectRatio || library.searchPhotoList.SortType == PhotoSortTypes.ImageSize)
+                if (library.searchPhotoList.SortType == PhotoSortTypes.AspectRatioAsc || library.searchPhotoList.SortType == PhotoSortTypes.AspectRatioDsc)
                 {
                     this.UpdatePhotoAspectRatio();
                 }

@@ -924,7 +924,7 @@ namespace NeoPhotoMesaView
         }
         private void mnuExportWeb_Click(object sender, EventArgs e)
         {
-            this.WebExport.Export(this.pmControlThumbnails);
+            WebExport.Export(this.pmControlThumbnails);
             Process process = new Process();
             process.StartInfo.FileName = Globals.WebExportDirectory + @"\index.html";
             process.Start();

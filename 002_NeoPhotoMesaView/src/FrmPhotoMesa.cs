@@ -356,7 +356,6 @@ namespace NeoPhotoMesaView
             NeoPhotoMesaModel.Library.categoryTree.CategoryAdded += new CategoryAddedEventHandler(categoryTree_CategoryAdded);
             NeoPhotoMesaModel.Library.categoryTree.CategoryRemoved += new CategoryRemovedEventHandler(categoryTree_CategoryRemoved);
             NeoPhotoMesaModel.Library.categoryTree.CategoryUpdated += new CategoryUpdatedEventHandler(categoryTree_CategoryUpdated);
-            this.Closing += new System.ComponentModel.CancelEventHandler(FrmPhotoMesa_Closing);
 
             // The interval is set before the timer is enabled, so the first tick already uses
             // Globals.AutoSaveInterval. The timer starts only once every model subscription above

@@ -123,6 +123,7 @@ namespace NeoPhotoMesaView
 		public enum RemoveLabelTypes {SelectedPeople=0, SelectedCategory=1, SelectedLabels=2, People=3, Category=4, All=5};
 		public enum SpecialAnnotation {PeoplePainter=0, Hotkey=1};
 		public enum EditLabelTypes {NewCategory=0, NewNode=1, EditNode=2};
+		public enum WINDOW_MODE {Setup=1, Browsing=2, Preview=3};
         
 
 		//*********************
@@ -172,11 +173,11 @@ namespace NeoPhotoMesaView
 		{
 			switch (orient)
 			{
-				case PMOrientation.Rotate90:
+				case PMOrientation.ROTATE90:
 					return RotateFlipType.Rotate90FlipNone;
-				case PMOrientation.Rotate180:
+				case PMOrientation.ROTATE180:
 					return RotateFlipType.Rotate180FlipNone;
-				case PMOrientation.Rotate270:
+				case PMOrientation.ROTATE270:
 					return RotateFlipType.Rotate270FlipNone;
 				default:
 					return RotateFlipType.RotateNoneFlipNone;

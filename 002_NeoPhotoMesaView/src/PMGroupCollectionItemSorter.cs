@@ -34,15 +34,15 @@ namespace NeoPhotoMesaView
 			// A sort type outside these cases leaves Order at 0, so Compare always returns 0.
 			switch( sortIndex )
 			{
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingEndingDate :
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingStartingDate :
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingTitle :
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingPhotoCount :
+				case NeoPhotoMesaModel.CollectionSortTypes.EndingDateAsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.StartingDateAsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.TitleAsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.NumberOfPhotosAsc :
 					Order = 1; break;				
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingEndingDate :
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingStartingDate :
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingTitle :
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingPhotoCount :
+				case NeoPhotoMesaModel.CollectionSortTypes.EndingDateDsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.StartingDateDsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.TitleDsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.NumberOfPhotosDsc :
 					Order = -1; break;				
 			}
 
@@ -72,22 +72,22 @@ namespace NeoPhotoMesaView
 
 			switch( ColumnToSort )
 			{
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingEndingDate :
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingEndingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.EndingDateAsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.EndingDateDsc :
 					compareResult = ObjectCompare.Compare(pi1.EndingDate , pi2.EndingDate );
 					break;
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingStartingDate :
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingStartingDate :
+				case NeoPhotoMesaModel.CollectionSortTypes.StartingDateAsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.StartingDateDsc :
 					compareResult = ObjectCompare.Compare(pi1.StartingDate , pi2.StartingDate );
 					break;
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingTitle :
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingTitle :
+				case NeoPhotoMesaModel.CollectionSortTypes.TitleAsc :
+				case NeoPhotoMesaModel.CollectionSortTypes.TitleDsc :
 					// Title sorting alone tolerates a null group, returning 0 for such a pair.
 					if( pmimg1!=null && pmimg2!=null )
 						compareResult = ObjectCompare.Compare(pmimg1.Title , pmimg2.Title );
 					break;
-				case NeoPhotoMesaModel.CollectionSortTypes.AscendingPhotoCount :// Photo
-				case NeoPhotoMesaModel.CollectionSortTypes.DescendingPhotoCount ://Photo
+				case NeoPhotoMesaModel.CollectionSortTypes.NumberOfPhotosAsc :// Photo
+				case NeoPhotoMesaModel.CollectionSortTypes.NumberOfPhotosDsc ://Photo
 					compareResult = ObjectCompare.Compare(pi1.PhotoCount, pi2.PhotoCount );
 					break;;
 			}//switch

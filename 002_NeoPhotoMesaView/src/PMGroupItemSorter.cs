@@ -33,17 +33,17 @@ namespace NeoPhotoMesaView
 			// and keeps the input order.
 			switch( sortIndex )
 			{
-				case NeoPhotoMesaModel.PhotoSortTypes.CreationDateNewToOld :
-				case NeoPhotoMesaModel.PhotoSortTypes.NameAToZ :
-				case NeoPhotoMesaModel.PhotoSortTypes.PeopleMostLeast :
-				case NeoPhotoMesaModel.PhotoSortTypes.CategoriesMostLeast :
-				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioWideToTall :
+				case NeoPhotoMesaModel.PhotoSortTypes.DateAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.PathAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfPeopleAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfCategoriesAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioAsc :
 					Order = 1; break;				
-				case NeoPhotoMesaModel.PhotoSortTypes.CreationDateOldToNew :
-				case NeoPhotoMesaModel.PhotoSortTypes.NameZToA :
-				case NeoPhotoMesaModel.PhotoSortTypes.PeopleLeastMost :
-				case NeoPhotoMesaModel.PhotoSortTypes.CategoriesLeastMost :
-				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioTallToWide :
+				case NeoPhotoMesaModel.PhotoSortTypes.DateDsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.PathDsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfPeopleDsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfCategoriesDsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioDsc :
 					Order = -1; break;				
 			}
 
@@ -73,27 +73,27 @@ namespace NeoPhotoMesaView
 
 			switch( ColumnToSort )
 			{
-				case NeoPhotoMesaModel.PhotoSortTypes.CreationDateNewToOld :
-				case NeoPhotoMesaModel.PhotoSortTypes.CreationDateOldToNew :
+				case NeoPhotoMesaModel.PhotoSortTypes.DateAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.DateDsc :
 					// CaseInsensitiveComparer falls back to IComparable for non-strings, so dates,
 					// counts and ratios compare by value.
 					compareResult = ObjectCompare.Compare(pi1.CreationDate , pi2.CreationDate );
 					break;
-				case NeoPhotoMesaModel.PhotoSortTypes.NameAToZ :
-				case NeoPhotoMesaModel.PhotoSortTypes.NameZToA :
+				case NeoPhotoMesaModel.PhotoSortTypes.PathAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.PathDsc :
 					// Name order goes by the full path, so photos sort by folder before file name.
 					compareResult = ObjectCompare.Compare(pi1.Path , pi2.Path );
 					break;
-				case NeoPhotoMesaModel.PhotoSortTypes.PeopleMostLeast :
-				case NeoPhotoMesaModel.PhotoSortTypes.PeopleLeastMost :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfPeopleAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfPeopleDsc :
 					compareResult = ObjectCompare.Compare(pi1.GetPeopleCount , pi2.GetPeopleCount );
 					break;
-				case NeoPhotoMesaModel.PhotoSortTypes.CategoriesMostLeast :
-				case NeoPhotoMesaModel.PhotoSortTypes.CategoriesLeastMost :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfCategoriesAsc :
+				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfCategoriesDsc :
 					compareResult = ObjectCompare.Compare(pi1.GetCategoriesCount , pi2.GetCategoriesCount );
 					break;;
-				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioWideToTall	:
-				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioTallToWide	:
+				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioAsc	:
+				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioDsc	:
 					compareResult = ObjectCompare.Compare(pi1.AspectRatio , pi2.AspectRatio );
 					break;;
 			}//switch

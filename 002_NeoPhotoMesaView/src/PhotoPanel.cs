@@ -745,20 +745,20 @@ namespace NeoPhotoMesaView
                                         // mirrored coordinates.
                                         switch ((PMOrientation)pi.Orientation)
                                         {
-                                            case PMOrientation.Normal:
-                                            case PMOrientation.Flip:
+                                            case PMOrientation.NORMAL:
+                                            case PMOrientation.FLIP_HORIZONTAL:
                                                 newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                      (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                                 break;
-                                            case PMOrientation.Rotate90:
+                                            case PMOrientation.ROTATE90:
                                                 newRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                      1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                                 break;
-                                            case PMOrientation.Rotate180:
+                                            case PMOrientation.ROTATE180:
                                                 newRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                      1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                                 break;
-                                            case PMOrientation.Rotate270:
+                                            case PMOrientation.ROTATE270:
                                                 newRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                      (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                                 break;
@@ -769,20 +769,20 @@ namespace NeoPhotoMesaView
                                     {
                                         switch ((PMOrientation)pi.Orientation)
                                         {
-                                            case PMOrientation.Normal:
-                                            case PMOrientation.Flip:
+                                            case PMOrientation.NORMAL:
+                                            case PMOrientation.FLIP_HORIZONTAL:
                                                 newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                                  (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                                 break;
-                                            case PMOrientation.Rotate90:
+                                            case PMOrientation.ROTATE90:
                                                 newRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                                  1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                                 break;
-                                            case PMOrientation.Rotate180:
+                                            case PMOrientation.ROTATE180:
                                                 newRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                                  1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                                 break;
-                                            case PMOrientation.Rotate270:
+                                            case PMOrientation.ROTATE270:
                                                 newRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                                  (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                                 break;
@@ -819,20 +819,20 @@ namespace NeoPhotoMesaView
                                 {
                                     switch ((PMOrientation)pi.Orientation)
                                     {
-                                        case PMOrientation.Normal:
-                                        case PMOrientation.Flip:
+                                        case PMOrientation.NORMAL:
+                                        case PMOrientation.FLIP_HORIZONTAL:
                                             newRelPos2 = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                  (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                             break;
-                                        case PMOrientation.Rotate90:
+                                        case PMOrientation.ROTATE90:
                                             newRelPos2 = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                  1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                             break;
-                                        case PMOrientation.Rotate180:
+                                        case PMOrientation.ROTATE180:
                                             newRelPos2 = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                  1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                             break;
-                                        case PMOrientation.Rotate270:
+                                        case PMOrientation.ROTATE270:
                                             newRelPos2 = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                  (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                             break;
@@ -843,20 +843,20 @@ namespace NeoPhotoMesaView
                                 {
                                     switch ((PMOrientation)pi.Orientation)
                                     {
-                                        case PMOrientation.Normal:
-                                        case PMOrientation.Flip:
+                                        case PMOrientation.NORMAL:
+                                        case PMOrientation.FLIP_HORIZONTAL:
                                             newRelPos2 = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                              (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                             break;
-                                        case PMOrientation.Rotate90:
+                                        case PMOrientation.ROTATE90:
                                             newRelPos2 = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                              1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                             break;
-                                        case PMOrientation.Rotate180:
+                                        case PMOrientation.ROTATE180:
                                             newRelPos2 = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
                                                                              1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
                                             break;
-                                        case PMOrientation.Rotate270:
+                                        case PMOrientation.ROTATE270:
                                             newRelPos2 = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
                                                                              (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
                                             break;
@@ -905,20 +905,20 @@ namespace NeoPhotoMesaView
                     else
                         switch ((PMOrientation)photo.Orientation)
                         {
-                            case PMOrientation.Normal:
-                            case PMOrientation.Flip:
+                            case PMOrientation.NORMAL:
+                            case PMOrientation.FLIP_HORIZONTAL:
                                 locX = (int)(drawRect.Width * (float)LabelLocation.X + drawRect.X) - PLI.Width / 2;
                                 locY = (int)(drawRect.Height * (float)LabelLocation.Y + drawRect.Y) - PLI.Height / 2;
                                 break;
-                            case PMOrientation.Rotate90:
+                            case PMOrientation.ROTATE90:
                                 locX = (int)(drawRect.Width * (1 - (float)LabelLocation.Y) + drawRect.X) - PLI.Width / 2;
                                 locY = (int)(drawRect.Height * (float)LabelLocation.X + drawRect.Y) - PLI.Height / 2;
                                 break;
-                            case PMOrientation.Rotate180:
+                            case PMOrientation.ROTATE180:
                                 locX = (int)(drawRect.Width * (1 - (float)LabelLocation.X) + drawRect.X) - PLI.Width / 2;
                                 locY = (int)(drawRect.Height * (1 - (float)LabelLocation.Y) + drawRect.Y) - PLI.Height / 2;
                                 break;
-                            case PMOrientation.Rotate270:
+                            case PMOrientation.ROTATE270:
                                 locX = (int)(drawRect.Width * (float)LabelLocation.Y + drawRect.X) - PLI.Width / 2;
                                 locY = (int)(drawRect.Height * (1 - (float)LabelLocation.X) + drawRect.Y) - PLI.Height / 2;
                                 break;
@@ -979,20 +979,20 @@ namespace NeoPhotoMesaView
                     else
                         switch ((PMOrientation)photo.Orientation)
                         {
-                            case PMOrientation.Normal:
-                            case PMOrientation.Flip:
+                            case PMOrientation.NORMAL:
+                            case PMOrientation.FLIP_HORIZONTAL:
                                 locX = (int)(drawRect.Width * (float)LabelLocation.X + drawRect.X) - CLI.Width / 2;
                                 locY = (int)(drawRect.Height * (float)LabelLocation.Y + drawRect.Y) - CLI.Height / 2;
                                 break;
-                            case PMOrientation.Rotate90:
+                            case PMOrientation.ROTATE90:
                                 locX = (int)(drawRect.Width * (1 - (float)LabelLocation.Y) + drawRect.X) - CLI.Width / 2;
                                 locY = (int)(drawRect.Height * (float)LabelLocation.X + drawRect.Y) - CLI.Height / 2;
                                 break;
-                            case PMOrientation.Rotate180:
+                            case PMOrientation.ROTATE180:
                                 locX = (int)(drawRect.Width * (1 - (float)LabelLocation.X) + drawRect.X) - CLI.Width / 2;
                                 locY = (int)(drawRect.Height * (1 - (float)LabelLocation.Y) + drawRect.Y) - CLI.Height / 2;
                                 break;
-                            case PMOrientation.Rotate270:
+                            case PMOrientation.ROTATE270:
                                 locX = (int)(drawRect.Width * (float)LabelLocation.Y + drawRect.X) - CLI.Width / 2;
                                 locY = (int)(drawRect.Height * (1 - (float)LabelLocation.X) + drawRect.Y) - CLI.Height / 2;
                                 break;
@@ -1243,20 +1243,20 @@ namespace NeoPhotoMesaView
                         // only runs when the person is already on the photo.
                         switch ((PMOrientation)Globals.CurrentPhoto.Orientation)
                         {
-                            case PMOrientation.Normal:
-                            case PMOrientation.Flip:
+                            case PMOrientation.NORMAL:
+                            case PMOrientation.FLIP_HORIZONTAL:
                                 pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 pnewMovedRelPos.Y = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 break;
-                            case PMOrientation.Rotate90:
+                            case PMOrientation.ROTATE90:
                                 pnewMovedRelPos.X = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 break;
-                            case PMOrientation.Rotate180:
+                            case PMOrientation.ROTATE180:
                                 pnewMovedRelPos.X = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 break;
-                            case PMOrientation.Rotate270:
+                            case PMOrientation.ROTATE270:
                                 pnewMovedRelPos.X = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 pnewMovedRelPos.Y = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 break;
@@ -1334,20 +1334,20 @@ namespace NeoPhotoMesaView
                         pMovedPoint = new Point(CLI.Location.X + CLI.Width / 2, CLI.Location.Y + CLI.Height / 2);
                         switch ((PMOrientation)Globals.CurrentPhoto.Orientation)
                         {
-                            case PMOrientation.Normal:
-                            case PMOrientation.Flip:
+                            case PMOrientation.NORMAL:
+                            case PMOrientation.FLIP_HORIZONTAL:
                                 pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 pnewMovedRelPos.Y = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 break;
-                            case PMOrientation.Rotate90:
+                            case PMOrientation.ROTATE90:
                                 pnewMovedRelPos.X = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 break;
-                            case PMOrientation.Rotate180:
+                            case PMOrientation.ROTATE180:
                                 pnewMovedRelPos.X = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 break;
-                            case PMOrientation.Rotate270:
+                            case PMOrientation.ROTATE270:
                                 pnewMovedRelPos.X = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
                                 pnewMovedRelPos.Y = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
                                 break;
