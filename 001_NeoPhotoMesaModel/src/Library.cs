@@ -226,10 +226,10 @@ namespace NeoPhotoMesaModel
         {
             if (filename != null)
             {
-                // Only backslashes are treated as separators. A name with no backslash, or one
-                // whose only backslash is at position 0, comes back unchanged. For example,
+                // Backslashes and slashes are separators. A name with no separator, or one
+                // whose only separator is at position 0, comes back unchanged. For example,
                 // "C:\a\b.jpg" gives "C:\a".
-                int pos = filename.LastIndexOf('\\');
+                int pos = filename.LastIndexOfAny(new char[] { '\\', '/' });
                 if (pos > 0)
                 {
                     string path = filename.Substring(0, pos);
