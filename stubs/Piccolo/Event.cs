@@ -11,7 +11,7 @@ namespace UMD.HCIL.Piccolo.Event {
 
 	public enum PInputType {
 		KeyDown, KeyUp, MouseDown, MouseUp, MouseMove, MouseDrag, MouseWheel, MouseEnter, MouseLeave,
-		Click, DoubleClick, DragEnter, DragDrop
+		Click, DoubleClick, DragEnter, DragOver, DragDrop
 	}
 
 	/// <summary>One input event: the pick path, the pointer in canvas and scene coordinates, buttons and keys.</summary>

@@ -173,7 +173,7 @@ namespace UMD.HCIL.Piccolo {
 
 		protected override void OnDragOver(DragEventArgs e) {
 			base.OnDragOver(e);
-			root.DefaultInputManager.ProcessDrag(e, PInputType.MouseMove);
+			root.DefaultInputManager.ProcessDrag(e, PInputType.DragOver);
 		}
 
 		protected override void OnDragDrop(DragEventArgs e) {

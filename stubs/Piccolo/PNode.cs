@@ -97,7 +97,6 @@ namespace UMD.HCIL.Piccolo {
 		public bool Occluded { get { return false; } }
 
 		public Brush Brush {
-			get { return brush; }
 			set {
 				brush = value;
 				InvalidatePaint();
@@ -141,7 +140,7 @@ namespace UMD.HCIL.Piccolo {
 		public float Scale {
 			get { return matrix.scale; }
 			set {
-				if (value == 0 || float.IsNaN(value) || float.IsInfinity(value) || matrix.scale == value) return;
+				if (matrix.scale == value) return;
 				InvalidatePaint();
 				matrix.scale = value;
 				InvalidatePaint();

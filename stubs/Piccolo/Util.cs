@@ -18,7 +18,6 @@ namespace UMD.HCIL.Piccolo.Util {
 		}
 
 		public float OffsetX {
-			get { return offsetX; }
 			set { offsetX = value; }
 		}
 
