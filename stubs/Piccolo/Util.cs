@@ -72,14 +72,19 @@ namespace UMD.HCIL.Piccolo.Util {
 		/// <summary>The clip rectangle in the current local coordinates.</summary>
 		public RectangleF LocalClip { get { return current.InverseTransform(deviceClip); } }
 
+		/// <summary>Saves the transform and prepends the matrix (the Graphics is left alone when nothing changes).</summary>
 		public void PushMatrix(PMatrix matrix) {
 			saved.Push(current);
-			current = current.Multiply(matrix);
+			PMatrix next = current.Multiply(matrix);
+			if (next.SameAs(current)) return;
+			current = next;
 			Apply();
 		}
 
 		public void PopMatrix() {
-			current = saved.Pop();
+			PMatrix previous = saved.Pop();
+			if (previous == current) return;
+			current = previous;
 			Apply();
 		}
 
