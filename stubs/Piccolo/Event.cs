@@ -124,7 +124,7 @@ namespace UMD.HCIL.Piccolo.Event {
 
 		internal PointF LastCanvasPosition { get { return lastCanvasPosition; } }
 
-		/// <summary>The path that key events go to; key events reach the camera's listeners in any case.</summary>
+		/// <summary>The path whose camera's listeners get the key events; before it is set, the canvas camera's.</summary>
 		public PPickPath KeyboardFocus { set { keyboardFocus = value; } }
 
 		PPickPath Pick(PointF p) { return Camera.Pick(p.X, p.Y, 0); }
@@ -136,8 +136,9 @@ namespace UMD.HCIL.Piccolo.Event {
 			return e;
 		}
 
-		void Listeners(PInputEventArgs e) {
-			PCamera camera = Camera;
+		void Listeners(PInputEventArgs e) { Listeners(e, Camera); }
+
+		void Listeners(PInputEventArgs e, PCamera camera) {
 			foreach (PBasicInputEventHandler listener in camera.Listeners) {
 				if (listener.Accepts(e)) listener.Dispatch(camera, e);
 			}
@@ -212,7 +213,9 @@ namespace UMD.HCIL.Piccolo.Event {
 			if (path.PickedNode != null) path.PickedNode.OnMouseUp(e);
 			Listeners(e);
 			lastCanvasPosition = p;
-			if (Control.MouseButtons == MouseButtons.None) UpdateOver(Pick(p), p);
+			if (Control.MouseButtons != MouseButtons.None) return;
+			if (Camera.Bounds.Contains(p)) UpdateOver(Pick(p), p);
+			else ProcessMouseLeave();
 		}
 
 		internal void ProcessClick(bool doubleClick) {
@@ -252,7 +255,7 @@ namespace UMD.HCIL.Piccolo.Event {
 
 		internal void ProcessKey(KeyEventArgs ke, bool down) {
 			PInputEventArgs e = new PInputEventArgs(this, ke, down ? PInputType.KeyDown : PInputType.KeyUp);
-			Listeners(e);
+			Listeners(e, keyboardFocus != null ? keyboardFocus.camera : Camera);
 		}
 
 		/// <summary>An OLE drag over the canvas: the node under the pointer gets DragEnter when it changes, DragDrop on drop.</summary>
