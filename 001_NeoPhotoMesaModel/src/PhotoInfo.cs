@@ -533,8 +533,8 @@ namespace NeoPhotoMesaModel
 				DateTime date = File.GetLastWriteTime(path);
 				int orient = 0;
 				string descr = description;
-				using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-				using (Image img = Image.FromStream(fs, false, false))
+				// Loaded from the file rather than a stream: libgdiplus reads the EXIF entries only then.
+				using (Image img = Image.FromFile(path))
 				{
 					width = img.Width;
 					height = img.Height;
@@ -544,8 +544,9 @@ namespace NeoPhotoMesaModel
 						if (item.Value == null || item.Value.Length == 0)
 							continue;
 						string s = (item.Type == 2) ? Encoding.UTF8.GetString(item.Value).TrimEnd('\0', ' ') : null;
+						// libgdiplus hands the value over in the file's byte order; 1..8 fits one byte.
 						if (item.Id == TagOrientation && item.Value.Length >= 2)
-							orient = BitConverter.ToUInt16(item.Value, 0);
+							orient = (item.Value[0] != 0) ? item.Value[0] : item.Value[1];
 						else if (item.Id == TagDescription && s != null && s.Trim() != "")
 							descr = s;
 						else if (item.Id == TagDateTimeOriginal && s != null)
