@@ -217,7 +217,7 @@ namespace Fenrofen.PhotoMesaControl
 			}
 
 			// The hint appears only in the zoom layout.
-			if (pmControl.ShowTip && pmControl.LayoutStyle == LayoutStyles.Zoom)
+			if (pmControl.ShowTip && pmControl.LayoutStyle == PMControl.LayoutStyles.TreeMap)
 			{
 				bool omit = false;
 				string promptString = "Left/Right-click to zoom in/out    -    Control-click to select";

@@ -750,7 +750,7 @@ namespace Fenrofen.PhotoMesaControl {
 			}
 			
 			navBoundsIsAll = false;
-			if (pmControl.LayoutStyle == PMControl.LayoutStyles.Grid) {
+			if (pmControl.LayoutStyle == PMControl.LayoutStyles.TreeMap) {
 				if ((mouseGroup != null && !pmControl.RepresentativeImageMode) ||
 				    (mouseGroup != null && pmControl.RepresentativeImageMode && !mouseGroup.ShowRepImages)) {
 					PointF pos = position;

@@ -23,7 +23,8 @@ namespace Fenrofen.PhotoMesaControl {
     public enum LayoutStyles
     {
       TreeMap,
-      Column
+      Column,
+      Row
     }
 
     public enum NavIndicatorStyles

@@ -142,7 +142,7 @@ namespace Fenrofen.PhotoMesaControl {
 				PMOrientation orientation = pmControl.ImageUtil.GetOrientation(imagePath); 
 				switch (orientation) {
 
-					case PMOrientation.NONE: 
+					case PMOrientation.UNDEFINED: 
 						return; 
 
 					case PMOrientation.ROTATE90: 
