@@ -372,6 +372,7 @@ namespace NeoPhotoMesa.Tests
 			int changes = 0;
 			p.PhotoChanged += delegate { changes++; };
 			Assert.False(p.HasMetadata());
+			byte[] before = File.ReadAllBytes(path);
 
 			p.Description = "Harbour at dawn";
 			p.Angle = 180;
@@ -390,6 +391,8 @@ namespace NeoPhotoMesa.Tests
 			Assert.Equal(64, q.Width);
 			using (Image img = Image.FromFile(path))
 				Assert.Contains(0x010F, img.PropertyIdList);
+			byte[] after = File.ReadAllBytes(path);
+			Assert.Equal(Convert.ToBase64String(before, before.Length - 200, 200), Convert.ToBase64String(after, after.Length - 200, 200));
 
 			p.HoldEvent = true;
 			p.Description = "";

@@ -576,8 +576,9 @@ namespace NeoPhotoMesaModel
 
 		/// <summary>
 		/// Writes caption, date and orientation into the file's EXIF data. A JPEG keeps its image
-		/// data and its other EXIF entries; other formats go through GDI+ and are saved again.
-		/// Returns false when the file could not be written.
+		/// data and its other EXIF entries; a TIFF goes through GDI+ and is saved again; the other
+		/// formats hold no EXIF data and are left as they are. Returns false when the file could not
+		/// be written.
 		/// </summary>
 		public bool SetPhotoMetaData()
 		{
@@ -586,7 +587,7 @@ namespace NeoPhotoMesaModel
 				byte[] file = File.ReadAllBytes(path);
 				if (file.Length > 4 && file[0] == 0xFF && file[1] == 0xD8)
 					File.WriteAllBytes(path, WriteJpegExif(file));
-				else
+				else if (file.Length > 4 && (file[0] == 'I' || file[0] == 'M') && file[1] == file[0])
 					SaveWithPropertyItems(file);
 				modifiedDate = File.GetLastWriteTime(path);
 				photoInfoChanged = false;
