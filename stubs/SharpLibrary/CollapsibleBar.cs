@@ -70,20 +70,18 @@ namespace SharpLibrary.WinControls
 			{
 				int content = ContentHeight();
 				bool scroll = content > ClientSize.Height && ClientSize.Height > 0;
+				int offset = scroll ? Math.Min(verticalScrollBar.Value, content - ClientSize.Height) : 0;
 				if (scroll)
 				{
 					verticalScrollBar.Minimum = 0;
 					verticalScrollBar.Maximum = content - 1;
 					verticalScrollBar.LargeChange = Math.Max(1, ClientSize.Height);
 					verticalScrollBar.SmallChange = 16;
-					if (verticalScrollBar.Value > content - ClientSize.Height)
-						verticalScrollBar.Value = content - ClientSize.Height;
 				}
-				else
-					verticalScrollBar.Value = 0;
+				verticalScrollBar.Value = offset;
 				verticalScrollBar.Visible = scroll;
 				int width = ClientSize.Width - panelLeftMargin - panelRightMargin - (scroll ? verticalScrollBar.Width : 0);
-				int y = firstPanelTopMargin - verticalScrollBar.Value;
+				int y = firstPanelTopMargin - offset;
 				foreach (CollapsiblePanel p in panels)
 				{
 					int w = panelResizeMode == CollapsiblePanelResizeMode.Full ? Math.Max(1, width) : p.Width;
@@ -212,6 +210,7 @@ namespace SharpLibrary.WinControls
 			if (dragPanel != null)
 			{
 				dragPanel.Height = Math.Max(1, dragStartHeight + e.Y - dragStartY);
+				LayoutPanels();
 				return;
 			}
 			CollapsiblePanel hot = TitleAt(e.Location);

@@ -88,10 +88,16 @@ namespace SharpLibrary.WinControls
 			base.SetBoundsCore(x, y, width, height, specified);
 		}
 
-		protected override void OnSizeChanged(System.EventArgs e)
+		protected override void OnResize(System.EventArgs e)
 		{
-			base.OnSizeChanged(e);
-			Relayout();
+			base.OnResize(e);
+			// Once shown, the bar moves the panels after this resize has finished: Mono
+			// ends a resize by putting the panel back where it was when the resize began.
+			CollapsibleBar bar = Parent as CollapsibleBar;
+			if (bar != null && bar.IsHandleCreated)
+				bar.BeginInvoke(new MethodInvoker(bar.LayoutPanels));
+			else
+				Relayout();
 		}
 
 		private void Relayout()

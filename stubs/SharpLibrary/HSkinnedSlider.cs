@@ -13,6 +13,12 @@ namespace SharpLibrary.WinControls
 		{
 			AutoSize = false;
 			TickStyle = TickStyle.None;
+			// Mono's TrackBar raises ValueChanged without going through OnValueChanged.
+			ValueChanged += delegate(object sender, EventArgs e)
+			{
+				if (ValueChange != null)
+					ValueChange(this, e);
+			};
 		}
 
 		public SliderStyle Style
@@ -22,12 +28,5 @@ namespace SharpLibrary.WinControls
 		}
 
 		public event EventHandler ValueChange;
-
-		protected override void OnValueChanged(EventArgs e)
-		{
-			base.OnValueChanged(e);
-			if (ValueChange != null)
-				ValueChange(this, e);
-		}
 	}
 }
