@@ -18,7 +18,6 @@ using Atalasoft.Imaging;
 using Atalasoft.Imaging.Codec;
 using Atalasoft.Imaging.Drawing;
 
-using System.Windows.Forms.TreeListView;
 using SharpLibrary.WinControls;
 
 namespace NeoPhotoMesaView 
