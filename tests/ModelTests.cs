@@ -448,8 +448,11 @@ namespace NeoPhotoMesa.Tests
 			tree.FindTreeNode("Events:").Checked = true;
 			Assert.Equal(1, afterCheck);
 
+			int colour = tree.FindTreeNode("Events:").ImageIndex;
 			tree.RemoveCategory(events);
 			Assert.Null(tree.FindCategory("Events:Louvre\\Hall"));
+			tree.AddCategory("Tags", "", true);
+			Assert.Equal(colour, tree.FindTreeNode("Tags:").ImageIndex);
 			Assert.Equal(0, b.GetCategoriesCount);
 			Assert.Equal(0, louvre.Count);
 			Library.personList.RemovePerson(ann);

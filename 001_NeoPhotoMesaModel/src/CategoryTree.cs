@@ -126,14 +126,18 @@ namespace NeoPhotoMesaModel
 			return list;
 		}
 
+		/// <summary>
+		/// Removes every category without raising events; the colours of the old roots are freed.
+		/// </summary>
 		public void Clear()
 		{
 			Nodes.Clear();
+			Model.CategoryColors.UpdateCategoryColors(Nodes);
 		}
 
 		/// <summary>
 		/// Removes the category's node with its sub-tree and raises CategoryRemoved for each
-		/// category that went.
+		/// category that went; a removed root's colour is freed.
 		/// </summary>
 		public void RemoveCategory(CategoryLabelInfo cli)
 		{
@@ -142,6 +146,7 @@ namespace NeoPhotoMesaModel
 			ArrayList removed = AllNodes(cli.node.Nodes);
 			removed.Insert(0, cli.node);
 			cli.node.Remove();
+			Model.CategoryColors.UpdateCategoryColors(Nodes);
 			foreach (TreeNode node in removed)
 			{
 				CategoryLabelInfo c = (CategoryLabelInfo)node.Tag;
@@ -243,6 +248,7 @@ namespace NeoPhotoMesaModel
 			}
 			node.Remove();
 			dest.node.Nodes.Add(node);
+			Model.CategoryColors.UpdateCategoryColors(Nodes);
 			foreach (TreeNode tn in nodes)
 				OnCLIUpdated(new CategoryListEventArgs((CategoryLabelInfo)tn.Tag));
 		}
