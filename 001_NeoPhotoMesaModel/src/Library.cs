@@ -507,11 +507,11 @@ namespace NeoPhotoMesaModel
         {
             string tpath = "";
             if(File.Exists(path)){
-                char[] sepChar = {'\\'};
+                char[] sepChar = {'\\', '/'};
                 string[] paths = path.Split(sepChar);
-                // The drive part is upper-cased, and then each later segment is replaced with the
+                // The root (drive) is upper-cased, and then each later segment is replaced with the
                 // on-disk casing. If the file does not exist, the result is "".
-                tpath = paths[0].ToUpper();
+                tpath = System.IO.Path.GetPathRoot(path).ToUpper();
                 for(int i=0;i<paths.Length-1;i++)
                     tpath = GetCaseSensitiveDirectory(tpath,paths[i+1]);
             }
@@ -526,13 +526,13 @@ namespace NeoPhotoMesaModel
             string tpath = "";
             if(Directory.Exists(path))
             {
-                string[] subdirs = Directory.GetDirectories(path+"\\");
+                string[] subdirs = Directory.GetDirectories(path);
 
                 foreach (string sd in subdirs)
                 {
                     // Subdirectories are checked before files, so when a folder and a file have
                     // the same name, the folder is returned.
-                    if ((path + @"\" + dir).ToUpper() == sd.ToUpper())
+                    if (System.IO.Path.GetFileName(sd).ToUpper() == dir.ToUpper())
                     {
                         tpath = sd;
                         return tpath;
@@ -541,7 +541,7 @@ namespace NeoPhotoMesaModel
                 string[] fs = Directory.GetFiles(path);
                 foreach (string f in fs)
                 {
-                    if (f.ToUpper() == (path + @"\" + dir).ToUpper())
+                    if (System.IO.Path.GetFileName(f).ToUpper() == dir.ToUpper())
                     {
                         tpath = f;
                         return tpath;
