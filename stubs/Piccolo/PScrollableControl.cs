@@ -80,6 +80,12 @@ namespace UMD.HCIL.PiccoloX.Components {
 
 		public int VSmallChangePixels { set { vScrollBar.SmallChange = Math.Max(1, value); } }
 
+		/// <summary>Focus given to this control goes on to the canvas, so that its keys and wheel reach the scene.</summary>
+		protected override void OnGotFocus(EventArgs e) {
+			base.OnGotFocus(e);
+			if (canvas != null && canvas.CanFocus) canvas.Focus();
+		}
+
 		protected override void OnSizeChanged(EventArgs e) {
 			base.OnSizeChanged(e);
 			LayoutBars();
@@ -115,11 +121,10 @@ namespace UMD.HCIL.PiccoloX.Components {
 		void SetBar(ScrollBar bar, float contentStart, float contentEnd, float viewStart, float viewSize, float scale) {
 			int min = (int)Math.Floor(Math.Min(contentStart, viewStart) * scale);
 			int max = (int)Math.Ceiling(Math.Max(contentEnd, viewStart + viewSize) * scale);
-			int page = Math.Max(1, (int)(viewSize * scale));
-			if (autoLargeChange) bar.LargeChange = page;
 			bar.Minimum = min;
-			bar.Maximum = Math.Max(min, max - page + bar.LargeChange - 1);
-			bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum - bar.LargeChange + 1, (int)Math.Round(viewStart * scale)));
+			bar.Maximum = Math.Max(min, max - 1);
+			if (autoLargeChange) bar.LargeChange = Math.Max(1, (int)(viewSize * scale));
+			bar.Value = Math.Max(min, Math.Min(max - bar.LargeChange, (int)Math.Round(viewStart * scale)));
 		}
 
 		/// <summary>The view follows the bar: its top (or left) becomes the bar's value.</summary>
