@@ -3,6 +3,8 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
+using Fenrofen.PhotoMesaControl;
 using Mono.Data.Sqlite;
 using NeoPhotoMesaModel;
 using Xunit;
@@ -10,7 +12,8 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The Jet database code on its SQLite stand-in (stubs/OleDb): the PhotoFinder import.
+	/// The Jet database code on its SQLite stand-in (stubs/OleDb): the PhotoFinder import and the
+	/// thumbnail cache.
 	/// </summary>
 	public class OleDbTests : IDisposable
 	{
@@ -108,6 +111,45 @@ namespace NeoPhotoMesa.Tests
 
 			Assert.Single(Library.photoList.Keys);
 			Assert.NotNull(Library.photoList[b]);
+		}
+
+		/// <summary>The control's own cache, as ThumbnailManager opens it for PMControl.</summary>
+		static ThumbnailDB Db(PMControl pm)
+		{
+			object mgr = typeof(PMControl).GetProperty("ThumbnailManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pm, null);
+			return (ThumbnailDB)mgr.GetType().GetProperty("ThumbnailDB", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mgr, null);
+		}
+
+		[Fact]
+		public void ThumbnailCacheStoresFindsDatesReplacesAndRemovesAcrossStarts()
+		{
+			// First start: the control copies the empty database out of its resources.
+			File.Delete(AppDomain.CurrentDomain.BaseDirectory + "photomesa-thumbs.mdb");
+			PMControl pm = new PMControl();
+			ThumbnailDB db = Db(pm);
+			string path = Path.Combine(root, "o'k.jpg");
+			DateTime before = DateTime.Now.AddSeconds(-1);
+			Assert.False(db.ThumbExists(path, 1));
+
+			db.AddThumb(path, 1, new Bitmap(20, 10));
+			Assert.True(db.ThumbExists(path, 1));
+			Assert.False(db.ThumbExists(path, 2));
+			Assert.InRange(db.GetLastModTime(path, 1), before, DateTime.Now);
+			db.AddThumb(path, 1, new Bitmap(30, 10));
+			Assert.Equal(30, db.GetThumb(path, 1).Width);
+			db.AddThumb(path, 2, new Bitmap(40, 20));
+			pm.Shutdown();
+
+			// Second start reads what the first stored.
+			pm = new PMControl();
+			db = Db(pm);
+			Assert.Equal(40, db.GetThumb(path, 2).Width);
+			db.RemoveThumb(path, 2);
+			Assert.False(db.ThumbExists(path, 2));
+			Assert.True(db.ThumbExists(path, 1));
+			db.RemoveThumb(path);
+			Assert.False(db.ThumbExists(path, 1));
+			pm.Shutdown();
 		}
 	}
 }
