@@ -69,7 +69,7 @@ namespace UMD.HCIL.Piccolo.Activities {
 		PCamera camera;
 		PMatrix source, destination;
 
-		internal PTransformActivity(PCamera camera, PMatrix destination, long duration) : base(duration, 15) {
+		internal PTransformActivity(PCamera camera, PMatrix destination, long duration) : base(duration, 0) {
 			this.camera = camera;
 			this.destination = destination;
 		}
@@ -96,7 +96,7 @@ namespace UMD.HCIL.Piccolo.Activities {
 		PNode node;
 		RectangleF source, target;
 
-		internal PBoundsActivity(PNode node, RectangleF target, long duration) : base(duration, 15) {
+		internal PBoundsActivity(PNode node, RectangleF target, long duration) : base(duration, 0) {
 			this.node = node;
 			this.target = target;
 		}
