@@ -128,8 +128,8 @@ namespace NeoPhotoMesaView {
         }
 
         /// <summary>
-        /// Expects a path of the form "X:\a\b". A name with no colon, or with more than one, adds
-        /// nothing. A bare "X:" creates only the drive node.
+        /// Expects a path of the form "X:\a\b" or "/a/b". Any other name with no colon, or one with
+        /// more than one, adds nothing. A bare "X:" creates only the drive node.
         /// </summary>
         private void CreateTreeListViewItem(string Name) {
             TreeListViewItem Node;
@@ -172,6 +172,21 @@ namespace NeoPhotoMesaView {
                     // segments "a" and "b".
                     Nodes = Nodes[1].Substring(1).Split(ch);
                     AddFolderListViewItem(Node,Nodes,drive);                    
+                } else if ( Name.StartsWith("/") ) {
+                    // A path without a drive letter ("/home/a") hangs under the root folder "/".
+                    Node = (TreeListViewItem)folderList["/"];
+                    if ( Node == null ) {
+                        Node = new TreeListViewItem("/");
+                        Node.ImageIndex = 0;
+                        Node.SubItems.Add(string.Format("{0,5}",0));
+                        Node.Tag = "/";
+                        Node.count = 0;
+                        this.Items.Add(Node);
+                        folderList.Add("/",Node);
+                    }
+                    if ( Name.Length > 1 ) {
+                        AddFolderListViewItem(Node,Name.Substring(1).Split('/'),"");
+                    }
                 }
             }
         }
@@ -192,7 +207,7 @@ namespace NeoPhotoMesaView {
             }
 
             for ( loop=0;loop<=SubFolders.Length-1;loop++) {
-                drive += "\\" + SubFolders[loop];
+                drive += ((StartNode.Text == "/") ? "/" : "\\") + SubFolders[loop];
                 r = node;
                                                                 
                 foreach ( TreeListViewItem t in node.Items ) {
