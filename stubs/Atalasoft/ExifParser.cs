@@ -12,18 +12,15 @@ namespace Atalasoft.Imaging.Metadata
 {
 	public class ExifTag
 	{
-		private int id;
 		private string description;
 		private object data;
 
-		public ExifTag(int id, string description, object data)
+		public ExifTag(string description, object data)
 		{
-			this.id = id;
 			this.description = description;
 			this.data = data;
 		}
 
-		public int Id { get { return id; } }
 		public string Description { get { return description; } }
 		/// <summary>A string, a number, or for rationals a text like "1/125"; several values are joined by ", ".</summary>
 		public object Data { get { return data; } }
@@ -31,8 +28,7 @@ namespace Atalasoft.Imaging.Metadata
 
 	public class ExifCollection : CollectionBase
 	{
-		public ExifTag this[int index] { get { return (ExifTag)List[index]; } }
-		public int Add(ExifTag tag) { return List.Add(tag); }
+		internal void Add(ExifTag tag) { List.Add(tag); }
 	}
 
 	public class ExifParser
@@ -98,7 +94,7 @@ namespace Atalasoft.Imaging.Metadata
 						if (name == null || seen.Contains(item.Id) || item.Value == null)
 							continue;
 						seen[item.Id] = true;
-						tags.Add(new ExifTag(item.Id, name, Format(item)));
+						tags.Add(new ExifTag(name, Format(item)));
 					}
 				}
 			}

@@ -61,7 +61,7 @@ namespace SharpLibrary.WinControls
 		}
 
 		/// <summary>Puts every panel under its title strip, one after the other, and sets the scroll bar.</summary>
-		public void LayoutPanels()
+		internal void LayoutPanels()
 		{
 			if (layingOut)
 				return;
@@ -262,14 +262,10 @@ namespace SharpLibrary.WinControls
 			this.bar = bar;
 		}
 
-		public CollapsiblePanel this[int index] { get { return (CollapsiblePanel)List[index]; } }
-
-		public int Add(CollapsiblePanel panel) { return List.Add(panel); }
-
 		public void AddRange(CollapsiblePanel[] panels)
 		{
 			foreach (CollapsiblePanel p in panels)
-				Add(p);
+				List.Add(p);
 		}
 
 		protected override void OnInsertComplete(int index, object value)

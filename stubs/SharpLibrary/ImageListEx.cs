@@ -21,7 +21,7 @@ namespace SharpLibrary.WinControls
 		}
 
 		/// <summary>The image at index, or null when the index is outside the list.</summary>
-		public Image GetImage(int index)
+		internal Image GetImage(int index)
 		{
 			return (index >= 0 && index < images.Count) ? images[index] : null;
 		}

@@ -328,10 +328,10 @@ namespace System.Windows.Forms
 		/// <summary>The item this one is a child of; null for a root.</summary>
 		public TreeListViewItem Parent { get { return parent; } }
 
-		public bool IsExpanded { get { return expanded; } }
+		internal bool IsExpanded { get { return expanded; } }
 
 		/// <summary>Depth in the tree: 0 for a root.</summary>
-		public int Level { get { return parent == null ? 0 : parent.Level + 1; } }
+		internal int Level { get { return parent == null ? 0 : parent.Level + 1; } }
 
 		/// <summary>The control the item's tree belongs to, whether or not its row is shown.</summary>
 		internal TreeListView Tree { get { return parent != null ? parent.Tree : tree; } }
@@ -352,7 +352,7 @@ namespace System.Windows.Forms
 				ListView.Invalidate(Bounds);
 		}
 
-		public void Collapse()
+		internal void Collapse()
 		{
 			if (!expanded)
 				return;
