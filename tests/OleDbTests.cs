@@ -123,8 +123,7 @@ namespace NeoPhotoMesa.Tests
 		[Fact]
 		public void ThumbnailCacheStoresFindsDatesReplacesAndRemovesAcrossStarts()
 		{
-			// First start: the control copies the empty database out of its resources.
-			File.Delete(AppDomain.CurrentDomain.BaseDirectory + "photomesa-thumbs.mdb");
+			// The cache beside the program; the first start copies it out of the control's resources.
 			PMControl pm = new PMControl();
 			ThumbnailDB db = Db(pm);
 			string path = Path.Combine(root, "o'k.jpg");
