@@ -138,6 +138,7 @@ namespace System.Windows.Forms
 			OnBeforeExpand(e);
 			if (e.Cancel)
 			{
+				// OnAfterExpand still runs, so that whatever OnBeforeExpand began is ended.
 				OnAfterExpand(new TreeListViewEventArgs(item));
 				return false;
 			}
