@@ -34,6 +34,9 @@ namespace NeoPhotoMesa.Tests
 
 		public void Dispose()
 		{
+			// Animations still running (ANIMATION_TIME 500 ms) end before the control shuts down.
+			if (form != null)
+				Pump(700);
 			if (pm != null)
 				pm.Shutdown();
 			if (form != null)
