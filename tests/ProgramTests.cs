@@ -169,5 +169,44 @@ namespace NeoPhotoMesa.Tests
 			Assert.Equal(3, run.Thumbnails);
 			Assert.False(File.Exists(Path.Combine(documents, "PhotoMesaLibrary.photomesadb")));
 		}
+
+		[Fact]
+		public void ThumbnailOrientationComesFromTheIndexedPhotoAndNeverThrows()
+		{
+			string path = Path.Combine(photos, "photo0.jpg");
+			PhotoInfo photo = new PhotoInfo(path);
+			photo.Orientation = (int)PMOrientation.ROTATE90;
+			Library.photoList.AddPhoto(photo);
+			EXIFUtil util = new EXIFUtil();
+			try
+			{
+				Assert.Equal(PMOrientation.ROTATE90, util.GetOrientation(path));
+				Assert.Equal(PMOrientation.UNDEFINED, util.GetOrientation(Path.Combine(photos, "photo1.jpg")));
+				Assert.Equal(PMOrientation.UNDEFINED, util.GetOrientation(Path.Combine(photos, "missing.jpg")));
+				Assert.Null(util.GetEXIFThumb(Path.Combine(photos, "missing.jpg")));
+			}
+			finally
+			{
+				Library.photoList.Clear();
+			}
+		}
+
+		[Fact]
+		public void ExplorerTreeChecksFoldersInCodeWithoutRaisingAfterCheck()
+		{
+			ExplorerTreeFolder tree = new ExplorerTreeFolder();
+			int raised = 0;
+			tree.AfterCheck += delegate { raised++; };
+
+			tree.CheckFolder(photos);
+			TreeNode node = (TreeNode)Assert.Single(tree.CheckedNodes);
+			Assert.Equal(photos, ((TreeNodeData)node.Tag).GetPath());
+			tree.UncheckFolder(node);
+			Assert.Empty(tree.CheckedNodes);
+			Assert.Equal(0, raised);
+
+			node.Checked = true;
+			Assert.Equal(1, raised);
+		}
 	}
 }
