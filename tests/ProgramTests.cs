@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Fenrofen.PhotoMesaControl;
 using NeoPhotoMesaModel;
@@ -18,127 +16,41 @@ namespace NeoPhotoMesa.Tests
 	public class ProgramTests : IDisposable
 	{
 		const string ProblemMessage = "There is a problem in creating PhotoMesa library";
-		readonly string documents = Path.Combine(Path.GetTempPath(), "pm-program-" + Guid.NewGuid().ToString("N"));
-		readonly string photos;
+		readonly ProgramHarness program = new ProgramHarness();
+		readonly string documents, photos;
 
 		public ProgramTests()
 		{
+			documents = program.Documents;
 			photos = Path.Combine(documents, "photos");
-			Directory.CreateDirectory(photos);
-			for (int i = 0; i < 3; i++)
-			{
-				using (Bitmap b = new Bitmap(160 + 40 * i, 120))
-				{
-					using (Graphics g = Graphics.FromImage(b))
-						g.Clear(Color.FromArgb(60 * i, 100, 200));
-					b.Save(Path.Combine(photos, "photo" + i + ".jpg"), ImageFormat.Jpeg);
-				}
-			}
-			// Globals puts the default library and the window state file in the documents folder
-			// (MyDocuments, which Mono takes from $HOME when the process starts); here they go to a
-			// temporary one, named the same way.
-			Globals.LibraryName = documents + "\\PhotoMesaLibrary.photomesadb";
-			Globals.TempLibraryName = documents + "\\PhotoMesaLibraryBackup.photomesadb";
-			Globals.WindowStateFileName = documents + "\\PhotoMesa.state";
+			ProgramHarness.WritePhotos(photos, 3);
+			program.FolderToAdd = photos;
 		}
 
 		public void Dispose()
 		{
-			try { Directory.Delete(documents, true); } catch (IOException) { }
+			program.Dispose();
 		}
 
 		class Run
 		{
-			public ArrayList Messages = new ArrayList();
+			public ArrayList Messages;
 			public int Thumbnails = -1;
 			public bool PanelsShown;
 		}
 
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-		}
-
-		/// <summary>
-		/// Takes every handler of target off the events of source.
-		/// </summary>
-		static void Unsubscribe(object source, object target)
-		{
-			for (Type t = source.GetType(); t != null && t != typeof(Control); t = t.BaseType)
-			{
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-				{
-					Delegate d = f.GetValue(source) as Delegate;
-					if (d == null)
-						continue;
-					foreach (Delegate h in d.GetInvocationList())
-						if (h.Target == target)
-							d = Delegate.Remove(d, h);
-					f.SetValue(source, d);
-				}
-			}
-		}
-
-		/// <summary>
-		/// Runs FrmPhotoMesa.Main. A timer answers the dialogs the start opens (message boxes are
-		/// recorded and closed, the first start's folder browser gets the photos folder) and, once
-		/// the main window has been up for a while, records what it shows and closes it.
-		/// </summary>
+		/// <summary>Runs FrmPhotoMesa.Main and records what the main window shows once it is up.</summary>
 		Run Start(params string[] args)
 		{
 			Run run = new Run();
-			int ticks = 0, shown = 0;
-			Timer timer = new Timer();
-			timer.Interval = 250;
-			timer.Tick += delegate
+			run.Messages = program.Messages;
+			program.Run(delegate
 			{
-				ticks++;
-				foreach (Form f in new ArrayList(Application.OpenForms))
-				{
-					if (f.GetType().Name == "MessageBoxForm")
-					{
-						run.Messages.Add(Field(f, "msgbox_text"));
-						f.Close();
-					}
-					else if (f.Text == "Browse For Folder")
-					{
-						((FolderBrowserDialog)Field(Globals.MainWindow, "folderBrowserDialog1")).SelectedPath = photos;
-						foreach (Control c in f.Controls)
-							if (c.Text == "OK")
-								((Button)c).PerformClick();
-					}
-				}
-				FrmPhotoMesa main = Globals.MainWindow;
-				if (main != null && main.Visible && Globals.SplashWindow == null && ++shown > 8 || ticks > 400)
-				{
-					timer.Stop();
-					if (main != null && !main.IsDisposed)
-					{
-						PMControl pm = (PMControl)Field(main, "pmControlThumbnails");
-						run.Thumbnails = Globals.CountPMImage(pm);
-						run.PanelsShown = pm.Visible && ((Control)Field(main, "panelCollectionsContainer")).Width > 0
-							&& ((Control)Field(main, "panelPhotoContainer")).Height > 0;
-						// The model's lists and category tree are static and shared by every main
-						// window (the program makes one per process): the closed window and its
-						// library are taken off them, and the tree out of the window before it is
-						// disposed, so the next start in this test process begins clean.
-						main.FormClosed += delegate
-						{
-							object library = Field(main, "library");
-							foreach (object list in new object[] { Library.photoList, Library.personList, Library.categoryTree })
-							{
-								Unsubscribe(list, main);
-								Unsubscribe(list, library);
-							}
-							Library.categoryTree.Parent.Controls.Remove(Library.categoryTree);
-						};
-						main.Close();
-					}
-				}
-			};
-			timer.Start();
-			typeof(FrmPhotoMesa).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
-			timer.Dispose();
+				PMControl pm = program.Thumbnails;
+				run.Thumbnails = Globals.CountPMImage(pm);
+				run.PanelsShown = pm.Visible && ((Control)program["panelCollectionsContainer"]).Width > 0
+					&& ((Control)program["panelPhotoContainer"]).Height > 0;
+			}, args);
 			return run;
 		}
 
