@@ -9,23 +9,24 @@ namespace NeoPhotoMesaView
 	public partial class FrmPhotoMesa : System.Windows.Forms.Form
 	{
 		/// <summary>
-		/// Name Filter of the Annotate tab: selects the people whose name holds the typed text.
-		/// An empty box clears the selection.
+		/// Name Filter of the Annotate tab: lstPeople keeps only the people whose name holds the
+		/// typed text; an empty box shows everyone again. The rows stay in ListPeople meanwhile.
 		/// </summary>
 		private void txtPeopleSearch_TextChanged(object sender, EventArgs e)
 		{
 			string filter = txtPeopleSearch.Text.Trim().ToLower();
-			bool first = true;
-			foreach (ListViewItem item in lstPeople.Items)
+			lstPeople.BeginUpdate();
+			foreach (ListViewItem item in lstPeople.ListPeople.Values)
 			{
 				PersonLabelInfo pli = (PersonLabelInfo)item.Tag;
-				item.Selected = (filter != "" && pli != null && pli.Text.ToLower().IndexOf(filter) >= 0);
-				if (item.Selected && first)
-				{
-					item.EnsureVisible();
-					first = false;
-				}
+				bool shown = filter == "" || (pli != null && pli.Text.ToLower().IndexOf(filter) >= 0);
+				if (shown && item.ListView == null)
+					lstPeople.Items.Add(item);
+				else if (!shown && item.ListView != null)
+					lstPeople.Items.Remove(item);
 			}
+			lstPeople.Sort();
+			lstPeople.EndUpdate();
 		}
 
 		private void menuItemPMImageFullScreen_Click(object sender, EventArgs e)

@@ -56,9 +56,7 @@ namespace NeoPhotoMesaView
 
         private void lstPeople_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
         {
-            // The cursor is measured against lstSearchPeople rather than lstPeople, so the 30
-            // pixel check box column is judged by where lstSearchPeople sits on screen.
-            Point pt = this.lstSearchPeople.PointToClient(Cursor.Position);
+            Point pt = this.lstPeople.PointToClient(Cursor.Position);
 
             if (pt.X >= 0 && pt.X <= 30)
             {
