@@ -37,12 +37,14 @@ namespace NeoPhotoMesaView
 		/// </summary>
 		public CategoryLabelInfo DestCLI
 		{
-			get
-			{
-				if (tvCategory.SelectedNode == null)
-					return null;
-				return tvCategory.SelectedNode.Tag as CategoryLabelInfo;
-			}
+			get { return destCLI; }
+		}
+
+		// Kept at selection: Mono's TreeView drops its SelectedNode when the dialog closes.
+		private CategoryLabelInfo destCLI = null;
+		private void tvCategory_AfterSelect(object sender, TreeViewEventArgs e)
+		{
+			destCLI = (e.Node == null) ? null : e.Node.Tag as CategoryLabelInfo;
 		}
 
 		public void InitializeCategoryTree(TreeNodeCollection nodes)
@@ -64,6 +66,7 @@ namespace NeoPhotoMesaView
 			this.lblMoving.Size = new Size(236, 20);
 			this.tvCategory.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.tvCategory.HideSelection = false;
+			this.tvCategory.AfterSelect += new TreeViewEventHandler(this.tvCategory_AfterSelect);
 			this.tvCategory.Location = new Point(12, 36);
 			this.tvCategory.Size = new Size(236, 220);
 			this.btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;

@@ -745,6 +745,7 @@ namespace NeoPhotoMesaView
                                         // mirrored coordinates.
                                         switch ((PMOrientation)pi.Orientation)
                                         {
+                                            case PMOrientation.UNDEFINED:
                                             case PMOrientation.NORMAL:
                                             case PMOrientation.FLIP_HORIZONTAL:
                                                 newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
@@ -769,6 +770,7 @@ namespace NeoPhotoMesaView
                                     {
                                         switch ((PMOrientation)pi.Orientation)
                                         {
+                                            case PMOrientation.UNDEFINED:
                                             case PMOrientation.NORMAL:
                                             case PMOrientation.FLIP_HORIZONTAL:
                                                 newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
@@ -819,6 +821,7 @@ namespace NeoPhotoMesaView
                                 {
                                     switch ((PMOrientation)pi.Orientation)
                                     {
+                                        case PMOrientation.UNDEFINED:
                                         case PMOrientation.NORMAL:
                                         case PMOrientation.FLIP_HORIZONTAL:
                                             newRelPos2 = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
@@ -843,6 +846,7 @@ namespace NeoPhotoMesaView
                                 {
                                     switch ((PMOrientation)pi.Orientation)
                                     {
+                                        case PMOrientation.UNDEFINED:
                                         case PMOrientation.NORMAL:
                                         case PMOrientation.FLIP_HORIZONTAL:
                                             newRelPos2 = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
@@ -905,6 +909,7 @@ namespace NeoPhotoMesaView
                     else
                         switch ((PMOrientation)photo.Orientation)
                         {
+                            case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
                                 locX = (int)(drawRect.Width * (float)LabelLocation.X + drawRect.X) - PLI.Width / 2;
@@ -979,6 +984,7 @@ namespace NeoPhotoMesaView
                     else
                         switch ((PMOrientation)photo.Orientation)
                         {
+                            case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
                                 locX = (int)(drawRect.Width * (float)LabelLocation.X + drawRect.X) - CLI.Width / 2;
@@ -1243,6 +1249,7 @@ namespace NeoPhotoMesaView
                         // only runs when the person is already on the photo.
                         switch ((PMOrientation)Globals.CurrentPhoto.Orientation)
                         {
+                            case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
                                 pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
@@ -1334,6 +1341,7 @@ namespace NeoPhotoMesaView
                         pMovedPoint = new Point(CLI.Location.X + CLI.Width / 2, CLI.Location.Y + CLI.Height / 2);
                         switch ((PMOrientation)Globals.CurrentPhoto.Orientation)
                         {
+                            case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
                                 pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
