@@ -641,11 +641,11 @@ private void ShowSearchResults()
 
         if (!windowstate.ThumbnailGroupFullPath)
         {
-            // Without the full-path option a group titled "Photos\2004\Trip" shows as "Trip".
-            // Titles without a backslash are left as they are.
-            if (title.IndexOf("\\") > -1)
+            // Without the full-path option a group titled "Photos\2004\Trip" (or with slashes)
+            // shows as "Trip". Titles without a separator are left as they are.
+            if (title.IndexOfAny(new char[] { '\\', '/' }) > -1)
             {
-                title = title.Substring(title.LastIndexOf("\\") + 1);
+                title = title.Substring(title.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
             }
         }
 

@@ -333,8 +333,8 @@ namespace NeoPhotoMesaView
                 string content = "";
                 foreach (string folder in searchQuery.SearchFolder)
                 {
-                    // Only the last path part is shown, for example C:\Photos\Trip becomes Trip.
-                    content += folder.Substring(folder.LastIndexOf("\\") + 1) + " OR ";
+                    // Only the last path part is shown, for example C:\Photos\Trip or /photos/Trip becomes Trip.
+                    content += folder.Substring(folder.LastIndexOfAny(new char[] { '\\', '/' }) + 1) + " OR ";
                 }
                 // Removing the last 4 characters strips the final " OR ". This assumes a non-null
                 // filter holds at least one entry; an empty list would make the length negative.

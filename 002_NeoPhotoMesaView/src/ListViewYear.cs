@@ -146,8 +146,30 @@ namespace NeoPhotoMesaView
 		}
 		protected override void OnItemCheck(ItemCheckEventArgs ice)
 		{
+			refusedItem=null;
 			if(!ItemCheckByFunction)
+			{
+				CheckState asked=ice.NewValue;
 				base.OnItemCheck(ice);
+				// Mono's ListView applies the asked value whatever a handler leaves in NewValue:
+				// a refused change is undone in OnItemChecked.
+				if(ice.NewValue!=asked)
+					refusedItem=Items[ice.Index];
+			}
+		}
+
+		ListViewItem refusedItem=null;
+		protected override void OnItemChecked(ItemCheckedEventArgs e)
+		{
+			if(e.Item==refusedItem)
+			{
+				refusedItem=null;
+				ItemCheckByFunction=true;
+				e.Item.Checked=!e.Item.Checked;
+				ItemCheckByFunction=false;
+				return;
+			}
+			base.OnItemChecked(e);
 		}
 
 
