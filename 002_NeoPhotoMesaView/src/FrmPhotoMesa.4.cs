@@ -526,6 +526,10 @@ namespace NeoPhotoMesaView
 		/// </summary>
 		private void ChangeWindowForm(int option)
 		{
+			// One layout for all the panels of a preset: a panel closed to zero size right after
+			// another panel's change would get its old size back from the window system's late
+			// answer to that change (Mono under X).
+			SuspendLayout();
 			switch(option)
 			{
 				case (int)Globals.WINDOW_MODE.Setup :
@@ -573,6 +577,7 @@ namespace NeoPhotoMesaView
 					radioScroll.Checked = true; //Thumbnail Scroll Mode
 					break;
 			}
+			ResumeLayout();
 		}
 		/// <summary>
 		/// Only runs in the Normal state. It only ever shrinks panels so the splitters and status

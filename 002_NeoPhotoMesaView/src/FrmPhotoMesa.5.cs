@@ -472,6 +472,9 @@ namespace NeoPhotoMesaView
 		void CloseThumbnailsPanel()
 		{
 			Globals.PreviousHsplitterPos = panelThumbnailsContainer.Height;
+			// One layout for the whole change: a zero size set between two layouts can be undone
+			// by the window system's late answer to the first (Mono under X).
+			SuspendLayout();
 			panelThumbnailsContainer.Size = new Size(panelThumbnailsContainer.Width,0);
 			// Docking is applied in z-order, so the panels are brought to front in this order
 			// before their Dock is set; Fill must be docked last so it takes the space left over.
@@ -481,6 +484,7 @@ namespace NeoPhotoMesaView
 			panelThumbnailsContainer.Dock = DockStyle.Top;
 			HSplitterPM.Dock = DockStyle.Top;
 			panelPhotoContainer.Dock = DockStyle.Fill;
+			ResumeLayout();
 			if (pmControlThumbnails.Count > 0 && pmControlThumbnails.FocusImage != null) photopanel.ShowPhoto((PhotoInfo) pmControlThumbnails.FocusImage.Tag);
 		}
 
@@ -493,6 +497,8 @@ namespace NeoPhotoMesaView
 		{
 			// The thumbnail height is kept so OpenPhotoPanel can restore the split later.
 			Globals.PreviousHsplitterPos = panelThumbnailsContainer.Height;
+			// One layout, as in CloseThumbnailsPanel.
+			SuspendLayout();
 			panelPhotoContainer.BringToFront();
 			HSplitterPM.BringToFront();
 			panelThumbnailsContainer.BringToFront();
@@ -500,6 +506,7 @@ namespace NeoPhotoMesaView
 			panelPhotoContainer.Size = new Size(panelThumbnailsContainer.Width,0);
 			HSplitterPM.Dock = DockStyle.Bottom;
 			panelThumbnailsContainer.Dock = DockStyle.Fill;
+			ResumeLayout();
 			mnuThumbnailsPanel.Checked = true;
 			mnuPhotoPanel.Checked = false;
 		}

@@ -896,11 +896,11 @@ namespace NeoPhotoMesaView
                 string shortTitle;
 
                 // Title style 0 shows path and file name, style 1 shows the date and time, and any
-                // other value shows both.
+                // other value shows both. The file name follows the last separator, \ or /.
                 if (this.windowstate.ThumbnailTitleStyle == 0x0000)
                 {
                     longTitle = photo.Path;
-                    int n = photo.Path.LastIndexOf("\\");
+                    int n = photo.Path.LastIndexOfAny(new char[] { '\\', '/' });
                     shortTitle = photo.Path.Substring((n > -1) ? n + 1 : 0);
                 }
                 else if (this.windowstate.ThumbnailTitleStyle == 0x0001)
@@ -911,7 +911,7 @@ namespace NeoPhotoMesaView
                 else
                 {
                     longTitle = photo.Path + " " + photo.CreationDate.ToString();
-                    int n = photo.Path.LastIndexOf("\\");
+                    int n = photo.Path.LastIndexOfAny(new char[] { '\\', '/' });
                     shortTitle = photo.Path.Substring((n > -1) ? n + 1 : 0) + " " + photo.CreationDate.ToShortDateString();
                 }
 

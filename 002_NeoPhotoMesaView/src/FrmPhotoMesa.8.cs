@@ -140,13 +140,13 @@ namespace NeoPhotoMesaView
                 if (folder != null)
                 {
                     string str = folder.Title;
-                    // When full paths are off, only the text after the last backslash is kept.
-                    // "Trips\2019\Beach" shows as "Beach".
+                    // When full paths are off, only the text after the last separator is kept.
+                    // "Trips\2019\Beach" (or with slashes) shows as "Beach".
                     if (!this.windowstate.ThumbnailGroupFullPath)
                     {
-                        if (str.IndexOf("\\") > -1)
+                        if (str.IndexOfAny(new char[] { '\\', '/' }) > -1)
                         {
-                            str = str.Substring(str.LastIndexOf("\\") + 1);
+                            str = str.Substring(str.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                         }
                     }
                     group.Title = str;
