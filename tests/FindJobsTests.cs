@@ -305,6 +305,7 @@ namespace NeoPhotoMesa.Tests
 				Assert.Null(Library.photoList[Path.Combine(snow, "s0.jpg")]);
 				Assert.Equal(3, Library.photoList.Count);
 				Assert.Equal("b0,b1,b3", Photos());
+				Assert.Equal("Folders (Beach)", Title("collapsiblePanelFolder"));
 			}, file);
 		}
 

@@ -272,6 +272,7 @@ namespace NeoPhotoMesaView
                 // deletions.
                 ArrayList list4 = new ArrayList(this.treeListViewFolder.CheckedItems);
                 this.searchQuery.UpdateFolder(list4);
+                this.UpdateSearchResultPanel();
                 this.library.searchPhotoList.SearchDomain = searchResult;
                 this.library.searchPhotoList.Search();
                 this.ShowLibraryInfo();

@@ -22,9 +22,10 @@ namespace SharpLibrary.WinControls
 				if (panelState == value)
 					return;
 				panelState = value;
-				Height = (value == CollapsiblePanelState.Collapsed) ? 0 : expandedHeight;
-				// Hidden while collapsed, so that no child shows or takes the focus.
+				// Hidden while collapsed, so that no child shows or takes the focus. Shown before it
+				// grows: Mono's ListView lays out its column header only when resized while shown.
 				Visible = value == CollapsiblePanelState.Expanded;
+				Height = (value == CollapsiblePanelState.Collapsed) ? 0 : expandedHeight;
 				Relayout();
 			}
 		}
