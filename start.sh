@@ -8,6 +8,8 @@ set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 bash "$here/stubs/OleDb/register-mdac.sh"
 export MONO_IOMAP=all
+# Stand-ins for the desktop programs the photo commands call (explorer.exe for Locate on Disk).
+export PATH="$here/stubs/Desktop:$PATH"
 exe="$here/002_NeoPhotoMesaView/bin/Release/NeoPhotoMesaView.exe"
 if [ -n "${DISPLAY:-}" ]; then
   exec mono "$exe" "$@"

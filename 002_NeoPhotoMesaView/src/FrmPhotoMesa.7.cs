@@ -580,9 +580,8 @@ namespace NeoPhotoMesaView
 
                     if (this.windowstate.ThumbnailPreviewTextFileName)
                     {
-                        // Without a backslash in the path, the whole path is used as the file
-                        // name.
-                        int n = photo.Path.LastIndexOf("\\");
+                        // The file name follows the last separator, \ or /.
+                        int n = photo.Path.LastIndexOfAny(new char[] { '\\', '/' });
                         string Filename = photo.Path.Substring((n > -1) ? n + 1 : 0);
                         text += Filename;
                     }
