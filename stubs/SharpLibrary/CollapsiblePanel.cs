@@ -24,8 +24,10 @@ namespace SharpLibrary.WinControls
 				panelState = value;
 				// Hidden while collapsed, so that no child shows or takes the focus. Shown before it
 				// grows: Mono's ListView lays out its column header only when resized while shown.
+				// Mono shows a 0 high panel 1 high, which would become the expanded height.
+				int height = expandedHeight;
 				Visible = value == CollapsiblePanelState.Expanded;
-				Height = (value == CollapsiblePanelState.Collapsed) ? 0 : expandedHeight;
+				Height = (value == CollapsiblePanelState.Collapsed) ? 0 : height;
 				Relayout();
 			}
 		}
