@@ -105,9 +105,13 @@ namespace NeoPhotoMesa.Tests
 			return (T)h[field];
 		}
 
-		/// <summary>The thumbnails shown, group by group: "Beach:b0,b1|Snow:s0".</summary>
+		/// <summary>
+		/// The thumbnails shown, group by group: "Beach:b0,b1|Snow:s0". The program runs first for a
+		/// while: its thumbnail thread walks the groups, and the next search must not change them meanwhile.
+		/// </summary>
 		string Shown()
 		{
+			ProgramHarness.Pump(200);
 			List<string> groups = new List<string>();
 			foreach (PMGroup g in h.Thumbnails)
 			{
@@ -122,6 +126,7 @@ namespace NeoPhotoMesa.Tests
 		/// <summary>The photos shown, sorted by name, whatever the groups.</summary>
 		string Photos()
 		{
+			ProgramHarness.Pump(200);
 			List<string> names = new List<string>();
 			foreach (PMGroup g in h.Thumbnails)
 				foreach (PMImage i in g)
@@ -149,7 +154,7 @@ namespace NeoPhotoMesa.Tests
 		{
 			Cursor.Position = list.PointToScreen(new Point(x, item.Bounds.Y + item.Bounds.Height / 2));
 			item.Checked = !item.Checked;
-			ProgramHarness.Pump(100);
+			ProgramHarness.Pump(200);
 		}
 
 		static ListViewItem Item(ListView list, string text)
@@ -189,7 +194,7 @@ namespace NeoPhotoMesa.Tests
 		void Menu(string field)
 		{
 			Get<MenuItem>(field).PerformClick();
-			ProgramHarness.Pump(100);
+			ProgramHarness.Pump(200);
 		}
 
 		[Fact]
@@ -424,7 +429,7 @@ namespace NeoPhotoMesa.Tests
 					Assert.Contains("Beach:" + beachOrder[i], Shown());
 					Assert.True(sortBy.MenuItems[i].Checked);
 					Assert.True(Get<ContextMenu>("contextMenuSortBy").MenuItems[i].Checked);
-					Assert.Equal(1, Array.FindAll(new ArrayList(sortBy.MenuItems).ToArray(), m => ((MenuItem)m).Checked).Length);
+					Assert.Single(Array.FindAll(new ArrayList(sortBy.MenuItems).ToArray(), m => ((MenuItem)m).Checked));
 				}
 				Assert.Equal("Sort by (Date +)", Get<Button>("buttonSortBy").Text);
 			}, file);
