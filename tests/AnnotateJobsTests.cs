@@ -394,6 +394,10 @@ namespace NeoPhotoMesa.Tests
 				Control box = (Control)ProgramHarness.Field(Panel, "pictureBoxPV");
 				Rectangle r = Panel.GetDrawingRectangle();
 				p = box.PointToScreen(new Point(r.X + r.Width * 3 / 4, r.Y + r.Height / 4));
+				// The list offers its drag as Copy: the photo must accept that.
+				DragEventArgs over = new DragEventArgs(new DataObject("Person"), 0, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.None);
+				Invoke(box, "OnDragOver", over);
+				Assert.Equal(DragDropEffects.Copy, over.Effect & over.AllowedEffect);
 				Invoke(box, "OnDragDrop", new DragEventArgs(new DataObject("Person"), 0, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.Copy));
 				w = Photo(2).ContainsPerson(ann);
 				Assert.NotNull(w);

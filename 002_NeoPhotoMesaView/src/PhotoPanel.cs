@@ -879,7 +879,8 @@ namespace NeoPhotoMesaView
 
         private void pictureBoxPV_DragOver(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.Move;
+            // The people list and the category tree offer their drags as Copy only.
+            e.Effect = DragDropEffects.Copy;
         }
 
         public void ShowPersonLabels(PhotoInfo photo)
