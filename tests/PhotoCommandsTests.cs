@@ -134,13 +134,17 @@ namespace NeoPhotoMesa.Tests
 				float home = Canvas.Camera.ViewScale;
 				Click(Image(a[1]), MouseButtons.Left);
 				ProgramHarness.Pump(1500);
+				Assert.True(Canvas.Camera.ViewScale > home * 1.5f);
+				// A second click makes the photo fill the view: the program is told that its
+				// full-size bitmap is shown.
+				Click(Image(a[1]), MouseButtons.Left);
+				for (int i = 0; i < 50 && Globals.HiresPhoto != Photo(a[1]); i++)
+					ProgramHarness.Pump(100);
+				Assert.Same(Photo(a[1]), Globals.HiresPhoto);
 				float zoomed = Canvas.Camera.ViewScale;
-				Assert.True(zoomed > home * 1.5f, "zoomed " + zoomed + " home " + home);
 				Click(Image(a[1]), MouseButtons.Right);
 				ProgramHarness.Pump(1500);
 				Assert.True(Canvas.Camera.ViewScale < zoomed);
-				Click(Image(a[1]), MouseButtons.Left);
-				ProgramHarness.Pump(1500);
 				((Button)h["btnHome"]).PerformClick();
 				ProgramHarness.Pump(1500);
 				Assert.Equal(home, Canvas.Camera.ViewScale, 2);
@@ -155,6 +159,23 @@ namespace NeoPhotoMesa.Tests
 				ShiftClick(Image(b[1]));
 				Assert.True(Image(b[1]).Selected);
 				Assert.Same(Photo(b[1]), Globals.CurrentPhoto);
+				// Shift and a right click on a photo open the thumbnail menu for that photo.
+				int popups = 0;
+				object hilited = null;
+				ContextMenu menu = (ContextMenu)h["contextMenuPMImage"];
+				Timer close = new Timer();
+				close.Interval = 300;
+				close.Tick += delegate
+				{
+					close.Stop();
+					typeof(ContextMenu).GetMethod("Hide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null);
+				};
+				menu.Popup += delegate { popups++; hilited = h["HilitedImage"]; close.Start(); };
+				Shift(true);
+				try { Click(Image(a[0]), MouseButtons.Right); }
+				finally { Shift(false); }
+				Assert.Equal(1, popups);
+				Assert.Same(Image(a[0]), hilited);
 				Menu("menuItemEditSelectAll");
 				Assert.Equal(5, pm.SelectedImages.Count);
 				Menu("menuItemEditUnselectAll");
