@@ -287,6 +287,16 @@ namespace NeoPhotoMesa.Tests
 				Assert.NotNull(w);
 				Near(0.25f, w.Pos.X);
 				Near(0.5f, w.Pos.Y);
+
+				// Bob moves to F4, which frees F2; deleting Bob frees F4.
+				OnDialog<FrmHotkey>(f => { offered = f.HotkeyIndex; ((ComboBox)ProgramHarness.Field(f, "cmbHotkey")).SelectedIndex = 2; });
+				F<MenuItem>("menuItemSetPeopleHotkey").PerformClick();
+				Assert.Equal(2, offered);
+				Assert.Equal(4, bob.Hotkey);
+				Assert.Null(People.GetHotkeyPerson(Keys.F2));
+				h.MessageAnswer = text => "OK";
+				h.Call("btnDeleteName_Click", null, EventArgs.Empty);
+				Assert.Null(People.GetHotkeyPerson(Keys.F4));
 			});
 		}
 

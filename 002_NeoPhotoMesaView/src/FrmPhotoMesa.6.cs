@@ -514,6 +514,7 @@ private void personList_PersonRemoved(System.Object sender, PersonListEventArgs 
     PersonLabelInfo p = (PersonLabelInfo)e.PLI;
     if (p != null)
     {
+        lstPeople.SetHotKey(p.Hotkey, null);
         lstPeople.RemovePerson(p);
         lstSearchPeople.RemovePerson(p);
         UpdateNumberOfPeople();

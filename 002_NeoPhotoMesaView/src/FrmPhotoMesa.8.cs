@@ -851,6 +851,8 @@ namespace NeoPhotoMesaView
                     frm.Location = lstPeople.PointToScreen(new Point(0, 0));
                     if (frm.ShowDialog() == DialogResult.OK)
                     {
+                        // The person's former key is freed before the new one is taken.
+                        lstPeople.SetHotKey(person.Hotkey, null);
                         lstPeople.SetHotKey(frm.HotkeyIndex, person);
                     }
                 }
