@@ -274,7 +274,9 @@ namespace NeoPhotoMesa.Tests
 				Near(0.6f, w.Pos.Y);
 				Assert.Null(Photo(1).ContainsPerson(ann));
 
-				// Over the photo in the photo panel, with the panel focused.
+				// Over the photo in the photo panel, with the panel focused; the photo is turned 90
+				// degrees, so the stored position is the one in the unturned photo.
+				Photo(2).Orientation = (int)PMOrientation.ROTATE90;
 				Panel.ShowPhoto(Photo(2));
 				Control box = (Control)ProgramHarness.Field(Panel, "pictureBoxPV");
 				Rectangle r = Panel.GetDrawingRectangle();
@@ -285,8 +287,8 @@ namespace NeoPhotoMesa.Tests
 				h.Call("FrmPhotoMesa_KeyDown", h.Main, new KeyEventArgs(Keys.F2));
 				w = Photo(2).ContainsPerson(bob);
 				Assert.NotNull(w);
-				Near(0.25f, w.Pos.X);
-				Near(0.5f, w.Pos.Y);
+				Near(0.5f, w.Pos.X);
+				Near(0.75f, w.Pos.Y);
 
 				// Bob moves to F4, which frees F2; deleting Bob frees F4.
 				OnDialog<FrmHotkey>(f => { offered = f.HotkeyIndex; ((ComboBox)ProgramHarness.Field(f, "cmbHotkey")).SelectedIndex = 2; });
