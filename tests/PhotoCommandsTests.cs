@@ -152,6 +152,29 @@ namespace NeoPhotoMesa.Tests
 		}
 
 		[Fact]
+		public void ZoomScrollSwitchesToTheScrollLayoutWhosePlusButtonGrowsThumbnailsAndBackToClickZoom()
+		{
+			h.Run(delegate
+			{
+				Menu("menuItemZoomMode");
+				Assert.Equal(PMControl.LayoutStyles.Column, pm.LayoutStyle);
+				Assert.True(((TrackBar)h["trackBarCVSlider"]).Enabled);
+				float magnification = pm.Magnification;
+				((Button)h["btnCVZoomIn"]).PerformClick();
+				Assert.True(pm.Magnification > magnification);
+
+				Menu("menuItemZoomMode");
+				Assert.Equal(PMControl.LayoutStyles.TreeMap, pm.LayoutStyle);
+				Assert.False(((TrackBar)h["trackBarCVSlider"]).Enabled);
+				ProgramHarness.Pump(500);
+				float home = Canvas.Camera.ViewScale;
+				Click(Image(a[1]), MouseButtons.Left);
+				ProgramHarness.Pump(1500);
+				Assert.True(Canvas.Camera.ViewScale > home * 1.5f);
+			});
+		}
+
+		[Fact]
 		public void ShiftClickSelectsAndTheFocusedPhotoShowsInThePhotoPanelSelectAllAndUnselectAll()
 		{
 			h.Run(delegate
