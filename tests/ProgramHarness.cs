@@ -41,6 +41,7 @@ namespace NeoPhotoMesa.Tests
 			Globals.LibraryName = Documents + "\\PhotoMesaLibrary.photomesadb";
 			Globals.TempLibraryName = Documents + "\\PhotoMesaLibraryBackup.photomesadb";
 			Globals.WindowStateFileName = Documents + "\\PhotoMesa.state";
+			Globals.NewLibraryName = Documents + "\\NewPhotoMesaLibrary";
 		}
 
 		public void Dispose()

@@ -225,6 +225,8 @@ namespace NeoPhotoMesaView
 			else CloseCollectionsPanel();
 
 			//Resizing Main form
+			// The saved place wins over the designer's CenterScreen, which Mono applies after Load.
+			this.StartPosition = FormStartPosition.Manual;
 			this.Location = new Point(windowstate.WindowLocation.X, windowstate.WindowLocation.Y);
 			if (windowstate.Maximized) 
 				this.WindowState = FormWindowState.Maximized;

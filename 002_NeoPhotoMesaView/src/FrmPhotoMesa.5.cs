@@ -129,6 +129,8 @@ namespace NeoPhotoMesaView
 					else if(library.LibraryInfoChanged) SaveLibrary(LibraryName, false);
 					ClearAll();
 					OpenLibrary(openFileDialog.FileName);
+					// The opened library has a file: Save no longer asks for a name.
+					NewLibrary = false;
 					// update the default category checkbox setting
 					InitializeAnnotationPanel();
 					// Runs after OpenLibrary so the saved search restored is the one from the
