@@ -611,5 +611,36 @@ namespace NeoPhotoMesa.Tests
 				Assert.Equal(0, box.Controls.Count);
 			});
 		}
+
+		[Fact]
+		public void ATagDroppedOnATurnedThumbnailIsDrawnAtTheDropPoint()
+		{
+			// A library whose photos are turned 90 degrees: their thumbnails stand upright.
+			string file = Path.Combine(h.Documents, "Turned.photomesadb");
+			Library library = new Library(file);
+			library.AddPhotosInFolder(Path.GetDirectoryName(paths[0]));
+			foreach (PhotoInfo photo in Library.photoList.GetPhotoList)
+				photo.Orientation = (int)PMOrientation.ROTATE90;
+			library.lastSearchContent.SearchFolder = new ArrayList(new string[] { Path.GetDirectoryName(paths[0]) });
+			library.SaveLibrary(file);
+			Library.photoList.Clear();
+			h.Run(() =>
+			{
+				Annotate();
+				((NeoPhotoMesaState)h["windowstate"]).ThumbnailLabel = true;
+				PersonLabelInfo ann = Person("Ann", "Lee");
+				SelectPeople(ann);
+				PMImage thumb = Thumb(0);
+				Point p = Canvas.PointToScreen(At(thumb, 0.25f, 0.75f));
+				Invoke(Canvas, "OnDragDrop", new DragEventArgs(new DataObject("Person"), 0, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+				// Kept as a place on the unturned photo, drawn where it was dropped.
+				PersonLabelInfoWrapper w = Photo(0).ContainsPerson(ann);
+				Near(0.75f, w.Pos.X);
+				Near(0.75f, w.Pos.Y);
+				object label = Labels(thumb)[0];
+				Near(0.25f, (float)label.GetType().GetProperty("XPos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(label, null));
+				Near(0.75f, (float)label.GetType().GetProperty("YPos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(label, null));
+			}, file);
+		}
 	}
 }

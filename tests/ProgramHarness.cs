@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -190,6 +191,16 @@ namespace NeoPhotoMesa.Tests
 						}
 						if (Library.categoryTree.Parent != null)
 							Library.categoryTree.Parent.Controls.Remove(Library.categoryTree);
+						// The window's handlers of the tree's own events (AfterCheck...) go too.
+						EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Library.categoryTree, null);
+						for (object e = Field(events, "_head"); e != null; e = Field(e, "_next"))
+						{
+							Delegate d = (Delegate)Field(e, "_handler");
+							if (d != null)
+								foreach (Delegate h in d.GetInvocationList())
+									if (h.Target == main)
+										events.RemoveHandler(Field(e, "_key"), h);
+						}
 					};
 				}
 				try

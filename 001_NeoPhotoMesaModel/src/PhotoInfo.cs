@@ -284,14 +284,28 @@ namespace NeoPhotoMesaModel
 		}
 
 		/// <summary>
-		/// Places the person at (x,y), tagging it first when it is not on the photo yet.
+		/// Places the person at (x,y), tagging it first when it is not on the photo yet. (x,y) are
+		/// fractions of the photo as shown, turned by its orientation (a thumbnail, the mouse over
+		/// the photo); the tag keeps them as fractions of the unturned photo.
 		/// </summary>
 		public void LocatePerson(PersonLabelInfo pli, float x, float y)
 		{
+			PointF pos = Unturned(x, y);
 			if (ContainsPerson(pli) == null)
-				AddPerson(pli, new PointF(x, y));
+				AddPerson(pli, pos);
 			else
-				MovePerson(pli, new PointF(x, y));
+				MovePerson(pli, pos);
+		}
+
+		private PointF Unturned(float x, float y)
+		{
+			switch (orientation)
+			{
+				case 6: return new PointF(y, 1 - x);
+				case 3: return new PointF(1 - x, 1 - y);
+				case 8: return new PointF(1 - y, x);
+				default: return new PointF(x, y);
+			}
 		}
 
 		public PersonLabelInfoWrapper ContainsPerson(PersonLabelInfo pli)
@@ -361,12 +375,16 @@ namespace NeoPhotoMesaModel
 			}
 		}
 
+		/// <summary>
+		/// As LocatePerson: (x,y) as shown, kept as fractions of the unturned photo.
+		/// </summary>
 		public void LocateCategory(CategoryLabelInfo cli, float x, float y)
 		{
+			PointF pos = Unturned(x, y);
 			if (ContainsSameCategoryAs(cli) == null)
-				AddCategory(cli, new PointF(x, y));
+				AddCategory(cli, pos);
 			else
-				MoveCategory(cli, new PointF(x, y));
+				MoveCategory(cli, pos);
 		}
 
 		/// <summary>

@@ -1384,7 +1384,7 @@ namespace NeoPhotoMesaView
 
         /// <summary>
         /// Places a person at the current mouse position, only when the cursor lies inside the
-        /// photo rectangle. The position is turned back into the unrotated photo, as a drop does.
+        /// photo rectangle. LocatePerson turns the shown position back into the unrotated photo.
         /// </summary>
         public void AddPerson(PersonLabelInfo PLI)
         {
@@ -1406,13 +1406,6 @@ namespace NeoPhotoMesaView
                         PLI.Location = new Point(imageX, imageY);
                         float posx = ((float)(containerRelPos.X - drawingRect.X)) / (float)drawingRect.Width;
                         float posy = ((float)(containerRelPos.Y - drawingRect.Y)) / (float)drawingRect.Height;
-                        float shownx = posx;
-                        switch ((PMOrientation)pi.Orientation)
-                        {
-                            case PMOrientation.ROTATE90: posx = posy; posy = 1 - shownx; break;
-                            case PMOrientation.ROTATE180: posx = 1 - posx; posy = 1 - posy; break;
-                            case PMOrientation.ROTATE270: posx = 1 - posy; posy = shownx; break;
-                        }
 
                         pi.LocatePerson(PLI, posx, posy);
 
