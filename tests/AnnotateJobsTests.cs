@@ -554,9 +554,9 @@ namespace NeoPhotoMesa.Tests
 				Assert.True(r.Width > 50);
 				Assert.Contains(ann, Children(box));
 				Assert.Contains(places, Children(box));
-				Assert.InRange(r.X + r.Width / 4, ann.Left, ann.Right);
-				Assert.InRange(r.Y + r.Height / 2, ann.Top, ann.Bottom);
-				Assert.True(places.Left > r.X + r.Width / 2);
+				Assert.InRange(ann.Left + ann.Width / 2 - (r.X + r.Width / 4), -1, 1);
+				Assert.InRange(ann.Top + ann.Height / 2 - (r.Y + r.Height / 2), -1, 1);
+				Assert.Equal(r.Right, places.Right);
 				Assert.Equal(r.Y, places.Top);
 				Assert.Contains("Date: ", ((Control)ProgramHarness.Field(Panel, "txtPhotoInfo")).Text);
 				Assert.StartsWith("Photo: ", ((Control)ProgramHarness.Field(Panel, "lblPhotoPanel")).Text);

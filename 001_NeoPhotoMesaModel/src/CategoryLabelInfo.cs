@@ -142,6 +142,15 @@ namespace NeoPhotoMesaModel
 				this.Text = value.Substring(value.LastIndexOf('\\') + 1);
 		}
 
+		// Mono sizes an AutoSize label only once it has a parent; the panels place labels by
+		// their width before adding them.
+		protected override void OnTextChanged(EventArgs e)
+		{
+			base.OnTextChanged(e);
+			if (AutoSize)
+				Size = PreferredSize;
+		}
+
 		private void InitializeComponent()
 		{
 			this.AutoSize = true;

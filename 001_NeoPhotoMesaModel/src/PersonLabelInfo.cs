@@ -156,6 +156,15 @@ namespace NeoPhotoMesaModel
 			}
 		}
 
+		// Mono sizes an AutoSize label only once it has a parent; the panels place labels by
+		// their width before adding them.
+		protected override void OnTextChanged(EventArgs e)
+		{
+			base.OnTextChanged(e);
+			if (AutoSize)
+				Size = PreferredSize;
+		}
+
 		private void InitializeComponent()
 		{
 			this.AutoSize = true;
