@@ -302,6 +302,9 @@ namespace NeoPhotoMesa.Tests
 				Assert.Equal(90, Photo(a[2]).Angle);
 				using (Image thumb = Image(a[2]).GetThumb(100))
 					Assert.True(thumb.Height > thumb.Width);
+				ProgramHarness.Pump(500);
+				Image shown = (Image)ProgramHarness.Field(ProgramHarness.Field(Image(a[2]), "imageNode"), "image");
+				Assert.True(shown.Height > shown.Width);
 			});
 			h.Run(delegate
 			{

@@ -8,8 +8,10 @@ namespace Fenrofen.PhotoMesaControl
         internal partial class PMImageNode
         {
             // the thumbnail level of the bitmap held in image; the thumbnail thread
-            // sets thumbLevel, and the next layout loads the bitmap of that level
+            // sets thumbLevel, and the next layout loads the bitmap of that level, again
+            // when the same level is set after its thumbnails were made anew
             private int loadedLevel = Constants.NO_THUMB_LOADED_LEVEL;
+            private bool levelSet;
 
             // Loads the bitmap of the current thumbnail level if it is not the one held, then
             // lays out the image's components for the given camera scale: the image keeps its
@@ -21,8 +23,9 @@ namespace Fenrofen.PhotoMesaControl
             {
                 PMControl pmControl = pmImage.pmControl;
 
-                if (loadedLevel != thumbLevel)
+                if (levelSet || loadedLevel != thumbLevel)
                 {
+                    levelSet = false;
                     int level = thumbLevel;
                     bool wasHires = (loadedLevel == Constants.HIRES_LOADED_LEVEL && image != null);
                     Image newImage = null;

@@ -1760,7 +1760,7 @@ namespace Fenrofen.PhotoMesaControl
             internal int ThumbLevel
             {
                 get { return thumbLevel; }
-                set { thumbLevel = value; InvalidateLayout(); InvalidatePaint(); }
+                set { thumbLevel = value; levelSet = true; InvalidateLayout(); InvalidatePaint(); }
             }
 
             internal RectangleF FrameBounds
