@@ -265,6 +265,13 @@ namespace NeoPhotoMesa.Tests
 					Assert.Equal(new object[] { Photo(a[0]), Photo(b[1]) }, shown.ToArray());
 					Assert.False(Globals.dlgPhotoWindow.Visible);
 					Assert.False(((Timer)h["timerSlideShow"]).Enabled);
+					((TextBox)h["txtSearch"]).Text = "zzzz";
+					((Button)h["btnSearch"]).PerformClick();
+					ProgramHarness.Pump(500);
+					Menu("menuItemSlideShow");
+					Assert.Equal(2, shown.Count);
+					Assert.False(Globals.dlgPhotoWindow.Visible);
+					Assert.False(((Timer)h["timerSlideShow"]).Enabled);
 				});
 			}
 			finally

@@ -239,7 +239,7 @@ namespace NeoPhotoMesaView
 
 		public void SlideShow(string[] strArray)
 		{
-			if (strArray == null) return;
+			if (strArray == null || strArray.Length == 0) return;
 			SlideShowFiles = strArray;
 			SlideShowFileIndex = 0;
 			timerSlideShow.Interval = Globals.SlideShowInterval;
