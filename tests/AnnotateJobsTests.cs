@@ -12,7 +12,7 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The Annotate tab and photo panel jobs (J33-J35, J42-J48) from their controls in the running
+	/// The Annotate tab and photo panel jobs from their controls in the running
 	/// program, on photos the tests write.
 	/// </summary>
 	public class AnnotateJobsTests : IDisposable

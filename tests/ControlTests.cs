@@ -13,7 +13,7 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The thumbnail control (J29, J30, J52) as FrmPhotoMesa.InitializePanels creates it and
+	/// The thumbnail control as FrmPhotoMesa.InitializePanels creates it and
 	/// ShowSearchResults fills it: groups of photos made here, input given to its canvas.
 	/// </summary>
 	public class ControlTests : IDisposable

@@ -14,7 +14,7 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The Find tab and the View menu's show / sort / group jobs (J21-J24, J37-J41), run from
+	/// The Find tab and the View menu's show / sort / group jobs, run from
 	/// their controls in the program on a library the test writes: seven photos in Beach,
 	/// Mountain and Mountain/Snow, tagged with Ann and Bob and with Places\Beach, Places\Hills
 	/// and Events\Holiday; b0 is a favourite and m1 hidden.

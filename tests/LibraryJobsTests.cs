@@ -13,7 +13,7 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The library jobs of the File menu, of the start and of the exit (J1-J6, J49, J51, J52) in the
+	/// The library jobs of the File menu, of the start and of the exit in the
 	/// running program, on photos the tests write into a temporary documents folder.
 	/// </summary>
 	public class LibraryJobsTests : IDisposable

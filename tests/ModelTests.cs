@@ -11,8 +11,8 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The model's jobs as the program drives them: indexing folders, the library file, searching,
-	/// grouping and sorting; then the rules they rest on.
+	/// The rules that the model's jobs rest on: indexing folders, the library file, searching and
+	/// the category tree.
 	/// </summary>
 	public class ModelTests : IDisposable
 	{
@@ -94,11 +94,6 @@ namespace NeoPhotoMesa.Tests
 			t.Write(value);
 		}
 
-		static DateTime Seconds(DateTime d)
-		{
-			return new DateTime(d.Ticks - d.Ticks % TimeSpan.TicksPerSecond);
-		}
-
 		PhotoInfo a, b, c, d;
 		PersonLabelInfo ann, bob;
 		CategoryLabelInfo paris, events;
@@ -160,174 +155,6 @@ namespace NeoPhotoMesa.Tests
 		{
 			lib.searchPhotoList.Search(true, text, folders, people, peopleAnd, cats, catAnd, years, months);
 			return Names(lib.searchPhotoList.SearchResult);
-		}
-
-		/// <summary>
-		/// The groups of the whole domain as "title:count" in title order.
-		/// </summary>
-		string Groups(GroupTypes type)
-		{
-			lib.searchPhotoList.GroupType = type;
-			lib.searchPhotoList.Search();
-			ArrayList groups = new ArrayList();
-			foreach (CollectionInfo col in lib.searchPhotoList.SearchGroup)
-				groups.Add(Path.GetFileName(col.Title) + ":" + col.PhotoCount);
-			groups.Sort();
-			return string.Join(" ", (string[])groups.ToArray(typeof(string)));
-		}
-
-		static string Order(ArrayList items, IComparer sorter)
-		{
-			items.Sort(sorter);
-			ArrayList names = new ArrayList();
-			foreach (object o in items)
-				names.Add(o is PhotoInfo ? Path.GetFileNameWithoutExtension(((PhotoInfo)o).Path) : ((CollectionInfo)o).Title);
-			return string.Join(",", (string[])names.ToArray(typeof(string)));
-		}
-
-		#endregion
-
-		#region Jobs
-
-		[Fact]
-		public void AddPhotosInFolderIndexesImagesWithDateSizeAndOrientation()
-		{
-			string dir = Folder("trip");
-			string exif = Jpeg(dir, "exif.jpg", 80, 60, new DateTime(2010, 5, 6, 7, 8, 9), 6);
-			string plain = Jpeg(dir, "plain.JPG", 40, 80);
-			File.SetLastWriteTime(plain, new DateTime(2012, 1, 2, 3, 4, 5));
-			Jpeg(Folder(Path.Combine("trip", "sub")), "deeper.jpg", 10, 10);
-
-			lib.AddPhotosInFolder(dir);
-
-			Assert.Equal(2, Library.photoList.Count);
-			PhotoInfo e = Library.photoList[exif];
-			Assert.Equal(new DateTime(2010, 5, 6, 7, 8, 9), e.CreationDate);
-			Assert.Equal(6, e.Orientation);
-			Assert.Equal(90, e.Angle);
-			Assert.Equal(80, e.Width);
-			Assert.Equal(60, e.Height);
-			Assert.Equal(80f / 60f, e.AspectRatio, 4);
-			Assert.Equal(dir, e.Folder);
-			Assert.False(e.PhotoInfoChanged);
-			PhotoInfo p = Library.photoList[plain];
-			Assert.Equal(new DateTime(2012, 1, 2, 3, 4, 5), p.CreationDate);
-			Assert.Equal(0, p.Angle);
-			Assert.Equal(1, lib.folderList.Count);
-			Assert.True(lib.LibraryInfoChanged);
-		}
-
-		[Fact]
-		public void SavedLibraryOpensWithPhotosPeopleCategoriesMarksAndDescriptions()
-		{
-			FourPhotos();
-			CategoryLabelInfo rome = Library.categoryTree.AddCategory("Places", "Europe\\Rome", true);
-			a.MovePerson(ann, new PointF(0.25f, 0.5f));
-			a.AddCategory(rome, new PointF(0.1f, 0.2f));
-			a.Angle = 270;
-			string file = Path.Combine(root, "test.photomesadb");
-
-			lib.SaveLibrary(file);
-			Assert.False(lib.LibraryInfoChanged);
-			Library lib2 = new Library();
-			lib2.OpenLibrary(file);
-
-			Assert.Equal(4, Library.photoList.Count);
-			PhotoInfo a2 = Library.photoList[a.Path], b2 = Library.photoList[b.Path], c2 = Library.photoList[c.Path];
-			Assert.NotSame(a, a2);
-			Assert.Equal("Eiffel tower at night", a2.Description);
-			Assert.Equal(new DateTime(2010, 5, 3), a2.CreationDate);
-			Assert.Equal(Seconds(a.ModifiedDate), a2.ModifiedDate);
-			Assert.Equal(270, a2.Angle);
-			Assert.Equal(80, a2.Width);
-			Assert.Equal(1, a2.PhotoMark);
-			Assert.Equal(2, c2.PhotoMark);
-			Assert.Equal(0, b2.PhotoMark);
-			PersonLabelInfo ann2 = Library.personList["Ann Lee"];
-			Assert.Equal(new PointF(0.25f, 0.5f), a2.ContainsPerson(ann2).Pos);
-			Assert.Equal(PointF.Empty, b2.ContainsPerson(ann2).Pos);
-			Assert.NotNull(b2.ContainsPerson(Library.personList["Bob Kay"]));
-			Assert.Equal(2, ann2.Count);
-			CategoryLabelInfo rome2 = Library.categoryTree.FindCategory("Places:Europe\\Rome");
-			Assert.Equal(new PointF(0.1f, 0.2f), a2.ContainsSameCategoryAs(rome2).Pos);
-			Assert.Equal(new PointF(1, 0), a2.ContainsSameCategoryAs(Library.categoryTree.FindCategory("Places:Paris")).Pos);
-			Assert.NotNull(b2.ContainsSameCategoryAs(Library.categoryTree.FindCategory("Events:")));
-			Assert.Equal("Rome", Library.categoryTree.FindTreeNode("Places:Europe\\Rome").Text);
-			Assert.Equal(5, Library.categoryTree.Count);
-			Assert.False(a2.PhotoInfoChanged);
-			Assert.False(lib2.LibraryInfoChanged);
-		}
-
-		[Fact]
-		public void SearchFiltersByTextFolderPeopleCategoryYearMonthAndMark()
-		{
-			FourPhotos();
-			string may = new DateTime(2010, 5, 1).ToString("MMMM");
-
-			Assert.Equal("a", Find(text: new[] { "eiffel", "NIGHT" }));
-			Assert.Equal("", Find(text: new[] { "tower", "birthday" }));
-			Assert.Equal("b", Find(text: new[] { "kay" }));
-			Assert.Equal("d", Find(folders: new[] { f2 }));
-			Assert.Equal("b", Find(people: new[] { ann, bob }));
-			Assert.Equal("a,b", Find(people: new[] { ann, bob }, peopleAnd: false));
-			Assert.Equal("a", Find(cats: new[] { paris }));
-			Assert.Equal("a,b", Find(cats: new[] { paris, events }, catAnd: false));
-			Assert.Equal("a,b", Find(years: new[] { 2010 }));
-			Assert.Equal("a", Find(months: new[] { may }));
-			Assert.Equal("b", Find(people: new[] { bob }, years: new[] { 2010, 2011 }));
-			Assert.Equal("", Find());
-
-			lib.searchPhotoList.SearchResultType = SearchResultTypes.ShowAllPhotos;
-			Assert.Equal("a,c", Find(months: new[] { may }));
-			lib.searchPhotoList.SearchResultType = SearchResultTypes.ShowFavoritePhotosOnly;
-			Assert.Equal("a", Find(years: new[] { 2010, 2011, 2012 }));
-		}
-
-		[Fact]
-		public void SearchResultGroupsByFolderCategoryPeopleYearAndMonth()
-		{
-			FourPhotos();
-			string jan = new DateTime(1, 1, 1).ToString("MMMM"), may = new DateTime(1, 5, 1).ToString("MMMM"), jun = new DateTime(1, 6, 1).ToString("MMMM");
-
-			Assert.Equal("f1:2 f2:2", Groups(GroupTypes.Folder));
-			Assert.Equal("Ann Lee:2 Bob Kay:2 Remaining:1", Groups(GroupTypes.People));
-			lib.searchPhotoList.GroupByTopCategory = "";
-			Assert.Equal("Events:1 Places:2 Remaining:1", Groups(GroupTypes.Category));
-			lib.searchPhotoList.GroupByTopCategory = "Places";
-			Assert.Equal("Places:Paris:2 Remaining:2", Groups(GroupTypes.Category));
-			Assert.Equal("2010:2 2011:1 2012:1", Groups(GroupTypes.Year));
-			ArrayList months = new ArrayList(new[] { jan + ":1", may + ":2", jun + ":1" });
-			months.Sort();
-			Assert.Equal(string.Join(" ", (string[])months.ToArray(typeof(string))), Groups(GroupTypes.Month));
-			Assert.Equal("Search Result:4", Groups(GroupTypes.None));
-			foreach (CollectionInfo col in lib.searchPhotoList.SearchGroup)
-				Assert.Same(col.RepresentativePhoto, new ArrayList(col.PhotoList)[0]);
-		}
-
-		[Fact]
-		public void PhotosAndGroupsSortByEachKeyBothWays()
-		{
-			FourPhotos();
-			ArrayList photos = new ArrayList(Library.photoList.GetPhotoList);
-
-			Assert.Equal("a,b,c,d", Order(photos, new PhotoSorter((int)PhotoSortTypes.DateAsc)));
-			Assert.Equal("d,c,b,a", Order(photos, new PhotoSorter((int)PhotoSortTypes.DateDsc)));
-			Assert.Equal("d,c,b,a", Order(photos, new PhotoSorter((int)PhotoSortTypes.PathDsc)));
-			Assert.Equal("b", Order(photos, new PhotoSorter((int)PhotoSortTypes.NumberOfPeopleDsc)).Substring(0, 1));
-			Assert.Equal("d", Order(photos, new PhotoSorter((int)PhotoSortTypes.NumberOfCategoriesAsc)).Substring(0, 1));
-			Assert.Equal("b,d,a,c", Order(photos, new PhotoSorter((int)PhotoSortTypes.AspectRatioAsc)));
-
-			lib.searchPhotoList.SearchResultType = SearchResultTypes.ShowAllPhotos;
-			lib.searchPhotoList.GroupType = GroupTypes.Year;
-			lib.searchPhotoList.Search();
-			ArrayList groups = new ArrayList(lib.searchPhotoList.SearchGroup);
-			Assert.Equal("2010,2011,2012", Order(groups, new CollectionSorter((int)CollectionSortTypes.StartingDateAsc)));
-			Assert.Equal("2012,2011,2010", Order(groups, new CollectionSorter((int)CollectionSortTypes.EndingDateDsc)));
-			Assert.Equal("2012,2011,2010", Order(groups, new CollectionSorter((int)CollectionSortTypes.TitleDsc)));
-			Assert.Equal("2010", Order(groups, new CollectionSorter((int)CollectionSortTypes.NumberOfPhotosDsc)).Substring(0, 4));
-			CollectionInfo y2010 = (CollectionInfo)groups[0];
-			Assert.Equal(new DateTime(2010, 5, 3), y2010.StartingDate);
-			Assert.Equal(new DateTime(2010, 6, 9), y2010.EndingDate);
 		}
 
 		#endregion

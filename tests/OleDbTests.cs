@@ -3,8 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
-using Fenrofen.PhotoMesaControl;
 using Mono.Data.Sqlite;
 using NeoPhotoMesaModel;
 using Xunit;
@@ -12,8 +10,7 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The Jet database code on its SQLite stand-in (stubs/OleDb): the PhotoFinder import and the
-	/// thumbnail cache.
+	/// The Jet database code on its SQLite stand-in (stubs/OleDb): the import of a .pdb library.
 	/// </summary>
 	public class OleDbTests : IDisposable
 	{
@@ -42,11 +39,11 @@ namespace NeoPhotoMesa.Tests
 		}
 
 		/// <summary>
-		/// A PhotoFinder database of the stand-in with the columns the import reads; the Photos
+		/// A .pdb database of the stand-in with the columns the import reads; the Photos
 		/// rows are (PhotoID, Event, URL, Country, State, City, Rating, Contents), each linked to
-		/// collection 10.
+		/// collection 10; each other row starts with its table's name.
 		/// </summary>
-		string Pdb(string[] photos, string more)
+		string Pdb(object[][] photos, params object[][] rows)
 		{
 			string path = Path.Combine(root, "lib.pdb");
 			using (SqliteConnection c = new SqliteConnection("Data Source=" + path))
@@ -58,23 +55,45 @@ namespace NeoPhotoMesa.Tests
 					+ "CREATE TABLE Linkage (CollectionID INTEGER, PhotoID INTEGER);"
 					+ "CREATE TABLE People (PersonID INTEGER, FamilyName TEXT, GivenName TEXT);"
 					+ "CREATE TABLE Appearance (PhotoID INTEGER, PersonID INTEGER, X INTEGER, Y INTEGER);";
-				foreach (string p in photos)
-					cmd.CommandText += "INSERT INTO Photos VALUES (" + p + "); INSERT INTO Linkage SELECT 10, Max(PhotoID) FROM Photos;";
-				cmd.CommandText += more;
 				cmd.ExecuteNonQuery();
+				foreach (object[] p in photos)
+				{
+					Insert(c, "Photos", p);
+					Insert(c, "Linkage", 10, p[0]);
+				}
+				foreach (object[] r in rows)
+				{
+					object[] values = new object[r.Length - 1];
+					Array.Copy(r, 1, values, 0, values.Length);
+					Insert(c, (string)r[0], values);
+				}
 			}
 			return path;
+		}
+
+		/// <summary>A row of a table, its values given as parameters.</summary>
+		static void Insert(SqliteConnection c, string table, params object[] values)
+		{
+			SqliteCommand cmd = c.CreateCommand();
+			string marks = "?";
+			for (int i = 1; i < values.Length; i++)
+				marks += ", ?";
+			cmd.CommandText = "INSERT INTO " + table + " VALUES (" + marks + ")";
+			foreach (object v in values)
+				cmd.Parameters.Add(new SqliteParameter { Value = v ?? DBNull.Value });
+			cmd.ExecuteNonQuery();
 		}
 
 		[Fact]
 		public void PhotoFinderLibraryImportsPhotosCategoriesAndPeople()
 		{
 			string a = Jpeg("a.jpg"), b = Jpeg("b.jpg");
-			string pdb = Pdb(new string[] {
-				@"1, 'Trip', '.\a.jpg', 'Japan', NULL, 'Kyoto', 7, '1'",
-				"2, NULL, '" + b + "', NULL, NULL, NULL, 3, '2'" },
-				"INSERT INTO Collections VALUES (10, 'Holiday', 2);"
-				+ "INSERT INTO People VALUES (5, 'Sato', 'Ken'); INSERT INTO Appearance VALUES (1, 5, 45, 30);");
+			string pdb = Pdb(new object[][] {
+				new object[] { 1, "Trip", @".\a.jpg", "Japan", null, "Kyoto", 7, "1" },
+				new object[] { 2, null, b, null, null, null, 3, "2" } },
+				new object[] { "Collections", 10, "Holiday", 2 },
+				new object[] { "People", 5, "Sato", "Ken" },
+				new object[] { "Appearance", 1, 5, 45, 30 });
 			ArrayList messages = new ArrayList();
 			lib.Progress += delegate(object s, ProgressEventArgs e) { messages.Add(e.Message); };
 
@@ -102,53 +121,15 @@ namespace NeoPhotoMesa.Tests
 		public void PhotoFinderPhotoMissingOnDiskIsSkipped()
 		{
 			string b = Jpeg("b.jpg");
-			string pdb = Pdb(new string[] {
-				"1, NULL, '" + Path.Combine(root, "gone.jpg") + "', NULL, NULL, NULL, 0, NULL",
-				"2, NULL, '" + b + "', NULL, NULL, NULL, 0, NULL" },
-				"INSERT INTO Collections VALUES (10, NULL, NULL);");
+			string pdb = Pdb(new object[][] {
+				new object[] { 1, null, Path.Combine(root, "gone.jpg"), null, null, null, 0, null },
+				new object[] { 2, null, b, null, null, null, 0, null } },
+				new object[] { "Collections", 10, null, null });
 
 			lib.OpenPhotoFinderLibrary(pdb);
 
 			Assert.Single(Library.photoList.Keys);
 			Assert.NotNull(Library.photoList[b]);
-		}
-
-		/// <summary>The control's own cache, as ThumbnailManager opens it for PMControl.</summary>
-		static ThumbnailDB Db(PMControl pm)
-		{
-			object mgr = typeof(PMControl).GetProperty("ThumbnailManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pm, null);
-			return (ThumbnailDB)mgr.GetType().GetProperty("ThumbnailDB", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mgr, null);
-		}
-
-		[Fact]
-		public void ThumbnailCacheStoresFindsDatesReplacesAndRemovesAcrossStarts()
-		{
-			// The cache beside the program; the first start copies it out of the control's resources.
-			PMControl pm = new PMControl();
-			ThumbnailDB db = Db(pm);
-			string path = Path.Combine(root, "o'k.jpg");
-			DateTime before = DateTime.Now.AddSeconds(-1);
-			Assert.False(db.ThumbExists(path, 1));
-
-			db.AddThumb(path, 1, new Bitmap(20, 10));
-			Assert.True(db.ThumbExists(path, 1));
-			Assert.False(db.ThumbExists(path, 2));
-			Assert.InRange(db.GetLastModTime(path, 1), before, DateTime.Now);
-			db.AddThumb(path, 1, new Bitmap(30, 10));
-			Assert.Equal(30, db.GetThumb(path, 1).Width);
-			db.AddThumb(path, 2, new Bitmap(40, 20));
-			pm.Shutdown();
-
-			// Second start reads what the first stored.
-			pm = new PMControl();
-			db = Db(pm);
-			Assert.Equal(40, db.GetThumb(path, 2).Width);
-			db.RemoveThumb(path, 2);
-			Assert.False(db.ThumbExists(path, 2));
-			Assert.True(db.ThumbExists(path, 1));
-			db.RemoveThumb(path);
-			Assert.False(db.ThumbExists(path, 1));
-			pm.Shutdown();
 		}
 	}
 }

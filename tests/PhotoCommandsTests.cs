@@ -14,7 +14,7 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// The thumbnails panel and the photo commands (J8-J15, J20-J27, J29-J33, J36) in the running
+	/// The thumbnails panel and the photo commands in the running
 	/// program: its menus, keys and mouse actions on photos in two folders (A: 3, B: 2).
 	/// </summary>
 	public class PhotoCommandsTests : IDisposable

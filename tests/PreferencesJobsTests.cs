@@ -12,8 +12,8 @@ using Xunit;
 namespace NeoPhotoMesa.Tests
 {
 	/// <summary>
-	/// Edit > Preferences (J16), showing and hiding panels (J17), panel presets (J18), the
-	/// Find/Annotate switch (J19) and Help > About (J28), from their menu items in the running program.
+	/// Edit > Preferences, showing and hiding panels, panel presets, the
+	/// Find/Annotate switch and Help > About, from their menu items in the running program.
 	/// </summary>
 	public class PreferencesJobsTests : IDisposable
 	{

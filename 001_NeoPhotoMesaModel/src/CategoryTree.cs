@@ -141,8 +141,6 @@ namespace NeoPhotoMesaModel
 		/// </summary>
 		public void RemoveCategory(CategoryLabelInfo cli)
 		{
-			if (cli == null || cli.node == null || cli.node.TreeView != this)
-				return;
 			ArrayList removed = AllNodes(cli.node.Nodes);
 			removed.Insert(0, cli.node);
 			cli.node.Remove();
@@ -218,8 +216,6 @@ namespace NeoPhotoMesaModel
 		/// </summary>
 		public void MoveCategoryTo(TreeNode node, CategoryLabelInfo dest)
 		{
-			if (node == null || dest == null || dest.node == null)
-				return;
 			for (TreeNode tn = dest.node; tn != null; tn = tn.Parent)
 			{
 				if (tn == node)
@@ -258,7 +254,8 @@ namespace NeoPhotoMesaModel
 		/// </summary>
 		public void CheckCategory(CategoryLabelInfo cli, bool check)
 		{
-			if (cli == null || cli.node == null || cli.node.TreeView != this)
+			// A removed category has no node: its photos raise CategoryRemoved after its removal.
+			if (cli.node == null)
 				return;
 			checkByFunction = true;
 			try

@@ -33,11 +33,8 @@ namespace NeoPhotoMesaView
 			{
 				selectedList = value;
 				lstPhotos.Items.Clear();
-				if (selectedList != null)
-				{
-					foreach (PMImage image in selectedList)
-						lstPhotos.Items.Add(image.Path);
-				}
+				foreach (PMImage image in selectedList)
+					lstPhotos.Items.Add(image.Path);
 				lblMessage.Text = "Do you want to delete these " + lstPhotos.Items.Count + " photo(s) from the disk ?";
 			}
 		}

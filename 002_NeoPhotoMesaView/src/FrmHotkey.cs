@@ -32,7 +32,7 @@ namespace NeoPhotoMesaView
 		public void InitializeHotkey(int index, string personName)
 		{
 			lblPerson.Text = "Hotkey for " + personName;
-			cmbHotkey.SelectedIndex = (index >= 2 && index <= 9) ? index - 2 : 0;
+			cmbHotkey.SelectedIndex = index - 2;
 		}
 
 		private void InitializeComponent()

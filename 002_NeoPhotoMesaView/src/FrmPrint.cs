@@ -14,7 +14,7 @@ namespace NeoPhotoMesaPrint
 		private Button btnPrint;
 		private Button btnCancel;
 		private PrintDocument printDocument;
-		private string[] paths = new string[0];
+		private string[] paths;
 		private int pageIndex;
 
 		public FrmPrint()
@@ -24,11 +24,10 @@ namespace NeoPhotoMesaPrint
 
 		public void InitializePrint(string[] paths)
 		{
-			this.paths = (paths != null) ? paths : new string[0];
+			this.paths = paths;
 			lstPhotos.Items.Clear();
 			foreach (string path in this.paths)
 				lstPhotos.Items.Add(path);
-			btnPrint.Enabled = this.paths.Length > 0;
 		}
 
 		private void btnPrint_Click(object sender, EventArgs e)

@@ -27,8 +27,6 @@ namespace Fenrofen.PhotoMesaControl
 				float viewWidth = control.Width;
 				float viewHeight = control.Height;
 
-				float SizeOf(PMGroup g) => (g.Count == 0) ? Constants.EMPTY_GROUP_SIZE : g.Count;
-
 				float total = 0;
 				foreach (PMGroup g in layoutLayer)
 				{
@@ -61,32 +59,6 @@ namespace Fenrofen.PhotoMesaControl
 						count++;
 					}
 					return aspectSum / count;
-				}
-
-				// The rows and columns that show count images largest in a group of the given
-				// size, at the control's image aspect ratio and less the space between groups. For
-				// example, 6 images in a 600 by 100 group fit best as 1 row of 6.
-				Size GridSizeOf(int count, float width, float height)
-				{
-					int num = Math.Max(1, count);
-					float w = width - control.SpaceBetweenGroups;
-					float h = height - control.SpaceBetweenGroups;
-					Size best = new Size(num, 1);
-					float bestWidth = -1;
-					for (int rows = 1; rows <= num; rows++)
-					{
-						int cols = (int)Math.Ceiling((float)num / rows);
-						// A grid that leaves a whole row empty is skipped.
-						if (cols * (rows - 1) >= num)
-							continue;
-						float imageWidth = Math.Min(w / cols, h / rows * control.ImageAspectRatio);
-						if (imageWidth > bestWidth)
-						{
-							bestWidth = imageWidth;
-							best = new Size(cols, rows);
-						}
-					}
-					return best;
 				}
 
 				float y = 0;
@@ -125,6 +97,44 @@ namespace Fenrofen.PhotoMesaControl
 				// The strips fill the view, so the layer covers exactly the view.
 				SetBounds(0, 0, viewWidth, viewHeight);
 			} // LayoutTreeMap()
+
+			/// <summary>
+			/// The size a group counts for in the tree map: its number of images, or
+			/// EMPTY_GROUP_SIZE for an empty group.
+			/// </summary>
+			private float SizeOf(PMGroup g)
+			{
+				return (g.Count == 0) ? Constants.EMPTY_GROUP_SIZE : g.Count;
+			}
+
+			/// <summary>
+			/// The rows and columns that show count images largest in a group of the given size,
+			/// at the control's image aspect ratio and less the space between groups. For example,
+			/// 6 images in a 600 by 100 group fit best as 1 row of 6.
+			/// </summary>
+			private Size GridSizeOf(int count, float width, float height)
+			{
+				PMControl control = layoutLayer.pmControl;
+				int num = Math.Max(1, count);
+				float w = width - control.SpaceBetweenGroups;
+				float h = height - control.SpaceBetweenGroups;
+				Size best = new Size(num, 1);
+				float bestWidth = -1;
+				for (int rows = 1; rows <= num; rows++)
+				{
+					int cols = (int)Math.Ceiling((float)num / rows);
+					// A grid that leaves a whole row empty is skipped.
+					if (cols * (rows - 1) >= num)
+						continue;
+					float imageWidth = Math.Min(w / cols, h / rows * control.ImageAspectRatio);
+					if (imageWidth > bestWidth)
+					{
+						bestWidth = imageWidth;
+						best = new Size(cols, rows);
+					}
+				}
+				return best;
+			}
 		} // class LayoutLayerNode
 	} // class LayoutLayer
 }

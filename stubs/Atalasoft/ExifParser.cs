@@ -101,17 +101,9 @@ namespace Atalasoft.Imaging.Metadata
 			catch (Exception)
 			{
 			}
+			// The receiver keeps the stream (a Bitmap needs it for its lifetime): it is not disposed here.
 			if (thumbnail != null && thumbnailCallback != null)
-			{
-				try
-				{
-					// The receiver keeps the stream (a Bitmap needs it for its lifetime): it is not disposed here.
-					thumbnailCallback(this, new ImageStreamEventArgs(new MemoryStream(thumbnail, false)));
-				}
-				catch (Exception)
-				{
-				}
-			}
+				thumbnailCallback(this, new ImageStreamEventArgs(new MemoryStream(thumbnail, false)));
 			return tags;
 		}
 

@@ -33,9 +33,6 @@ namespace System.Windows.Forms
 		private CheckBoxesTypes checkBoxes = CheckBoxesTypes.None;
 		private bool reverting;
 
-		public event EventHandler<TreeListViewCancelEventArgs> BeforeExpand;
-		public event EventHandler<TreeListViewEventArgs> AfterExpand;
-
 		public TreeListView()
 		{
 			items = new TreeListViewItemCollection(this, null);
@@ -89,14 +86,10 @@ namespace System.Windows.Forms
 
 		protected virtual void OnBeforeExpand(TreeListViewCancelEventArgs e)
 		{
-			if (BeforeExpand != null)
-				BeforeExpand(this, e);
 		}
 
 		protected virtual void OnAfterExpand(TreeListViewEventArgs e)
 		{
-			if (AfterExpand != null)
-				AfterExpand(this, e);
 		}
 
 		/// <summary>Number of rows the item takes when shown: itself and its expanded descendants.</summary>
