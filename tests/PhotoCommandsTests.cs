@@ -152,7 +152,7 @@ namespace NeoPhotoMesa.Tests
 		}
 
 		[Fact]
-		public void ZoomScrollSwitchesToTheScrollLayoutWhosePlusButtonGrowsThumbnailsAndBackToClickZoom()
+		public void ZoomScrollSwitchesToTheScrollLayoutWhosePlusButtonGrowsThumbnailsAndBackToRubberBandSelection()
 		{
 			h.Run(delegate
 			{
@@ -167,10 +167,8 @@ namespace NeoPhotoMesa.Tests
 				Assert.Equal(PMControl.LayoutStyles.TreeMap, pm.LayoutStyle);
 				Assert.False(((TrackBar)h["trackBarCVSlider"]).Enabled);
 				ProgramHarness.Pump(500);
-				float home = Canvas.Camera.ViewScale;
 				Click(Image(a[1]), MouseButtons.Left);
-				ProgramHarness.Pump(1500);
-				Assert.True(Canvas.Camera.ViewScale > home * 1.5f);
+				Assert.True(Image(a[1]).Selected);
 			});
 		}
 

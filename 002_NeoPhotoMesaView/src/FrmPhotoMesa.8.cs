@@ -342,7 +342,7 @@ namespace NeoPhotoMesaView
         private void radioZoom_CheckedChanged(object sender, System.EventArgs e)
         {
             // The grouped layout manages its own zoom, so the manual zoom controls are disabled
-            // and the navigation handler (click zoom, Shift/Ctrl rubber band) is switched back on.
+            // and rubber-band selection is switched on.
             if (pmControlThumbnails.LayoutStyle != PMControl.LayoutStyles.TreeMap)
             {
                 menuItemShowRepresentativePhotos.Enabled = true;
@@ -350,7 +350,7 @@ namespace NeoPhotoMesaView
                 this.btnCVZoomOut.Enabled = false;
                 this.trackBarCVSlider.Enabled = false;
                 this.pmControlThumbnails.LayoutStyle = PMControl.LayoutStyles.TreeMap;
-                this.pmControlThumbnails.InputMode = PMControl.InputModes.Navigation;
+                this.pmControlThumbnails.InputMode = PMControl.InputModes.Selection;
             }
         }
 
