@@ -306,6 +306,17 @@ namespace NeoPhotoMesa.Tests
 				Assert.True(((MenuItem)F("mnuCollectionsPanel")).Checked && ((MenuItem)F("mnuThumbnailsPanel")).Checked
 					&& !((MenuItem)F("mnuPhotoPanel")).Checked);
 			});
+			// A start that restores the photo panel closed, then Ctrl+3 and View > Photo Panel.
+			program.Run(delegate
+			{
+				Control photo = C("panelPhotoContainer");
+				Click("menuItem8");
+				Assert.True(photo.Height > 0 && photo.Bottom <= program.Main.ClientSize.Height, "17 " + Sizes());
+				Click("mnuPhotoPanel");
+				Assert.True(photo.Height == 0, "18 " + Sizes());
+				Click("mnuPhotoPanel");
+				Assert.True(photo.Height > 0 && photo.Bottom <= program.Main.ClientSize.Height, "19 " + Sizes());
+			});
 		}
 
 		[Fact]

@@ -215,8 +215,12 @@ namespace NeoPhotoMesaView
 			if (windowstate.OpenCollection) mnuCollectionsPanel.Checked = true;
 			else mnuCollectionsPanel.Checked = false;
 
-			if (windowstate.OpenThumbnails) OpenThumbnailsPanel();
-			else CloseThumbnailsPanel();
+			// Mono under X answers its own sizing of the panels before Load late, and a panel closed
+			// here to zero size would get its old size back from that answer: the answers are handled
+			// first. Nor is the photo panel opened with the thumbnails only to be closed at once.
+			Application.DoEvents();
+			if (windowstate.OpenThumbnails && windowstate.OpenPhoto) OpenThumbnailsPanel();
+			else if (!windowstate.OpenThumbnails) CloseThumbnailsPanel();
 
 			if (windowstate.OpenPhoto) OpenPhotoPanel();
 			else ClosePhotoPanel();

@@ -499,13 +499,14 @@ namespace NeoPhotoMesaView
 		{
 			// The thumbnail height is kept so OpenPhotoPanel can restore the split later.
 			Globals.PreviousHsplitterPos = panelThumbnailsContainer.Height;
-			// One layout, as in CloseThumbnailsPanel.
+			// One layout, as in CloseThumbnailsPanel. The size goes to zero first: Mono under X answers
+			// bringing a shown panel to front late, with the size the panel had then.
 			SuspendLayout();
+			panelPhotoContainer.Size = new Size(panelThumbnailsContainer.Width,0);
 			panelPhotoContainer.BringToFront();
 			HSplitterPM.BringToFront();
 			panelThumbnailsContainer.BringToFront();
 			panelPhotoContainer.Dock = DockStyle.Bottom;
-			panelPhotoContainer.Size = new Size(panelThumbnailsContainer.Width,0);
 			HSplitterPM.Dock = DockStyle.Bottom;
 			panelThumbnailsContainer.Dock = DockStyle.Fill;
 			ResumeLayout();
