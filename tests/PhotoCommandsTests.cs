@@ -162,6 +162,13 @@ namespace NeoPhotoMesa.Tests
 				float magnification = pm.Magnification;
 				((Button)h["btnCVZoomIn"]).PerformClick();
 				Assert.True(pm.Magnification > magnification);
+				// O zooms out to all the groups, which stay in the part of the panel on screen, also
+				// after the photo panel was hidden and shown again.
+				Menu("mnuPhotoPanel");
+				Menu("mnuPhotoPanel");
+				typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Canvas, new object[] { new KeyEventArgs(Keys.O) });
+				ProgramHarness.Pump(1500);
+				Assert.InRange(Middle(Image(b[1])).Y, 0, pm.Parent.Parent.Height - pm.Parent.Top);
 
 				Menu("menuItemZoomMode");
 				Assert.Equal(PMControl.LayoutStyles.TreeMap, pm.LayoutStyle);

@@ -520,6 +520,8 @@ namespace NeoPhotoMesaView
 			// Without a remembered height the thumbnails take half the client height, e.g. 350 of
 			// 700.
 			if (height <= 0) height = this.ClientSize.Height/2;
+			// One layout, as in CloseThumbnailsPanel.
+			SuspendLayout();
 			panelThumbnailsContainer.BringToFront();
 			HSplitterPM.BringToFront();
 			panelPhotoContainer.BringToFront();
@@ -527,6 +529,7 @@ namespace NeoPhotoMesaView
 			panelThumbnailsContainer.Dock = DockStyle.Top;
 			HSplitterPM.Dock = DockStyle.Top;
 			panelPhotoContainer.Dock = DockStyle.Fill;
+			ResumeLayout();
 			if (pmControlThumbnails.Count > 0 && pmControlThumbnails.FocusImage != null) photopanel.ShowPhoto((PhotoInfo) pmControlThumbnails.FocusImage.Tag);
 		}
 
