@@ -8,7 +8,7 @@ namespace NeoPhotoMesaView
 	/// <summary>
 	/// Summary description for ListViewMonth.
 	/// </summary>
-	public class ListViewMonth : System.Windows.Forms.ListView
+	public class ListViewMonth : ListViewCheckRefusal
 	{
 		/// <summary>
 		/// Maps month text to its single ListViewItem, so each month appears once.
@@ -165,30 +165,8 @@ namespace NeoPhotoMesaView
 
 		protected override void OnItemCheck(ItemCheckEventArgs ice)
 		{
-			refusedItem = null;
 			if (!ItemCheckByFunction)
-			{
-				CheckState asked = ice.NewValue;
 				base.OnItemCheck(ice);
-				// Mono's ListView applies the asked value whatever a handler leaves in NewValue:
-				// a refused change is undone in OnItemChecked.
-				if (ice.NewValue != asked)
-					refusedItem = Items[ice.Index];
-			}
-		}
-
-		ListViewItem refusedItem = null;
-		protected override void OnItemChecked(ItemCheckedEventArgs e)
-		{
-			if (e.Item == refusedItem)
-			{
-				refusedItem = null;
-				ItemCheckByFunction = true;
-				e.Item.Checked = !e.Item.Checked;
-				ItemCheckByFunction = false;
-				return;
-			}
-			base.OnItemChecked(e);
 		}
 
 		/// <summary>

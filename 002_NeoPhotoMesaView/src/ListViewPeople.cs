@@ -9,7 +9,7 @@ namespace NeoPhotoMesaView
 	/// List of tagged people with first name, last name and a right-aligned count column; each
 	/// row's Tag holds its PersonLabelInfo and listPeople maps PLI.Text to the row.
 	/// </summary>
-	public class ListViewPeople : ListView
+	public class ListViewPeople : ListViewCheckRefusal
 	{
 		public void ClearAll()
 		{
@@ -228,30 +228,8 @@ namespace NeoPhotoMesaView
         }
         protected override void OnItemCheck(ItemCheckEventArgs ice)
         {
-            refusedItem = null;
             if (!ItemCheckByFunction)
-            {
-                CheckState asked = ice.NewValue;
                 base.OnItemCheck(ice);
-                // Mono's ListView applies the asked value whatever a handler leaves in NewValue:
-                // a refused change is undone in OnItemChecked.
-                if (ice.NewValue != asked)
-                    refusedItem = Items[ice.Index];
-            }
-        }
-
-        ListViewItem refusedItem = null;
-        protected override void OnItemChecked(ItemCheckedEventArgs e)
-        {
-            if (e.Item == refusedItem)
-            {
-                refusedItem = null;
-                ItemCheckByFunction = true;
-                e.Item.Checked = !e.Item.Checked;
-                ItemCheckByFunction = false;
-                return;
-            }
-            base.OnItemChecked(e);
         }
 
 		protected override void OnColumnClick(ColumnClickEventArgs e)

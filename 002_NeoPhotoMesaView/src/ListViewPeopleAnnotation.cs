@@ -11,7 +11,7 @@ namespace NeoPhotoMesaView
 	/// People list for annotation with count, last-used time and hotkey columns; also tracks F2 to
 	/// F9 shortcut owners in hotkeys, indexed by key number.
 	/// </summary>
-	public class ListViewPeopleAnnotation : ListView
+	public class ListViewPeopleAnnotation : ListViewCheckRefusal
 	{
 		public Hashtable ListPeople
 		{get {return listPeople;}}
@@ -198,30 +198,8 @@ namespace NeoPhotoMesaView
 		
 		protected override void OnItemCheck(ItemCheckEventArgs ice)
 		{
-			refusedItem=null;
 			if(!ItemCheckByFunction)
-			{
-				CheckState asked=ice.NewValue;
 				base.OnItemCheck(ice);
-				// Mono's ListView applies the asked value whatever a handler leaves in NewValue:
-				// a refused change is undone in OnItemChecked.
-				if(ice.NewValue!=asked)
-					refusedItem=Items[ice.Index];
-			}
-		}
-
-		ListViewItem refusedItem=null;
-		protected override void OnItemChecked(ItemCheckedEventArgs e)
-		{
-			if(e.Item==refusedItem)
-			{
-				refusedItem=null;
-				ItemCheckByFunction=true;
-				e.Item.Checked=!e.Item.Checked;
-				ItemCheckByFunction=false;
-				return;
-			}
-			base.OnItemChecked(e);
 		}
 
 		public void SelectPerson(PersonLabelInfo PLI)

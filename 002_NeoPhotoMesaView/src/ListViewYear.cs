@@ -9,7 +9,7 @@ namespace NeoPhotoMesaView
 	/// List of years with a count column; each row's Tag holds an int number of references and
 	/// yearList maps the year to its row.
 	/// </summary>
-	public class ListViewYear : ListView
+	public class ListViewYear : ListViewCheckRefusal
 	{
 		public void ClearAll()
 		{
@@ -146,30 +146,8 @@ namespace NeoPhotoMesaView
 		}
 		protected override void OnItemCheck(ItemCheckEventArgs ice)
 		{
-			refusedItem=null;
 			if(!ItemCheckByFunction)
-			{
-				CheckState asked=ice.NewValue;
 				base.OnItemCheck(ice);
-				// Mono's ListView applies the asked value whatever a handler leaves in NewValue:
-				// a refused change is undone in OnItemChecked.
-				if(ice.NewValue!=asked)
-					refusedItem=Items[ice.Index];
-			}
-		}
-
-		ListViewItem refusedItem=null;
-		protected override void OnItemChecked(ItemCheckedEventArgs e)
-		{
-			if(e.Item==refusedItem)
-			{
-				refusedItem=null;
-				ItemCheckByFunction=true;
-				e.Item.Checked=!e.Item.Checked;
-				ItemCheckByFunction=false;
-				return;
-			}
-			base.OnItemChecked(e);
 		}
 
 
