@@ -293,6 +293,8 @@ namespace NeoPhotoMesa.Tests
 			FourPhotos();
 			string file = Path.Combine(root, "lib.photomesadb");
 			lib.SaveLibrary(file);
+			// A save that cannot write the file tells its caller.
+			Assert.ThrowsAny<Exception>(() => lib.SaveLibrary(root));
 			File.Delete(d.Path);
 			Library lib2 = new Library();
 			lib2.OpenLibrary(file);

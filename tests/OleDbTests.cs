@@ -87,11 +87,14 @@ namespace NeoPhotoMesa.Tests
 		[Fact]
 		public void PhotoFinderLibraryImportsPhotosCategoriesAndPeople()
 		{
-			string a = Jpeg("a.jpg"), b = Jpeg("b.jpg");
+			string a = Jpeg("a.jpg"), b = Jpeg("b.jpg"), c = Jpeg("c.jpg");
 			string pdb = Pdb(new object[][] {
 				new object[] { 1, "Trip", @".\a.jpg", "Japan", null, "Kyoto", 7, "1" },
-				new object[] { 2, null, b, null, null, null, 3, "2" } },
+				new object[] { 2, null, b, null, null, null, 3, "2" },
+				new object[] { 3, null, c, null, null, null, 0, null } },
 				new object[] { "Collections", 10, "Holiday", 2 },
+				new object[] { "Collections", 11, "Family", 3 },
+				new object[] { "Linkage", 11, 3 },
 				new object[] { "People", 5, "Sato", "Ken" },
 				new object[] { "Appearance", 1, 5, 45, 30 });
 			ArrayList messages = new ArrayList();
@@ -115,6 +118,11 @@ namespace NeoPhotoMesa.Tests
 			Assert.Equal(1, pb.PhotoMark); // the collection's representative
 			Assert.Equal(180, pb.Angle);
 			Assert.Equal(0, pb.GetPeopleCount);
+			// A photo in two collections: both tags, and the mark of the one it represents.
+			PhotoInfo pc = Library.photoList[c];
+			Assert.NotNull(pc.ContainsCategory("Collection:Holiday", true));
+			Assert.NotNull(pc.ContainsCategory("Collection:Family", true));
+			Assert.Equal(1, pc.PhotoMark);
 		}
 
 		[Fact]

@@ -274,6 +274,8 @@ namespace NeoPhotoMesaModel
         /// <param name="path">ファイルパス</param>
         public void OpenPhotoFinderLibrary(string path)
         {
+            OleDbConnection cnn = null;
+            OleDbDataReader dr = null;
             try
             {
                 string dir = System.IO.Path.GetDirectoryName(path); 
@@ -285,9 +287,7 @@ namespace NeoPhotoMesaModel
                 int nowCount = 0;
 
                 PhotoInfo pi;
-                OleDbConnection cnn;
                 OleDbCommand cmd;
-                OleDbDataReader dr;
 
                 ArrayList piList = new ArrayList();
                 
@@ -314,10 +314,12 @@ namespace NeoPhotoMesaModel
                     handler(this, new ProgressEventArgs("Loading Photos...",10));
 
                 // There is one row per Photos–Linkage pair. A photo in several collections is
-                // handled only on its first row, because photoList[s] is no longer null after
-                // that.
+                // imported on its first row; its further rows add only their collection.
                 while (dr.Read()) // For each photo
                 {
+                    // Sequential access reads the columns in their order: ID and Event before URL.
+                    int photoID = (int)dr["PhotoID"];
+                    string strEvent = dr.IsDBNull(1) ? null : (string)dr["Event"];
                     //パスの設定
                     s = (string)dr["URL"];
                     // A relative URL starting with ".\" is resolved against the folder that holds
@@ -337,9 +339,9 @@ namespace NeoPhotoMesaModel
                             if (pi.NoError)
                             {
                                 //概要の設定
-                                if (!dr.IsDBNull(1))
-                                    pi.Description = (string)dr["Event"];
-                                pi.ID = (int)dr["PhotoID"];
+                                if (strEvent != null)
+                                    pi.Description = strEvent;
+                                pi.ID = photoID;
 
                                 //Collection CategoryとRepresentativePhotoIDをチェック
                                 if (!dr.IsDBNull(3)) // Collection Category
@@ -429,6 +431,17 @@ namespace NeoPhotoMesaModel
                                 piList.Add(pi);
                             }
                         }
+                        else if (piList.Contains(pi)) // a further collection of a photo imported above
+                        {
+                            string strCategory = dr.IsDBNull(3) ? "" : (string)dr[3];
+                            if (strCategory != "")
+                            {
+                                categoryTree.AddCategory("Collection", strCategory, false);
+                                pi.AddCategory(categoryTree.FindCategory("Collection:" + strCategory), new PointF(1, 0));
+                            }
+                            if (!dr.IsDBNull(8) && pi.ID == (int)dr[8])
+                                pi.PhotoMark = 1;
+                        }
                     }
 
                     //プロセスの変更
@@ -460,8 +473,8 @@ namespace NeoPhotoMesaModel
                     while (dr.Read()) // 各写真のすべての人物情報取得
                     {
                         //PersonListに人物情報を追加。
-                        string strGivenName = dr.IsDBNull(1) ? "" : (string)dr[1];
                         string strFamilyName = dr.IsDBNull(0) ? "" : (string)dr[0];
+                        string strGivenName = dr.IsDBNull(1) ? "" : (string)dr[1];
 
                         personList.AddPerson(strGivenName, strFamilyName);
 
@@ -494,6 +507,9 @@ namespace NeoPhotoMesaModel
             }
             catch (Exception)
             {
+                // The reader and the connection are closed so the database file is not left open.
+                if (dr != null) dr.Close();
+                if (cnn != null) cnn.Close();
             }
         }
 
@@ -636,6 +652,8 @@ namespace NeoPhotoMesaModel
             }
             catch (Exception)
             {
+                // The reader is closed so the file is not left open.
+                if (xtr != null) xtr.Close();
             }
         }
         /// <summary>
@@ -1127,11 +1145,12 @@ namespace NeoPhotoMesaModel
                                     {
                                         pli = new PersonLabelInfo(first, last);
                                         pli.ID = id;
-                                        // The LastUsed attribute is stored in FirstUsed here,
-                                        // while Save writes the LastUsed property.
+                                        // The LastUsed attribute is kept in FirstUsed too, to
+                                        // which the program resets LastUsed after a load.
                                         pli.FirstUsed = dt;
                                         pli.Hotkey = key;
                                         personList.AddPerson(pli);
+                                        pli.LastUsed = dt;
                                     }
                                     if (!PersonIDTable.Contains(pli.ID))
                                     {
@@ -1392,7 +1411,7 @@ namespace NeoPhotoMesaModel
                 xtw.WriteEndDocument();
                 xtw.Close();
                 xtw = null;
-                // The flags are cleared only when writing completes. If an exception is caught,
+                // The flags are cleared only when writing completes. If an exception is thrown,
                 // the library stays marked as changed.
                 LibraryInfoChanged = false;
                 PhotoInfoChanged = false;
@@ -1400,12 +1419,13 @@ namespace NeoPhotoMesaModel
             catch (Exception)
             {
                 // The writer is closed on failure so the file handle is released. The file may be
-                // left partly written.
+                // left partly written, so the failure goes on to the caller.
                 if (xtw != null)
                 {
                     xtw.Close();
                     xtw = null;
                 }
+                throw;
             }
         }
 
