@@ -19,6 +19,12 @@ namespace NeoPhotoMesaModel
 			this.Clear();
 
 		}
+
+		public override void Clear()
+		{
+			base.Clear();
+			ptr=-1;
+		}
 		
 		public object Forward()
 		{

@@ -56,6 +56,10 @@ namespace NeoPhotoMesaModel
 			{				
 				string prevname = PLI.Text;
 
+				// A full name that another person has is refused, so neither entry is lost.
+				if(this[first +" "+ last] != null && this[first +" "+ last] != PLI)
+					return;
+
 				// The old key must be removed before renaming, since changing the names changes
 				// Text and the entry would be left under a stale key.
 				if(Contains(PLI.Text))

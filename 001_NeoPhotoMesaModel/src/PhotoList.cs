@@ -165,10 +165,9 @@ namespace NeoPhotoMesaModel
                 Remove(filename);
                 photo.RemoveAllPersons();
                 photo.RemoveAllCategories();
-                // Unlike the overload that takes a PhotoInfo, a failed delete here throws after
-                // the photo has already left the index and lost its tags, so no removed event is
-                // raised.
-                File.Delete(photo.Path);
+                // As in the overload that takes a PhotoInfo, a failed delete is only logged.
+                try { File.Delete(photo.Path); }
+                catch { Console.WriteLine("Cannot delete " + photo.Path); }
                 OnPhotoRemoved(new PhotoListEventArgs(photo));
             }
         }

@@ -29,7 +29,7 @@ namespace NeoPhotoMesaModel
         /// not raised.
         /// </summary>
         private ICollection searchDomain;
-        private string groupbyTopCategory;
+        private string groupbyTopCategory = "";
         private ArrayList searchResult;
         private CollectionList group;
         private PhotoSortTypes sortType;
@@ -245,8 +245,6 @@ namespace NeoPhotoMesaModel
                     break;
 
                 case GroupTypes.Category:
-                    // When the top category is null rather than empty, the grouping takes the else
-                    // branch and matches no category equal to null.
                     if (groupbyTopCategory == "")
                     {
                         foreach (PhotoInfo item in searchResult)
