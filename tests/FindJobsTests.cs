@@ -454,6 +454,15 @@ namespace NeoPhotoMesa.Tests
 				Assert.Equal(4, h.Thumbnails.Count);
 				Assert.True(Get<MenuItem>("menuItemGroupThumbnailsByMonth").Checked);
 
+				// Category itself, before its submenu is filled: each top category is a group (Events
+				// and Places start on the same day, in either order).
+				Menu("menuItemGroupThumbnailsByCategory");
+				string[] groups = Shown().Split('|');
+				Array.Sort(groups, StringComparer.Ordinal);
+				Assert.Equal("Events:b0,s0,s1|Places:b0,b2,m0,s0|Remaining:b1", string.Join("|", groups));
+				Assert.True(Get<MenuItem>("menuItemGroupThumbnailsByCategory").Checked);
+				Assert.Equal("Group by (Category)", Get<Button>("buttonGroupBy").Text);
+
 				// Category: the submenu lists the top categories when it opens.
 				MenuItem category = Get<MenuItem>("menuItemGroupThumbnailsByCategory");
 				typeof(MenuItem).GetMethod("OnPopup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Get<MenuItem>("menuItemGroupThumbnailsBy"), new object[] { EventArgs.Empty });

@@ -162,13 +162,20 @@ namespace NeoPhotoMesa.Tests
 				Assert.Contains(Globals.NewLibraryName + "1.photomesadb", Title);
 				Assert.Contains("kept", File.ReadAllText(Globals.LibraryName));
 
+				// The next New Library, its Save As cancelled: the new library's photos stay in its file.
+				Click("menuOpenFolder");
+				answers.Enqueue(null);
+				Click("mnuNewLibrary");
+				Assert.Equal(3, Photos(Globals.NewLibraryName + "1.photomesadb"));
+				Assert.Contains(Globals.NewLibraryName + "2.photomesadb", Title);
+
 				answers.Enqueue(named);
 				Click("mnuSaveLibrary");
 				Assert.Contains(named, Title);
 			});
 
 			// The exit saved the named library without asking again.
-			Assert.Equal(new object[] { SaveAsTitle }, asked.ToArray());
+			Assert.Equal(new object[] { SaveAsTitle, SaveAsTitle }, asked.ToArray());
 			Assert.Contains("LibraryName=\"" + named + "\"", File.ReadAllText(Globals.WindowStateFileName));
 		}
 
@@ -311,6 +318,12 @@ namespace NeoPhotoMesa.Tests
 				Assert.Equal("photo1", ((TextBox)h["txtSearch"]).Text.Trim());
 				Assert.Equal(3, Library.photoList.Count);
 			});
+
+			// A window state the window cannot take (a thumbnail size outside the slider): the
+			// failure is shown.
+			File.WriteAllText(Globals.WindowStateFileName, Regex.Replace(File.ReadAllText(Globals.WindowStateFileName), "ThumbnailSize=\"\\d+\"", "ThumbnailSize=\"5000\""));
+			h.Run(null);
+			Assert.Contains("5000", (string)Assert.Single(h.Messages));
 		}
 
 		[Fact]

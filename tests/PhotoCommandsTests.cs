@@ -395,6 +395,22 @@ namespace NeoPhotoMesa.Tests
 				typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyEventArgs(Keys.N) });
 				Assert.Equal("garden", Photo(a[0]).Description);
 				Assert.Equal("garden", Image(a[0]).Caption);
+
+				// The thumbnail's caption box: Enter keeps the caption typed, and the box opened
+				// again by a double click has the focus again.
+				TextBox caption = (TextBox)h["txtThumbnailCaption"];
+				MethodInfo doubleClick = typeof(PMImage).GetMethod("OnCaptionDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic);
+				MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+				foreach (string text in new string[] { "pier", "harbour" })
+				{
+					doubleClick.Invoke(Image(a[2]), new object[] { new PMImage.CaptionPositionEventArgs(10, 10, 100, 80) });
+					ProgramHarness.Pump(100);
+					Assert.True(caption.Focused);
+					caption.Text = text;
+					keyDown.Invoke(caption, new object[] { new KeyEventArgs(Keys.Enter) });
+					ProgramHarness.Pump(100);
+					Assert.Equal(text, Photo(a[2]).Description);
+				}
 			});
 		}
 

@@ -539,7 +539,6 @@ namespace NeoPhotoMesaView
             // menuItemEditOpenFile
             // 
             this.menuItemEditOpenFile.Index = 6;
-            this.menuItemEditOpenFile.Shortcut = System.Windows.Forms.Shortcut.CtrlShiftP;
             this.menuItemEditOpenFile.Text = "&Open File";
             this.menuItemEditOpenFile.Click += new System.EventHandler(this.menuItemEditOpenFile_Click);
             // 
@@ -837,6 +836,7 @@ namespace NeoPhotoMesaView
             this.menuItemGroupThumbnailsByCategory.Index = 2;
             this.menuItemGroupThumbnailsByCategory.RadioCheck = true;
             this.menuItemGroupThumbnailsByCategory.Text = "&Category";
+            this.menuItemGroupThumbnailsByCategory.Click += new System.EventHandler(this.menuItemContextMenuGroupBy_Click);
             // 
             // menuItemGroupThumbnailsByPeople
             // 
@@ -1667,7 +1667,7 @@ namespace NeoPhotoMesaView
             this.collapsiblePanelAnnotationCategories.ImageIndex = 2;
             this.collapsiblePanelAnnotationCategories.Location = new System.Drawing.Point(9, 278);
             this.collapsiblePanelAnnotationCategories.Name = "collapsiblePanelAnnotationCategories";
-            this.collapsiblePanelAnnotationCategories.SelectedImageIndex = 12;
+            this.collapsiblePanelAnnotationCategories.SelectedImageIndex = 2;
             this.collapsiblePanelAnnotationCategories.Size = new System.Drawing.Size(330, 257);
             this.collapsiblePanelAnnotationCategories.TabIndex = 2;
             this.collapsiblePanelAnnotationCategories.TitleText = "Categories";
@@ -2114,7 +2114,7 @@ namespace NeoPhotoMesaView
             // 
             // buttonSortGroupBy
             // 
-            this.buttonSortGroupBy.ContextMenu = this.contextMenuGroupBy;
+            this.buttonSortGroupBy.ContextMenu = this.contextMenuSortGroupBy;
             this.buttonSortGroupBy.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.buttonSortGroupBy.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this.buttonSortGroupBy.Location = new System.Drawing.Point(552, 2);

@@ -90,6 +90,7 @@ namespace NeoPhotoMesaView
 							// A default library that does not exist yet is created and saved here.
 							// The File.Exists check below then opens it like any other library.
 							library = new Library(LibraryName);
+							library.Progress+= new Library.ProgressEventHandler(library_Progress);
 							SaveLibrary(LibraryName, false);
 							FirstPM = true;
 						}
@@ -106,6 +107,7 @@ namespace NeoPhotoMesaView
 					else
 					{
 						library = new Library(LibraryName);
+						library.Progress+= new Library.ProgressEventHandler(library_Progress);
 						SaveLibrary(LibraryName, false);
 						OpenLibrary(LibraryName);
 						FirstPM = true;
@@ -125,6 +127,7 @@ namespace NeoPhotoMesaView
 					else
 					{
 						library = new Library(LibraryName);
+						library.Progress+= new Library.ProgressEventHandler(library_Progress);
 						SaveLibrary(LibraryName, false);
 						OpenLibrary(LibraryName);
 						FirstPM = true;
@@ -162,7 +165,7 @@ namespace NeoPhotoMesaView
 				Globals.SplashWindow = null;
 				if(FirstPM) OpenFolderBrowser();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
 				if (Globals.SplashWindow != null)
 				{
@@ -175,6 +178,8 @@ namespace NeoPhotoMesaView
 					this.Close();
 					return;
 				}
+				// A failure after the library exists is shown too.
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -634,6 +639,10 @@ namespace NeoPhotoMesaView
 					SaveLibraryAs();
 				else
 					SaveLibrary(LibraryName, true);
+				// A new library whose Save As was cancelled is saved in the file it was given when
+				// it was made.
+				if (NewLibrary)
+					SaveLibrary(LibraryName, true);
 
 				UpdateWindowState();
 				windowstate.SaveWindowState();
@@ -763,7 +772,8 @@ namespace NeoPhotoMesaView
 			foreach(ListViewItem item in lstPeople.Items)
 			{
 				plio = (PersonLabelInfo) item.Tag;
-				list.Add(plio.Text);
+				if(plio != null)
+					list.Add(plio.Text);
 			}
 			return list;
 		}

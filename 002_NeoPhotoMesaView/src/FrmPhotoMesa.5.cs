@@ -65,9 +65,6 @@ namespace NeoPhotoMesaView
 			// The library name is updated only after the copy succeeds, so a thrown exception
 			// leaves the previous name in place.
 			LibraryName = filename;
-			// An autosave sets the changed flag again after saving, so the following autosave
-			// cycle will still find it set and save again.
-			if (auto) library.LibraryInfoChanged = true;
 			UpdateLibraryInfo();
 		}
 
@@ -123,10 +120,11 @@ namespace NeoPhotoMesaView
 				else if (fi.Extension.ToLower() == ".photomesadb") 
 				{
 					// Unsaved work is written before ClearAll discards it: a new, never-saved
-					// library prompts for a name, and an existing one is saved only when it has
-					// changes.
+					// library prompts for a name (cancelled, it is saved in the file it was given
+					// when it was made), and an existing one is saved only when it has changes.
 					if(NewLibrary) SaveLibraryAs();
 					else if(library.LibraryInfoChanged) SaveLibrary(LibraryName, false);
+					if(NewLibrary) SaveLibrary(LibraryName, false);
 					ClearAll();
 					OpenLibrary(openFileDialog.FileName);
 					// The opened library has a file: Save no longer asks for a name.

@@ -234,9 +234,7 @@ namespace NeoPhotoMesaView
 
         private void listViewMonth_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
         {
-            // The click position is measured against lstSearchPeople here as well, not against the
-            // month list.
-            Point pt = this.lstSearchPeople.PointToClient(Cursor.Position);
+            Point pt = this.listViewMonth.PointToClient(Cursor.Position);
 
             if (pt.X >= 0 && pt.X <= 30)
             {
@@ -263,9 +261,7 @@ namespace NeoPhotoMesaView
 
         private void listViewYear_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
         {
-            // The click position is measured against lstSearchPeople here as well, not against the
-            // year list.
-            Point pt = this.lstSearchPeople.PointToClient(Cursor.Position);
+            Point pt = this.listViewYear.PointToClient(Cursor.Position);
             if (pt.X >= 0 && pt.X <= 30)
             {
                 ListViewItem item = listViewYear.Items[e.Index];

@@ -175,20 +175,22 @@ namespace NeoPhotoMesaView
                 this.txtThumbnailCaption.SelectAll();
             }
             this.txtThumbnailCaption.BringToFront();
-            // The box gets focus so that losing focus later commits the edit and removes the box.
-            this.txtThumbnailCaption.Focus();
+            // The box is shown before it gets focus, which a hidden box cannot take; losing focus
+            // later commits the edit and removes the box.
             this.txtThumbnailCaption.Visible = true;
+            this.txtThumbnailCaption.Focus();
         }
 
         private void txtThumbnailCaption_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            // Enter and Escape only hide the box. Hiding it moves the focus away, and the commit
-            // itself happens in txtThumbnailCaption_LostFocus.
+            // Enter and Escape only hide the box and hand the focus to the thumbnails (Mono keeps
+            // it on a hidden box); the commit itself happens in txtThumbnailCaption_LostFocus.
             if (e.KeyCode == Keys.Enter)
             {
                 if (pmControlThumbnails.Controls.Contains(this.txtThumbnailCaption))
                 {
                     this.txtThumbnailCaption.Visible = false;
+                    pmControlThumbnails.Focus();
                 }
             }
             else if (e.KeyCode == Keys.Escape)
@@ -196,6 +198,7 @@ namespace NeoPhotoMesaView
                 if (pmControlThumbnails.Controls.Contains(this.txtThumbnailCaption))
                 {
                     this.txtThumbnailCaption.Visible = false;
+                    pmControlThumbnails.Focus();
                 }
             }
         }
@@ -672,7 +675,7 @@ namespace NeoPhotoMesaView
                         }
                         else
                         {
-                            frm.Caption = photo.Description;
+                            frm.Caption = (photo != null) ? photo.Description : "";
                         }
                         if (frm.ShowDialog(this) == DialogResult.OK)
                         {
@@ -695,7 +698,7 @@ namespace NeoPhotoMesaView
                     }
                     else
                     {
-                        frm.Caption = photo.Description;
+                        frm.Caption = (photo != null) ? photo.Description : "";
                         if (frm.ShowDialog(this) == DialogResult.OK)
                         {
                             this.UpdateThumbnailCaption(this.HilitedImage, frm.Caption);
@@ -776,13 +779,19 @@ namespace NeoPhotoMesaView
             this.ChangeCursor();
         }
 
+        private Cursor hotkeyCursor = null;
+
         private void ChangeCursor()
         {
-            // Tab 1 is used for hotkey tagging and gets a custom cursor loaded from an embedded
-            // resource. The other tabs use the hand cursor.
+            // Tab 1 is used for hotkey tagging and gets a custom cursor, loaded once from an
+            // embedded resource. The other tabs use the hand cursor.
             if (tabControlLV.SelectedIndex == 1)
             {
-                pmControlThumbnails.Cursor = new Cursor(this.GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"));
+                if (hotkeyCursor == null)
+                {
+                    hotkeyCursor = new Cursor(this.GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"));
+                }
+                pmControlThumbnails.Cursor = hotkeyCursor;
                 pmControlThumbnails.NavCursor = pmControlThumbnails.Cursor;
             }
             else
@@ -838,6 +847,10 @@ namespace NeoPhotoMesaView
                 foreach (ListViewItem item in lstPeople.SelectedItems)
                 {
                     PersonLabelInfo person = (PersonLabelInfo)item.Tag;
+                    if (person == null)
+                    {
+                        continue;
+                    }
                     // A hotkey of 0 means none is assigned, so the next free hotkey is offered
                     // instead.
                     if (person.Hotkey == 0)

@@ -735,10 +735,15 @@ namespace NeoPhotoMesaView
         private void mnuNewLibrary_Click(object sender, EventArgs e)
         {
             // The current library is saved before it is cleared. An unsaved new library goes
-            // through Save As first.
+            // through Save As first; when that is cancelled, it is saved in the file it was given
+            // when it was made.
             if (this.NewLibrary)
             {
                 this.SaveLibraryAs();
+                if (this.NewLibrary)
+                {
+                    this.SaveLibrary(this.LibraryName, false);
+                }
             }
             else
             {
