@@ -118,6 +118,8 @@ namespace NeoPhotoMesa.Tests
 					((RadioButton)F(dlg, "radioThumbnailFullPath")).Checked = true;
 					Tick(dlg, "checkBoxShowRepresentativePhoto", true);
 					((TextBox)F(dlg, "textBoxThreshold")).Text = "2";
+					// Switching to another window and back keeps the edits.
+					typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { EventArgs.Empty });
 					Press(dlg, "buttonOK");
 				});
 				Click("menuItemProperties");
@@ -170,11 +172,16 @@ namespace NeoPhotoMesa.Tests
 				PhotoInfo photo = (PhotoInfo)image.Tag;
 				bool openAfterApply = false, frameAfterApply = false;
 				string titleAfterApply = null;
+				Exception applyError = null;
 				OnDialog<FrmProperty>(delegate(FrmProperty dlg)
 				{
 					Tick(dlg, "checkFrame", true);
 					Tick(dlg, "checkBoxDate", true);
-					Press(dlg, "buttonApply");
+					// A threshold that is no number leaves the option off.
+					Tick(dlg, "checkBoxShowRepresentativePhoto", true);
+					((TextBox)F(dlg, "textBoxThreshold")).Text = "";
+					try { Press(dlg, "buttonApply"); }
+					catch (Exception e) { applyError = e; }
 					openAfterApply = dlg.Visible;
 					frameAfterApply = program.Thumbnails.DecoratorStyle == PMControl.DecoratorStyles.Frame;
 					titleAfterApply = image.TitleVisible ? image.ShortTitle : null;
@@ -186,6 +193,7 @@ namespace NeoPhotoMesa.Tests
 				});
 				Click("menuItemProperties");
 
+				Assert.Null(applyError);
 				Assert.True(openAfterApply);
 				Assert.True(frameAfterApply);
 				Assert.Equal(photo.CreationDate.ToShortDateString() + " " + photo.CreationDate.ToShortTimeString(), titleAfterApply);
@@ -195,6 +203,7 @@ namespace NeoPhotoMesa.Tests
 				Assert.Equal(PMControl.DropShadowStyles.Never, program.Thumbnails.DropShadowStyle);
 				Assert.True(State.ThumbnailFrame && State.ThumbnailTitle);
 				Assert.Equal(1, State.ThumbnailTitleStyle);
+				Assert.Equal(0, State.ShowRepresentativeThreshold);
 			});
 		}
 

@@ -670,9 +670,10 @@ namespace NeoPhotoMesaView
       ThumbnailNumberofLabel = checkNumberOfLabel.Checked;
       ThumbnailGroupFullPath = radioThumbnailFullPath.Checked;
       NavigationIndicatorShowTips = checkShowTips.Checked;
-      // An unchecked box stores 0. Activated treats any value of 0 or less as "off", so 0 must
-      // keep meaning disabled.
-      ShowRepresentativeThreshold = checkBoxShowRepresentativePhoto.Checked ? System.Convert.ToInt32(textBoxThreshold.Text) : 0;
+      // An unchecked box, or a threshold that is not a whole number, stores 0. Activated treats
+      // any value of 0 or less as "off", so 0 must keep meaning disabled.
+      int threshold;
+      ShowRepresentativeThreshold = checkBoxShowRepresentativePhoto.Checked && int.TryParse(textBoxThreshold.Text, out threshold) ? threshold : 0;
       // Title encoding: both boxes unchecked sets ThumbnailTitle false and leaves
       // ThumbnailTitleStyle as it was. Otherwise the style is 0 for file name, 1 for date and 2
       // for both.
@@ -725,11 +726,16 @@ namespace NeoPhotoMesaView
     }
 
     /// <summary>
-    /// This runs on every activation, not only the first show. The controls are reloaded from the
-    /// fields each time the dialog regains focus.
+    /// The controls are loaded from the fields on the first activation after Initialize only, so
+    /// edits not yet applied survive switching to another window and back.
     /// </summary>
     private void FrmProperty_Activated(object sender, System.EventArgs e)
     {
+      if (filled)
+      {
+        return;
+      }
+      filled = true;
       checkBullet.Checked = ThumbnailBullet;
       checkCaption.Checked = ThumbnailCaption;
       checkFrame.Checked = ThumbnailFrame;
@@ -819,6 +825,7 @@ namespace NeoPhotoMesaView
         }
         textBoxExclusion.Text = excl;
       }
+      textBoxExclusion.Modified = false;
     }
 
     /// <summary>
@@ -848,9 +855,9 @@ namespace NeoPhotoMesaView
 
       Exclusions = windowstate.Exclusions;
 
-      // The exclusion list is written back only when a key has been pressed in its box after this
-      // call.
+      // The exclusion list is written back only when its box has been edited after this call.
       exclusionchanged = false;
+      filled = false;
     }
 
     /// <summary>
@@ -946,9 +953,9 @@ namespace NeoPhotoMesaView
       }
    
 
-      // The lists are not compared. Only the key press flag decides whether the new list is
-      // pushed.
-      if (exclusionchanged)
+      // The lists are not compared. Only a key press or an edit in the box decides whether the
+      // new list is pushed.
+      if (exclusionchanged || textBoxExclusion.Modified)
       {
         windowstate.Exclusions = Exclusions;
         refreshmask |= Globals.ChangeExclusions;
@@ -1058,6 +1065,7 @@ namespace NeoPhotoMesaView
     }
     
     private bool exclusionchanged = false;
+    private bool filled = false;
 
 		/// <summary>
 		/// Unchecking the image option clears and disables the text options. Checking it again only
