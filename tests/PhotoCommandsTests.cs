@@ -411,6 +411,12 @@ namespace NeoPhotoMesa.Tests
 					ProgramHarness.Pump(100);
 					Assert.Equal(text, Photo(a[2]).Description);
 				}
+				// A photo whose file is gone leaves an empty panel that says so, not the caption before.
+				File.Delete(a[2]);
+				ShiftClick(Image(a[2]));
+				Assert.Equal("", box.Text);
+				Assert.Null(Globals.CurrentPhoto);
+				Assert.StartsWith("Photo: " + a[2] + " (", ((Control)ProgramHarness.Field(h["photopanel"], "lblPhotoPanel")).Text);
 			});
 		}
 

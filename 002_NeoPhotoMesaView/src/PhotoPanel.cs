@@ -563,12 +563,11 @@ namespace NeoPhotoMesaView
 
                     Globals.CurrentPhoto = photo;
 
-                    // The image is decoded from a stream that is closed right after loading. Any
-                    // failure here is swallowed by the catch below, and the panel keeps the state
-                    // set so far.
-                    System.IO.FileStream fs = new System.IO.FileStream(photo.Path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    Globals.CurrentPhotoImage = System.Drawing.Image.FromStream(fs);
-                    fs.Close();
+                    // The image is decoded from a stream that is closed right after loading. On any
+                    // failure the catch below empties the panel and names the photo and the error
+                    // in its title.
+                    using (System.IO.FileStream fs = new System.IO.FileStream(photo.Path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        Globals.CurrentPhotoImage = System.Drawing.Image.FromStream(fs);
                     // Orientation values above 1 are turned into a RotateFlip, so the in-memory
                     // image is already shown rotated. The label code applies the same orientation
                     // to map positions.
@@ -595,8 +594,10 @@ namespace NeoPhotoMesaView
                     ShowPhotoInfo();
                     this.pictureBoxPV.ContextMenu = this.contextMenuPhoto;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    ShowPhoto(null);
+                    lblPhotoPanel.Text = "Photo: " + photo.Path + " (" + ex.Message + ")";
                 }
             }
             else
@@ -605,6 +606,8 @@ namespace NeoPhotoMesaView
                 // so photo actions cannot run without a photo.
                 this.pictureBoxPV.Controls.Clear();
                 Globals.CurrentPhoto = null;
+                if (Globals.CurrentPhotoImage != null)
+                    Globals.CurrentPhotoImage.Dispose();
                 Globals.CurrentPhotoImage = null;
                 txtCaption.Text = "";
                 txtPhotoInfo.Text = "";
@@ -1305,11 +1308,18 @@ namespace NeoPhotoMesaView
             if (Globals.MainWindow.SelectedTab == 1)
             {
                 // The custom cursor is loaded from an embedded resource, so the resource name must
-                // match the project's default namespace and folder path. It is created only while
-                // the main window's tab index is 1.
-                this.pictureBoxPV.Cursor = new Cursor(this.GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"));
+                // match the project's default namespace and folder path. It is loaded once, the
+                // first time the main window's tab index is 1.
+                if (annotationCursor == null)
+                {
+                    using (System.IO.Stream cursorStream = this.GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"))
+                        annotationCursor = new Cursor(cursorStream);
+                }
+                this.pictureBoxPV.Cursor = annotationCursor;
             }
         }
+
+        private Cursor annotationCursor;
 
         public void MoveLabel(CategoryLabelInfo CLI, int XDiff, int YDiff)
         {
