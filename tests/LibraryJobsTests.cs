@@ -349,5 +349,37 @@ namespace NeoPhotoMesa.Tests
 			Assert.Equal("0 ", Cached(paths[1]));
 			Assert.Equal(made, Cached(paths[0]));
 		}
+
+		[Fact]
+		public void WebExportWritesThePagesAndTheImagesTheyShowAndReportsAFailure()
+		{
+			string web = Globals.WebExportDirectory;
+			Globals.WebExportDirectory = Doc("web");
+			try
+			{
+				h.Run(delegate
+				{
+					WebExport.Export(h.Thumbnails);
+					Assert.Contains("src=\"thumbnails/target2.jpg\"", File.ReadAllText(Doc("web/index.html")));
+					Assert.Contains("src=\"images/target2.jpg\"", File.ReadAllText(Doc("web/target2.html")));
+					for (int i = 0; i < 3; i++)
+					{
+						using (Image thumb = Image.FromFile(Doc("web/thumbnails/target" + i + ".jpg")))
+							Assert.Equal(100, thumb.Width);
+						using (Image full = Image.FromFile(Doc("web/images/target" + i + ".jpg")))
+							Assert.True(full.Width >= 160, full.Width.ToString());
+					}
+					// A folder the export cannot make: the user is told.
+					int messages = h.Messages.Count;
+					Globals.WebExportDirectory = paths[0];
+					WebExport.Export(h.Thumbnails);
+					Assert.Equal(messages + 1, h.Messages.Count);
+				});
+			}
+			finally
+			{
+				Globals.WebExportDirectory = web;
+			}
+		}
 	}
 }

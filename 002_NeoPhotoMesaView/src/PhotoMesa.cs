@@ -105,6 +105,16 @@ namespace NeoPhotoMesaView
 						xtw.WriteEndElement();
 						xtw.WriteEndElement();							
 
+						// The thumbnail and the photo are written as JPEG where the links point.
+						using (System.Drawing.Image thumb = pmImage.GetThumb(100))
+						using (FileStream fs = File.Create(Globals.WebExportDirectory + "\\thumbnails\\target" + loop.ToString() + ".jpg")) {
+							thumb.Save(fs, System.Drawing.Imaging.ImageFormat.Jpeg);
+						}
+						using (System.Drawing.Image image = System.Drawing.Image.FromFile(pmImage.Path))
+						using (FileStream fs = File.Create(Globals.WebExportDirectory + "\\images\\target" + loop.ToString() + ".jpg")) {
+							image.Save(fs, System.Drawing.Imaging.ImageFormat.Jpeg);
+						}
+
 						string targetname = Globals.WebExportDirectory + "\\target" + loop.ToString() + ".html";
 						xtw1 = new XmlTextWriter(targetname,Encoding.UTF8);
 						xtw1.Formatting = Formatting.Indented;
@@ -212,7 +222,15 @@ namespace NeoPhotoMesaView
 				xtw.Close();
                 xtw = null;
 
-			} catch {
+			} catch (System.Exception e) {
+				// The writers are closed and the user is told why the export is incomplete.
+				if ( xtw1 != null ) {
+					xtw1.Close();
+				}
+				if ( xtw != null ) {
+					xtw.Close();
+				}
+				MessageBox.Show(e.Message, "Web Export");
 			}
 
 		}
