@@ -536,11 +536,13 @@ namespace NeoPhotoMesaView
 				g.DrawImage(Globals.CurrentPhotoImage, imgX, imgY, imgW, imgH);
 				if ( Globals.CurrentPhoto!= null && Globals.CurrentPhoto.PhotoMark == (int) Globals.PhotoMark.Favorite)
 				{
-					System.Drawing.Bitmap favoriteGifImage1 = new System.Drawing.Bitmap(GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.favorite-star.gif"));
-
-					// The star is placed 32 pixels above the photo's bottom edge, so an icon of
-					// that height sits in the bottom-left corner.
-					g.DrawImage(favoriteGifImage1, imgX,imgY + (imgH - 32));
+					using (System.IO.Stream favoriteStream = GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.favorite-star.gif"))
+					using (System.Drawing.Bitmap favoriteGifImage1 = new System.Drawing.Bitmap(favoriteStream))
+					{
+						// The star is placed 32 pixels above the photo's bottom edge, so an icon of
+						// that height sits in the bottom-left corner.
+						g.DrawImage(favoriteGifImage1, imgX,imgY + (imgH - 32));
+					}
 				}
 			}
 		}

@@ -258,6 +258,7 @@ namespace NeoPhotoMesaView
 				RegistryKey cuReg = Registry.LocalMachine;
 				cuReg = cuReg.OpenSubKey("SOFTWARE\\Microsoft\\DataAccess");
 				string version = (string)cuReg.GetValue("FullInstallVer");
+				cuReg.Close();
 				// This finds the second dot. For "2.81.1117.0" dotpos is 4, the substring is
 				// "2.81", and 2.81 >= 2.6 counts as installed. A string with fewer than two dots
 				// gives -1 and reports false.

@@ -155,6 +155,12 @@ namespace NeoPhotoMesaView
 		}
 
 		Point PeopleDragStart;
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			PeopleDragStart = new Point(e.X, e.Y);
+			base.OnMouseDown(e);
+		}
+
 		protected override void OnMouseMove(MouseEventArgs e) 
 		{ 
 			if (e.Button == MouseButtons.None) 
@@ -243,7 +249,6 @@ namespace NeoPhotoMesaView
 					hotkeys[index]=null;
 					return;
 				}
-				PLI.Hotkey=index;
 				if(hotkeys[index]==null)
 					hotkeys[index]=PLI;
 				else
@@ -255,6 +260,7 @@ namespace NeoPhotoMesaView
 					hotkeys[index]=PLI;
 					UpdatePerson(pli);
 				}
+				PLI.Hotkey=index;
 				UpdatePerson(PLI);
 			}
 		}

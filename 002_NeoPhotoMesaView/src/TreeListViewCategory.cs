@@ -105,8 +105,8 @@ namespace NeoPhotoMesaView
 		}
 
 		/// <summary>
-		/// Writes each child's subtotal and returns the parent's; assumes every node's Tag is a
-		/// CategoryLabelInfo.
+		/// Writes each child's subtotal and returns the parent's; a node created only as the parent
+		/// of a subcategory has no CategoryLabelInfo and counts its descendants only.
 		/// </summary>
 		private int CountChildCategory(TreeListViewItem parent)
 		{
@@ -116,7 +116,8 @@ namespace NeoPhotoMesaView
 			{
 				CategoryLabelInfo cli = (CategoryLabelInfo) parent.Tag;
 				
-				_count = cli.Count;
+				if( cli!=null )
+					_count = cli.Count;
 				
 				foreach( TreeListViewItem tlvi in parent.Items )
 				{
@@ -143,9 +144,6 @@ namespace NeoPhotoMesaView
 					{
 						tlvi.Tag = CLI;
 						categoryList.Add( CLI.FullName, tlvi );
-
-						// Column 1 must exist before any count is written or parsed.
-						tlvi.SubItems.Add( String.Format("{0,5}", 0) );
 					}
 				}
 				else
@@ -188,6 +186,8 @@ namespace NeoPhotoMesaView
 					if( t_node == null ) //no match, create one
 					{
 						t_node = new TreeListViewItem( catName );
+						// Column 1 must exist before any count is written or parsed.
+						t_node.SubItems.Add( String.Format("{0,5}", 0) );
 						// Subcategories reuse the root's color index set here.
 						t_node.ImageIndex = Model.CategoryColors.GetCategoryColorIndex( catName );
 						Items.Add ( t_node );
@@ -234,6 +234,7 @@ namespace NeoPhotoMesaView
 				if ( t_node == t_baseNode ) //no match, create one
 				{
 					TreeListViewItem tlvi = new TreeListViewItem( SubCategories[i] );
+					tlvi.SubItems.Add( String.Format("{0,5}", 0) );
 					tlvi.ImageIndex = t_baseNode.ImageIndex;
 					t_baseNode.Items.Add( tlvi );
 					t_baseNode = tlvi;

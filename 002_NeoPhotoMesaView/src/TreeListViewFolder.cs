@@ -461,16 +461,26 @@ namespace NeoPhotoMesaView {
         }
 
         /// <summary>
-        /// A path that no longer exists is skipped along with its whole subtree.
+        /// A path that no longer exists, or a folder that may not be listed, is skipped along with
+        /// its whole subtree. A drive node's "C:" stands for the drive's root "C:\", not for the
+        /// current folder on that drive.
         /// </summary>
         private void GetSubfolders(string Path,ArrayList result) {
  
-        
+            if ( Path.Length == 2 && Path.EndsWith(":") ) {
+                Path += "\\";
+            }
             if ( System.IO.Directory.Exists(Path) ) {
+                string[] subfolders;
+                try {
+                    subfolders = System.IO.Directory.GetDirectories(Path);
+                } catch ( System.UnauthorizedAccessException ) {
+                    return;
+                }
                 if ( result != null) {
                     result.Add(Path);
                 }
-                foreach ( string subfolder in System.IO.Directory.GetDirectories(Path) ) {                
+                foreach ( string subfolder in subfolders ) {                
                     GetSubfolders(subfolder,result);
                 }
             }
