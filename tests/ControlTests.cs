@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -149,6 +150,30 @@ namespace NeoPhotoMesa.Tests
 			return (RectangleF)typeof(PMImage).GetProperty("ImageBounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(image, null);
 		}
 
+		static RectangleF GroupBounds(PMGroup group)
+		{
+			return (RectangleF)typeof(PMGroup).GetProperty("Bounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(group, null);
+		}
+
+		/// <summary>The part of the scene the canvas shows.</summary>
+		RectangleF View()
+		{
+			object camera = Canvas.GetType().GetProperty("Camera").GetValue(Canvas, null);
+			return (RectangleF)camera.GetType().GetProperty("ViewBounds").GetValue(camera, null);
+		}
+
+		/// <summary>Rendered pixels in the rectangle that are near the colour.</summary>
+		int Count(Rectangle r, Color color)
+		{
+			int n = 0;
+			using (Bitmap b = Render())
+				for (int y = r.Top; y < r.Bottom; y++)
+					for (int x = r.Left; x < r.Right; x++)
+						if (Near(b.GetPixel(x, y), color))
+							n++;
+			return n;
+		}
+
 		static Control Find(Control parent, string typeName)
 		{
 			foreach (Control c in parent.Controls)
@@ -257,6 +282,62 @@ namespace NeoPhotoMesa.Tests
 			Input("OnKeyDown", new KeyEventArgs(Keys.Escape));
 			Assert.True(PumpUntil(() => ShowsAll(images), 5000), "Escape shows all groups again");
 			Assert.True(PumpUntil(() => hiresUnloaded == hiresLoaded, 5000), "the full-size bitmap dropped");
+
+			// A right-click with all groups in view has nothing to zoom out of; the pointer comes back.
+			Pump(700);
+			PointF p = Middle(images[1][0]);
+			Move(p, MouseButtons.None);
+			Input("OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, (int)p.X, (int)p.Y, 0));
+			Input("OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, (int)p.X, (int)p.Y, 0));
+			Assert.Same(pm.NavCursor, pm.Cursor);
+
+			// A bar set again with a value above 100 fills at most its frame, half the photo's width.
+			RectangleF red = ImageBounds(images[0][0]);
+			images[0][0].AddBar(1, Color.Blue, 50);
+			images[0][0].AddBar(1, Color.Blue, 300);
+			Assert.True(Count(new Rectangle((int)(red.X + red.Width / 4), (int)red.Y + 3, 1, 1), Color.Blue) == 1, "the bar is drawn");
+			Assert.True(Count(new Rectangle((int)(red.X + red.Width * 3 / 4), (int)red.Y + 3, 1, 1), Color.Blue) == 0, "the bar stays in its frame");
+
+			// The group's title under it, taken away and given again, shows again.
+			PMGroup group = images[0][0].ParentGroup;
+			RectangleF g = GroupBounds(group);
+			Rectangle strip = new Rectangle((int)g.X, (int)g.Bottom - 20, (int)g.Width, 20);
+			pm.SelectedGroup = null;
+			int title = Count(strip, Color.Black);
+			group.Title = null;
+			Assert.True(Count(strip, Color.Black) < title - 10, "no title");
+			group.Title = "Group 0";
+			Assert.Equal(title, Count(strip, Color.Black));
+
+			// A title bar over the group is drawn in the selected colour while the group is selected,
+			// and shows again when it was cleared and set anew.
+			Rectangle corner = new Rectangle((int)g.X + 3, (int)g.Y + 2, 1, 1);
+			Color selected = Color.FromArgb(0, 99, 220);
+			pm.SelectedGroup = group;
+			group.TitleBar = "Bar";
+			Assert.Equal(1, Count(corner, selected));
+			group.TitleBar = null;
+			Assert.Equal(0, Count(corner, selected));
+			group.TitleBar = "Bar";
+			Assert.Equal(1, Count(corner, selected));
+
+			// Over a group of many photos with titles the indicator takes a block of them; a click
+			// zooms to that block, centred on the photo under the mouse.
+			pm.RemoveAllGroups();
+			PMImage[] grid = AddGroups(new Color[][] { new Color[36] })[0];
+			foreach (PMImage image in grid)
+			{
+				image.ShortTitle = "photo";
+				image.TitleVisible = true;
+			}
+			PMImage inner = Array.Find(grid, image => image.GridPosition == new Point(1, 1));
+			PropertyInfo level = typeof(PMImage).GetProperty("ThumbLevel", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.True(PumpUntil(() => Array.TrueForAll(grid, image => (int)level.GetValue(image, null) >= 0), 20000), "thumbnails shown");
+			Move(Middle(inner), MouseButtons.None);
+			Click(Middle(inner));
+			Pump(1200);
+			RectangleF view = View();
+			Assert.True(Math.Abs(view.X + view.Width / 2 - Middle(inner).X) < 1, "centred on the photo");
 		}
 
 		[Fact]
@@ -365,6 +446,35 @@ namespace NeoPhotoMesa.Tests
 			using (Image thumb = image.GetThumb(50))
 				Assert.NotNull(thumb);
 			Assert.Equal(1, needed);
+
+			// A photo whose path gives only the second level asks for a better one when a larger
+			// thumbnail is wanted, also with its own levels already made.
+			PMImage small = new PMImage(pm, Photo("small", 300, 150, Color.Red, Color.Blue));
+			small.SetPath(small.Path, 1);
+			int asked = 0;
+			small.ImageNeeded += delegate { asked++; };
+			group.AddImage(small);
+			small.CreateThumbs();
+			using (Image thumb = small.GetThumb(400))
+				Assert.NotNull(thumb);
+			Assert.Equal(1, asked);
+
+			// Thumbnails made under a culture with other date separators and day-half names keep
+			// a date that reads back under another culture.
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			object manager = typeof(PMControl).GetField("thumbnailManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pm);
+			ThumbnailDB db = (ThumbnailDB)manager.GetType().GetProperty("ThumbnailDB", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager, null);
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				image.CreateThumbs();
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+				Assert.True(Math.Abs((db.GetLastModTime(image.Path, 0) - DateTime.Now).TotalMinutes) < 1);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }

@@ -925,7 +925,7 @@ namespace Fenrofen.PhotoMesaControl {
 								float s2 = Math.Max(c.Width/bounds.Width, c.Height/bounds.Height);
                                 RectangleF thumbFlurry = RectangleF.Empty;
 
-                                first = false;
+                                first = true;
 								for (int hIdx = (int)System.Math.Floor(mouseHCellIdx - (navCells - 1)/2.0);
 									hIdx <= (int)System.Math.Floor(mouseHCellIdx + (navCells - 1)/2.0);
 									hIdx++) {
@@ -949,7 +949,7 @@ namespace Fenrofen.PhotoMesaControl {
 												thumbFlurry = frame;
 												first = false;
 											} else
-												thumbFlurry = RectangleF.Union(bounds, frame);
+												thumbFlurry = RectangleF.Union(thumbFlurry, frame);
 										}
 									}
 								}
@@ -1571,6 +1571,10 @@ namespace Fenrofen.PhotoMesaControl {
 		/// <param name="activity"> the animation activity </param>
         private void AfterNavAnimation(PActivity activity)
         {
+            // The finished zoom is let go, so a later zoom with nothing to animate does not hang
+            // its cleanup on it.
+            if (activity == viewBoundsActivity)
+                viewBoundsActivity = null;
             pmControl.Navigating = false;
             // Only a completed zoom-in records its scale, so magHistory holds one scale per
             // zoom-in level, and zoom-out pops back through them.

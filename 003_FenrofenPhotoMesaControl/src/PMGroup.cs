@@ -609,11 +609,12 @@ namespace Fenrofen.PhotoMesaControl {
             }
             
             internal void UpdateTitle() {
-                // Setting a null title detaches the node but keeps the reference, so a later
-                // non-null title reuses it without re-adding it to the decorator layer.
+                // Setting a null title detaches the node and drops it, so a later non-null title
+                // makes a new one in the decorator layer.
                 if (pmGroup.Title == null) {
                     if (titleNode != null) {
                         titleNode.RemoveFromParent();
+                        titleNode = null;
                     }
                 }
                 else {
@@ -659,6 +660,7 @@ namespace Fenrofen.PhotoMesaControl {
                 if (pmGroup.TitleBar == null) {
                     if (titleBarNode != null) {
                         titleBarNode.RemoveFromParent();
+                        titleBarNode = null;
                     }
                 }
                 else {
@@ -970,7 +972,7 @@ namespace Fenrofen.PhotoMesaControl {
             
             protected override void Paint(PPaintContext paintContext) {
                 Graphics g = paintContext.Graphics;
-                Brush brush = groupNode.PMGroup.selected ? this.brush : this.brushSelected;
+                Brush brush = groupNode.PMGroup.selected ? this.brushSelected : this.brush;
                 g.FillRectangle(brush, this.Bounds);
             }
 

@@ -300,7 +300,8 @@ namespace Fenrofen.PhotoMesaControl
                 {
                     barExists = true;
                     b.Brush = new SolidBrush(color);
-                    b.Number = number;
+                    b.Number = Math.Min(100, Math.Max(0, number));
+                    imageNode.InvalidatePaint();
                     break;
                 }
             }
@@ -808,7 +809,9 @@ namespace Fenrofen.PhotoMesaControl
                 try
                 {
                     filestream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                    bitmap = new Bitmap(filestream);
+                    MemoryStream memorystream = new MemoryStream();
+                    filestream.CopyTo(memorystream);
+                    bitmap = new Bitmap(memorystream);
                 }
                 catch (Exception)
                 {
@@ -818,8 +821,8 @@ namespace Fenrofen.PhotoMesaControl
                 }
                 finally
                 {
-                    // The stream is closed right after the Bitmap is built from it. Callers get a
-                    // bitmap that no longer holds the stream.
+                    // The file is closed right after its bytes are read; the bitmap keeps the
+                    // in-memory copy, which it needs for its whole life.
                     if (filestream != null)
                         filestream.Close();
                 }

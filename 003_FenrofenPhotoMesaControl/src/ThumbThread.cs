@@ -87,15 +87,11 @@ namespace Fenrofen.PhotoMesaControl
 				lock(this) 
 				{ 
 					requestThumbLevelUpdate = value;
-					// Run suspends the thread after each pass, so a new request has to resume it
-					// or the request would wait until something else wakes the thread.
+					// Run waits after each pass, so a new request has to wake it or the request
+					// would wait until something else wakes the thread.
 					if (requestThumbLevelUpdate) 
 					{
-						if (thread.ThreadState == ThreadState.Suspended || 
-							thread.ThreadState == ThreadState.SuspendRequested)
-						{
-							thread.Resume();
-						}
+						Monitor.Pulse(this);
 					}
 				} 
 			}
@@ -113,7 +109,7 @@ namespace Fenrofen.PhotoMesaControl
 			set 
 			{ 
 				// The flag is only stored while the thread is running. A cancel sent to a
-				// suspended thread is dropped, so it cannot abort the next pass before that pass
+				// waiting thread is dropped, so it cannot abort the next pass before that pass
 				// starts.
 				lock(this) 
 				{ 
@@ -141,19 +137,15 @@ namespace Fenrofen.PhotoMesaControl
 					requestStop = value;
 					if (requestStop) 
 					{
-						if (thread.ThreadState == ThreadState.Suspended || 
-							thread.ThreadState == ThreadState.SuspendRequested)
-						{
-							thread.Resume();
-						}
+						Monitor.Pulse(this);
 					}
 				} 
 			}
 		}
 
 		/// <summary>
-		/// Each loop handles the pending request, clears any cancel and then suspends. The
-		/// RequestThumbLevelUpdate and RequestStop setters resume it.
+		/// Each loop handles the pending request, clears any cancel and then waits, unless a
+		/// request came in meanwhile. The RequestThumbLevelUpdate and RequestStop setters wake it.
 		/// </summary>
 		internal void Run()
 		{
@@ -168,8 +160,12 @@ namespace Fenrofen.PhotoMesaControl
 					RequestCancelUpdates = false;
 				}
 
-				// wait for next call
-				thread.Suspend();
+				// wait for next call; the flags are checked under the lock the setters take
+				lock(this)
+				{
+					if (!requestThumbLevelUpdate && !requestStop)
+						Monitor.Wait(this);
+				}
 			}
 		}
 

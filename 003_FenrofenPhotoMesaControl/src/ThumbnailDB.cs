@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Data.OleDb;
+using System.Globalization;
 using System.IO;
 
 using UMD.HCIL.Piccolo;
@@ -209,9 +210,9 @@ namespace Fenrofen.PhotoMesaControl {
 
 			lock (dbConnection) {
 				path = EncodePath(path);
-				// The date is written as literal text in this fixed pattern, so Jet has to parse
-				// it back as a date.
-				string lastmoddate = DateTime.Now.ToString("M/dd/yyyy h:mm:ss tt");
+				// The date is written as literal text in this fixed pattern, in the invariant
+				// culture, so Jet has to parse it back as a date.
+				string lastmoddate = DateTime.Now.ToString("M/dd/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
 
 				OleDbParameter param = new OleDbParameter("Thumb", OleDbType.LongVarBinary, buf.Length);
 				param.Value = buf;

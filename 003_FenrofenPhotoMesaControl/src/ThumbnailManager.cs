@@ -244,10 +244,9 @@ namespace Fenrofen.PhotoMesaControl {
 				if (image == null) {
 					CreateThumbs(pmImage);
 					image = thumbnailDB.GetThumb(path, pmImage.PathLevel);
-
-					ImageEventArgs args = new ImageEventArgs(pmImage, level);
-					pmImage.OnImageNeeded(args);
 				}
+				ImageEventArgs args = new ImageEventArgs(pmImage, level);
+				pmImage.OnImageNeeded(args);
 			}
 			return image;
 		}

@@ -55,7 +55,7 @@ namespace System.Data.OleDb
 			{
 				string s = r.GetString(i);
 				DateTime d;
-				if (DateTime.TryParseExact(s, "M/dd/yyyy h:mm:ss tt", CultureInfo.CurrentCulture, DateTimeStyles.None, out d))
+				if (DateTime.TryParseExact(s, "M/dd/yyyy h:mm:ss tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
 					return d;
 				if (DateTime.TryParse(s, CultureInfo.CurrentCulture, DateTimeStyles.None, out d))
 					return d;
