@@ -21,6 +21,7 @@ namespace Fenrofen.PhotoMesaControl
 
 		protected Cursor prevCursor = null;
 		protected bool enabled = true;
+		protected System.Windows.Forms.ContextMenu cMenu = null;
 
 		public LabelEventHandler(PMControl pmControl) : base()
 		{
@@ -76,8 +77,10 @@ namespace Fenrofen.PhotoMesaControl
                 }
                 else if (e.Button == MouseButtons.Right)
                 {
-					// First create a new context menu
-                    System.Windows.Forms.ContextMenu cMenu = new System.Windows.Forms.ContextMenu();
+					// First create a new context menu, letting go of the previous one
+                    if (cMenu != null)
+                        cMenu.Dispose();
+                    cMenu = new System.Windows.Forms.ContextMenu();
                     // Create delete menu-item and hook event to it
                     System.Windows.Forms.MenuItem item = new DeleteLabelMenuItem("Delete Label", thisImage, label);
                     item.Click += new System.EventHandler(this.mi_Click);

@@ -113,6 +113,10 @@ namespace Fenrofen.PhotoMesaControl
 				// Both text brushes take the new color's alpha, so the text fades together with
 				// the frame.
 				byte a = value.A;
+				if (this.textBrush != null)
+					this.textBrush.Dispose();
+				if (this.textBackgroundBrush != null)
+					this.textBackgroundBrush.Dispose();
 				this.textBrush = new SolidBrush(Color.FromArgb(a, Color.Black));
 				this.textBackgroundBrush = new SolidBrush(Color.FromArgb(a, Color.FromArgb(200, 200, 200)));
 

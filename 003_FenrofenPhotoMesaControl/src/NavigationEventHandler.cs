@@ -87,6 +87,7 @@ namespace Fenrofen.PhotoMesaControl {
 	        
 	        public void Dispose() {
 				dashActivity.Terminate();
+				pen.Dispose();
 	        }
 	        
 	        protected void DashStep(PActivity activity) {
@@ -543,7 +544,7 @@ namespace Fenrofen.PhotoMesaControl {
 						singleImage = nextImage;
 						prevPickedImage = singleImage;
 						if (singleImage == null)
-							singleImageMode = false;
+							SingleImageMode = false;
 						else {
 							// The target image is set to the highest thumbnail level so it shows
 							// at full detail while viewed alone.

@@ -301,10 +301,10 @@ namespace Fenrofen.PhotoMesaControl {
     internal void CleanOldThumbDir() {
       // clean up old thumbnail storage from older versions of PhotoMesa
       if (System.IO.Directory.Exists(ThumbsDir)) {
+        Cursor c = this.Cursor;
         try {
           // give user some feedback that something is happening
           // because this could take a while
-          Cursor c = this.Cursor;
           this.Cursor = Cursors.WaitCursor;
           MessageBox.Show(
             "Running new version of PhotoMesa for the first time.\nPlease wait while old thumbnails are removed.\nNew thumbnails will be generated in a new database",
@@ -315,6 +315,7 @@ namespace Fenrofen.PhotoMesaControl {
           System.IO.Directory.Delete(ThumbsDir, true);
           this.Cursor = c;
         } catch (System.Exception) {
+          this.Cursor = c;
           MessageBox.Show(
             "Unable to remove old thumbs.\nPhotoMesa will attempt again the next time it is started.\nOr you can try manually removing the entire directory:\n" + ThumbsDir,
             "PhotoMesa - Warning",

@@ -579,6 +579,7 @@ namespace Fenrofen.PhotoMesaControl {
                     titleNode = null;
                 }
                 if (titleBarNode != null) {
+                    titleBarNode.Dispose();
                     titleBarNode.RemoveFromParent();
                     titleBarNode = null;
                 }
@@ -659,6 +660,7 @@ namespace Fenrofen.PhotoMesaControl {
             internal void UpdateTitleBar() {
                 if (pmGroup.TitleBar == null) {
                     if (titleBarNode != null) {
+                        titleBarNode.Dispose();
                         titleBarNode.RemoveFromParent();
                         titleBarNode = null;
                     }
@@ -984,6 +986,10 @@ namespace Fenrofen.PhotoMesaControl {
                 if (e.NewValue is bool && !(bool)e.NewValue) {
                     LayoutChildren();
                 }
+            }
+
+            internal void Dispose() {
+                groupNode.PMGroup.pmControl.Canvas.InteractingChanged -= new PPropertyEventHandler(Canvas_InteractingChanged);
             }
         }
     }

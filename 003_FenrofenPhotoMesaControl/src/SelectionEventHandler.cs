@@ -1244,6 +1244,7 @@ namespace Fenrofen.PhotoMesaControl
             public void Dispose()
             {
                 this.dashActivity.Terminate();
+                this.pen.Dispose();
             }
 
             protected void DashStep(PActivity activity)

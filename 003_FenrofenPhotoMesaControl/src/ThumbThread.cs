@@ -337,17 +337,20 @@ namespace Fenrofen.PhotoMesaControl
 
 							// Keep track of image that have been loaded hires level
 							// images
-							if (headThumbLevel == Constants.HIRES_LOADED_LEVEL && 
-								image.ThumbLevel != headThumbLevel) 
+							lock(this)
 							{
-								HiresImages.Add(image);
-							} 
-							// Or clear from the hires images images that do not
-							// have the hires level
-							else if (image.ThumbLevel == Constants.HIRES_LOADED_LEVEL && 
-								image.ThumbLevel != headThumbLevel) 
-							{
-								HiresImages.Remove(image);
+								if (headThumbLevel == Constants.HIRES_LOADED_LEVEL && 
+									image.ThumbLevel != headThumbLevel) 
+								{
+									HiresImages.Add(image);
+								} 
+								// Or clear from the hires images images that do not
+								// have the hires level
+								else if (image.ThumbLevel == Constants.HIRES_LOADED_LEVEL && 
+									image.ThumbLevel != headThumbLevel) 
+								{
+									HiresImages.Remove(image);
+								}
 							}
 
 							// Use the targetThumbLevel to load images
@@ -388,12 +391,15 @@ namespace Fenrofen.PhotoMesaControl
 					// a large hires image is visible but no large 
 					// or highres images have been loaded then 
 					// shedule the hires image to be loaded.
-					if (hiresImage != null && HiresImages.Count == 0) 
+					lock(this)
 					{
-						HiresImages.Add(hiresImage);
-						pmControl.ThumbnailManager.SafeImageLevel(hiresImage, 
-							Constants.HIRES_LOADED_LEVEL);
-						hiresImage = null;
+						if (hiresImage != null && HiresImages.Count == 0) 
+						{
+							HiresImages.Add(hiresImage);
+							pmControl.ThumbnailManager.SafeImageLevel(hiresImage, 
+								Constants.HIRES_LOADED_LEVEL);
+							hiresImage = null;
+						}
 					}
 
 					// Collect data for thumbs that need to be created or updated

@@ -128,10 +128,9 @@ namespace Fenrofen.PhotoMesaControl {
 
 			lock (dbConnection) {
 
-				path = EncodePath(path);
 				OleDbCommand cmd = new OleDbCommand("SELECT Thumb FROM Thumbs WHERE Path = ? AND Level = " +
 					level, dbConnection);
-				cmd.Parameters.Add(new OleDbParameter("Path", path));
+				cmd.Parameters.Add(new OleDbParameter("Path", EncodePath(path)));
 				
 				byte[] thumbData = (byte[])cmd.ExecuteScalar();
 
@@ -190,10 +189,10 @@ namespace Fenrofen.PhotoMesaControl {
 					(long) Constants.THUMB_JPEG_QUALITY); 
 
 				try {
-					// A failed encode is swallowed, leaving the stream empty, and the empty buffer
-					// is still written.
+					// A failed encode stores nothing, so the thumbnail is made again next time.
 					thumb.Save(ms, encoder, encoderParms);
 				} catch(Exception) {
+					return;
 				}
 			} else {
 				throw new ApplicationException("No encoder available of type: " + mimeType);

@@ -155,6 +155,7 @@ namespace Fenrofen.PhotoMesaControl
 				    BitBlt (nativeGraphicsDC, 0, 0, cacheMap.Width, 
 					    cacheMap.Height, 
 					    controlDC, 0, 0, 0x00CC0020);
+				    cacheMap.Dispose();
 				    
 				    // Both DCs are released before the Graphics is disposed.
 				    ReleaseDC (control.Handle, controlDC);
