@@ -138,6 +138,9 @@ namespace NeoPhotoMesa.Tests
 
 			Assert.Single(Library.photoList.Keys);
 			Assert.NotNull(Library.photoList[b]);
+			// A file that is no database: the import fails, and says so.
+			File.WriteAllText(pdb, "no database");
+			Assert.ThrowsAny<Exception>(() => lib.OpenPhotoFinderLibrary(pdb));
 		}
 	}
 }

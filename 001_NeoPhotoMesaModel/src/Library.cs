@@ -507,9 +507,11 @@ namespace NeoPhotoMesaModel
             }
             catch (Exception)
             {
-                // The reader and the connection are closed so the database file is not left open.
+                // The reader and the connection are closed so the database file is not left open,
+                // and the failure goes on to the caller.
                 if (dr != null) dr.Close();
                 if (cnn != null) cnn.Close();
+                throw;
             }
         }
 

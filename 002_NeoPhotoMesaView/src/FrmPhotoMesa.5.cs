@@ -112,7 +112,15 @@ namespace NeoPhotoMesaView
 					// window is kept.
 					Globals.ProgressWindow = new FrmProgress();
 					Globals.ProgressWindow.Show();
-					library.OpenPhotoFinderLibrary(openFileDialog.FileName);
+					try
+					{
+						library.OpenPhotoFinderLibrary(openFileDialog.FileName);
+					}
+					catch (Exception ex)
+					{
+						// A failed import is shown; the photos read before the failure stay.
+						MessageBox.Show(ex.Message);
+					}
 					Globals.ProgressWindow.Close();
 					Globals.ProgressWindow.Dispose();
 					Globals.ProgressWindow = null;
