@@ -639,10 +639,6 @@ namespace NeoPhotoMesaView
 					SaveLibraryAs();
 				else
 					SaveLibrary(LibraryName, true);
-				// A new library whose Save As was cancelled is saved in the file it was given when
-				// it was made.
-				if (NewLibrary)
-					SaveLibrary(LibraryName, true);
 
 				UpdateWindowState();
 				windowstate.SaveWindowState();

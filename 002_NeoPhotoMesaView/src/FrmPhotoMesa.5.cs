@@ -130,11 +130,10 @@ namespace NeoPhotoMesaView
 				else if (fi.Extension.ToLower() == ".photomesadb") 
 				{
 					// Unsaved work is written before ClearAll discards it: a new, never-saved
-					// library prompts for a name (cancelled, it is saved in the file it was given
-					// when it was made), and an existing one is saved only when it has changes.
+					// library prompts for a name, and an existing one is saved only when it has
+					// changes.
 					if(NewLibrary) SaveLibraryAs();
 					else if(library.LibraryInfoChanged) SaveLibrary(LibraryName, false);
-					if(NewLibrary) SaveLibrary(LibraryName, false);
 					ClearAll();
 					OpenLibrary(openFileDialog.FileName);
 					// The opened library has a file: Save no longer asks for a name.

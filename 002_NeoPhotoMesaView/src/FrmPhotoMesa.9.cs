@@ -731,19 +731,20 @@ namespace NeoPhotoMesaView
                 this.SaveLibrary(this.saveFileDialog1.FileName, true);
                 this.NewLibrary = false;
             }
+            // A new library whose Save As is cancelled is saved in the file it was given when it
+            // was made, so New Library, Open Library and Exit lose none of its work.
+            else if (this.NewLibrary)
+            {
+                this.SaveLibrary(this.LibraryName, false);
+            }
         }
         private void mnuNewLibrary_Click(object sender, EventArgs e)
         {
             // The current library is saved before it is cleared. An unsaved new library goes
-            // through Save As first; when that is cancelled, it is saved in the file it was given
-            // when it was made.
+            // through Save As first.
             if (this.NewLibrary)
             {
                 this.SaveLibraryAs();
-                if (this.NewLibrary)
-                {
-                    this.SaveLibrary(this.LibraryName, false);
-                }
             }
             else
             {
