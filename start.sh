@@ -10,7 +10,7 @@ bash "$here/stubs/OleDb/register-mdac.sh"
 export MONO_IOMAP=all
 # Stand-ins for the desktop programs the photo commands call (explorer.exe for Locate on Disk).
 export PATH="$here/stubs/Desktop:$PATH"
-exe="$here/002_NeoPhotoMesaView/bin/Release/NeoPhotoMesaView.exe"
+exe="$here/NeoPhotoMesaView/bin/Release/NeoPhotoMesaView.exe"
 if [ -n "${DISPLAY:-}" ]; then
   exec mono "$exe" "$@"
 else
