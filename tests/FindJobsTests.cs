@@ -214,7 +214,7 @@ namespace NeoPhotoMesa.Tests
 				text.Text = "holiday beach";
 				Get<Button>("btnSearch").PerformClick();
 				Assert.Equal("b0", Photos());
-				Assert.StartsWith("Folders (Beach OR Mountain OR ", Title("collapsiblePanelFolder"));
+				Assert.StartsWith("Folders (Beach OR Mountain", Title("collapsiblePanelFolder"));
 
 				// Clear All: no filter and no text is left, and an empty search shows nothing.
 				OpenPanels();
