@@ -35,13 +35,13 @@ namespace NeoPhotoMesaView
 		private System.Windows.Forms.MenuItem menuItemFavorite;
 		private System.Windows.Forms.MenuItem menuItemHidden;
 		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem menuItemClose;
 		private System.Drawing.Point DragStart;
 		private System.Windows.Forms.MenuItem menuItem6;
 		private System.Windows.Forms.MenuItem menuItemLocateOnDisk;
 		private System.Windows.Forms.MenuItem menuItemOpenFile;
 		private System.Windows.Forms.Cursor photocursor;
-		private System.Windows.Forms.Timer timer1;
+		private System.Windows.Forms.Timer timerHideCursor;
 		private int count = 0;
 		private System.Drawing.Point PrevPos;
         private bool slideshow;
@@ -82,9 +82,9 @@ namespace NeoPhotoMesaView
 		/// </summary>
 		public void Initialize(bool slideshow)
 		{
-			double imgArea;
-			double screenArea;
-			double percentPhotoImage;
+			double screenAspect;
+			double photoAspect;
+			double aspectRatio;
 
 			HiddenPhoto = false;
 			this.slideshow = slideshow;
@@ -104,48 +104,48 @@ namespace NeoPhotoMesaView
 				{
 					if (Screen.PrimaryScreen.Bounds.Width > 0)
 					{
-						imgArea = (double)(Screen.PrimaryScreen.Bounds.Height) / (double) Screen.PrimaryScreen.Bounds.Width;
+						screenAspect = (double)Screen.PrimaryScreen.Bounds.Height / Screen.PrimaryScreen.Bounds.Width;
 					}
 					else
 					{
 						// A zero size makes the ratio 0, which falls into the width-filling
 						// branch.
-						imgArea = 0;
+						screenAspect = 0;
 					}
 					if (Globals.CurrentPhotoImage.Width > 0)
 					{
-						screenArea = (double)Globals.CurrentPhotoImage.Height/(double)Globals.CurrentPhotoImage.Width;
+						photoAspect = (double)Globals.CurrentPhotoImage.Height/Globals.CurrentPhotoImage.Width;
 					}
 					else
 					{
-						screenArea = 0;
+						photoAspect = 0;
 					}
-					if (imgArea>0)
+					if (screenAspect>0)
 					{
-						percentPhotoImage = screenArea/imgArea;
+						aspectRatio = photoAspect/screenAspect;
 					}
 					else 
 					{
-						percentPhotoImage = 0;
+						aspectRatio = 0;
 					}
 
-					// imgArea holds screen height/width and screenArea holds photo height/width. A
+					// screenAspect holds screen height/width and photoAspect holds photo height/width. A
 					// ratio below 1 means the photo is wider in shape than the screen, so the
 					// width fills the screen. Example: on a 1920x1080 screen, 0.5625, with a
 					// 4000x3000 photo, 0.75, the ratio is 1.333. That takes the else branch:
 					// imgH=1080, imgW=1080/0.75=1440, imgX=(1920-1440)/2=240, imgY=0.
-					if (percentPhotoImage < 1)
+					if (aspectRatio < 1)
 					{
-						imgW = (int) Screen.PrimaryScreen.Bounds.Width ;
-						imgH = (int) ( Screen.PrimaryScreen.Bounds.Width *screenArea );
+						imgW = Screen.PrimaryScreen.Bounds.Width ;
+						imgH = (int) ( Screen.PrimaryScreen.Bounds.Width *photoAspect );
 						imgX = (Screen.PrimaryScreen.Bounds.Width - imgW)/2;
 						imgY = (Screen.PrimaryScreen.Bounds.Height - imgH)/2;
 						pictureBoxMain.Invalidate();
 					}
 					else 
 					{
-						imgH = (int) Screen.PrimaryScreen.Bounds.Height;
-						imgW = (int) (imgH/screenArea);
+						imgH = Screen.PrimaryScreen.Bounds.Height;
+						imgW = (int) (imgH/photoAspect);
 						imgX = (Screen.PrimaryScreen.Bounds.Width - imgW)/2;
 						imgY = (Screen.PrimaryScreen.Bounds.Height - imgH)/2;
 						pictureBoxMain.Invalidate();
@@ -190,8 +190,8 @@ namespace NeoPhotoMesaView
 			this.menuItemLocateOnDisk = new System.Windows.Forms.MenuItem();
 			this.menuItemOpenFile = new System.Windows.Forms.MenuItem();
 			this.menuItem6 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
-			this.timer1 = new System.Windows.Forms.Timer(this.components);
+			this.menuItemClose = new System.Windows.Forms.MenuItem();
+			this.timerHideCursor = new System.Windows.Forms.Timer(this.components);
 			this.SuspendLayout();
 			// 
 			// pictureBoxMain
@@ -229,7 +229,7 @@ namespace NeoPhotoMesaView
 																							 this.menuItemLocateOnDisk,
 																							 this.menuItemOpenFile,
 																							 this.menuItem6,
-																							 this.menuItem3});
+																							 this.menuItemClose});
 			this.contextMenuPhoto.Popup += new System.EventHandler(this.contextMenuPhoto_Popup);
 			// 
 			// menuItemPMImageDelete
@@ -317,16 +317,16 @@ namespace NeoPhotoMesaView
 			this.menuItem6.Index = 13;
 			this.menuItem6.Text = "-";
 			// 
-			// menuItem3
+			// menuItemClose
 			// 
-			this.menuItem3.Index = 14;
-			this.menuItem3.Text = "&Close Photo Viewer";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.menuItemClose.Index = 14;
+			this.menuItemClose.Text = "&Close Photo Viewer";
+			this.menuItemClose.Click += new System.EventHandler(this.menuItemClose_Click);
 			// 
-			// timer1
+			// timerHideCursor
 			// 
-			this.timer1.Interval = 1000;
-			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+			this.timerHideCursor.Interval = 1000;
+			this.timerHideCursor.Tick += new System.EventHandler(this.timerHideCursor_Tick);
 			// 
 			// FrmPhoto
 			// 
@@ -463,9 +463,9 @@ namespace NeoPhotoMesaView
 
 		private void frmPhoto_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			if (timer1.Enabled)
+			if (timerHideCursor.Enabled)
 			{
-				timer1.Enabled = false;
+				timerHideCursor.Enabled = false;
 			}
 			// Closing the viewer also stops the main window's slideshow timer.
 			Globals.MainWindow.EnableTimerSlideShow(false);
@@ -477,7 +477,7 @@ namespace NeoPhotoMesaView
 			double factor;
 			int newValue;
 
-			factor = (Globals.CurrentPhotoImage !=  null)? (double) Globals.CurrentPhotoImage.Height/ (double)Globals.CurrentPhotoImage.Width : 0;
+			factor = (Globals.CurrentPhotoImage !=  null)? (double) Globals.CurrentPhotoImage.Height/ Globals.CurrentPhotoImage.Width : 0;
 
 			newValue = imgW;
 
@@ -537,11 +537,11 @@ namespace NeoPhotoMesaView
 				if ( Globals.CurrentPhoto!= null && Globals.CurrentPhoto.PhotoMark == (int) Globals.PhotoMark.Favorite)
 				{
 					using (System.IO.Stream favoriteStream = GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.favorite-star.gif"))
-					using (System.Drawing.Bitmap favoriteGifImage1 = new System.Drawing.Bitmap(favoriteStream))
+					using (System.Drawing.Bitmap favoriteImage = new System.Drawing.Bitmap(favoriteStream))
 					{
 						// The star is placed 32 pixels above the photo's bottom edge, so an icon of
 						// that height sits in the bottom-left corner.
-						g.DrawImage(favoriteGifImage1, imgX,imgY + (imgH - 32));
+						g.DrawImage(favoriteImage, imgX,imgY + (imgH - 32));
 					}
 				}
 			}
@@ -606,7 +606,7 @@ namespace NeoPhotoMesaView
 			}
 		}
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void menuItemClose_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
@@ -682,9 +682,9 @@ namespace NeoPhotoMesaView
 		/// </summary>
 		private void FrmPhoto_Activated(object sender, System.EventArgs e)
 		{
-			if (!this.timer1.Enabled)
+			if (!this.timerHideCursor.Enabled)
 			{
-				this.timer1.Enabled = true;
+				this.timerHideCursor.Enabled = true;
 			}
 			this.pictureBoxMain.Cursor = System.Windows.Forms.Cursors.Hand;
 		}
@@ -706,7 +706,7 @@ namespace NeoPhotoMesaView
 		}
 		#endregion Context Menu events
 
-		private void timer1_Tick(object sender, System.EventArgs e)
+		private void timerHideCursor_Tick(object sender, System.EventArgs e)
 		{
 			System.Drawing.Point p;
 			p = pictureBoxMain.PointToScreen(System.Windows.Forms.Cursor.Position);
@@ -735,9 +735,9 @@ namespace NeoPhotoMesaView
 
 		private void FrmPhoto_Deactivate(object sender, System.EventArgs e)
 		{
-			if (this.timer1.Enabled)
+			if (this.timerHideCursor.Enabled)
 			{
-				this.timer1.Enabled = false;
+				this.timerHideCursor.Enabled = false;
 			}
 		}
 
