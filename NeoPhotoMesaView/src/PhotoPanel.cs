@@ -666,9 +666,9 @@ namespace NeoPhotoMesaView
 
             if (Globals.CurrentPhoto != null)
             {
-                NeoPhotoMesaModel.PhotoInfo c = Globals.CurrentPhoto;
-                ShowPersonLabels(c);
-                ShowCategoryLabels(c);
+                NeoPhotoMesaModel.PhotoInfo photo = Globals.CurrentPhoto;
+                ShowPersonLabels(photo);
+                ShowCategoryLabels(photo);
             }
         }
 
@@ -692,14 +692,14 @@ namespace NeoPhotoMesaView
 
         private void pictureBoxPV_DragDrop(object sender, DragEventArgs e)
         {
-            PersonLabelInfoWrapper w;
-            CategoryLabelInfoWrapper ww;
-            CategoryLabelInfo l;
+            PersonLabelInfoWrapper personWrapper;
+            CategoryLabelInfoWrapper categoryWrapper;
+            CategoryLabelInfo CLI;
 
 
             PhotoInfo pi = Globals.CurrentPhoto;
             PointF newRelPos = new PointF(0, 0);
-            PointF newRelPos2 = new PointF(0, 0);
+            PointF newCategoryRelPos = new PointF(0, 0);
             try
             {
                 if (Globals.MainWindow != null)
@@ -735,10 +735,10 @@ namespace NeoPhotoMesaView
                                     PLI.Location = new Point(imageX, imageY);
                                     
                                     // for orientation
-                                    w = pi.ContainsPerson(PLI);
+                                    personWrapper = pi.ContainsPerson(PLI);
                                     // A person already on the photo is moved rather than added
                                     // again, so duplicates are not created.
-                                    if (w != null)
+                                    if (personWrapper != null)
                                     {
                                         // This is the inverse of the mapping in ShowPersonLabels.
                                         // It converts the on-screen drop point back into a
@@ -751,20 +751,20 @@ namespace NeoPhotoMesaView
                                             case PMOrientation.UNDEFINED:
                                             case PMOrientation.NORMAL:
                                             case PMOrientation.FLIP_HORIZONTAL:
-                                                newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                     (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                                newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                     (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                                 break;
                                             case PMOrientation.ROTATE90:
-                                                newRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                     1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                                newRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                     1 - (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                                 break;
                                             case PMOrientation.ROTATE180:
-                                                newRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                     1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                                newRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                     1 - (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                                 break;
                                             case PMOrientation.ROTATE270:
-                                                newRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                     (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                                newRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                     (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                                 break;
                                         }
                                         pi.MovePerson(PLI, newRelPos);
@@ -776,20 +776,20 @@ namespace NeoPhotoMesaView
                                             case PMOrientation.UNDEFINED:
                                             case PMOrientation.NORMAL:
                                             case PMOrientation.FLIP_HORIZONTAL:
-                                                newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                                 (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                                newRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                                 (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                                 break;
                                             case PMOrientation.ROTATE90:
-                                                newRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                                 1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                                newRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                                 1 - (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                                 break;
                                             case PMOrientation.ROTATE180:
-                                                newRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                                 1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                                newRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                                 1 - (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                                 break;
                                             case PMOrientation.ROTATE270:
-                                                newRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                                 (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                                newRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                                 (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                                 break;
                                         }
                                         pi.AddPerson(PLI, newRelPos);
@@ -804,46 +804,46 @@ namespace NeoPhotoMesaView
 
                         if (pi != null && tn != null)
                         {
-                            l = (CategoryLabelInfo)tn.Tag;
+                            CLI = (CategoryLabelInfo)tn.Tag;
 
-                            if (l != null)
+                            if (CLI != null)
                             {
                                 Rectangle drawRect = GetDrawingRectangle();
                                 Point clientPoint = this.pictureBoxPV.PointToClient(new Point(e.X, e.Y));
 
-                                int imageX = clientPoint.X - l.Width / 2;
-                                int imageY = clientPoint.Y - l.Height / 2;
-                                l.Location = new Point(imageX, imageY);
+                                int imageX = clientPoint.X - CLI.Width / 2;
+                                int imageY = clientPoint.Y - CLI.Height / 2;
+                                CLI.Location = new Point(imageX, imageY);
 
                                 // for orientation
-                                ww = pi.ContainsSameCategoryAs(l);
+                                categoryWrapper = pi.ContainsSameCategoryAs(CLI);
 
                                 // An existing category is matched by ContainsSameCategoryAs and
                                 // moved rather than added a second time.
-                                if (ww != null)
+                                if (categoryWrapper != null)
                                 {
                                     switch ((PMOrientation)pi.Orientation)
                                     {
                                         case PMOrientation.UNDEFINED:
                                         case PMOrientation.NORMAL:
                                         case PMOrientation.FLIP_HORIZONTAL:
-                                            newRelPos2 = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                 (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                            newCategoryRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                 (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                             break;
                                         case PMOrientation.ROTATE90:
-                                            newRelPos2 = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                 1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                            newCategoryRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                 1 - (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                             break;
                                         case PMOrientation.ROTATE180:
-                                            newRelPos2 = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                 1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                            newCategoryRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                 1 - (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                             break;
                                         case PMOrientation.ROTATE270:
-                                            newRelPos2 = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                 (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                            newCategoryRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                 (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                             break;
                                     }
-                                    pi.MoveCategory(l, newRelPos2);
+                                    pi.MoveCategory(CLI, newCategoryRelPos);
                                 }
                                 else
                                 {
@@ -852,23 +852,23 @@ namespace NeoPhotoMesaView
                                         case PMOrientation.UNDEFINED:
                                         case PMOrientation.NORMAL:
                                         case PMOrientation.FLIP_HORIZONTAL:
-                                            newRelPos2 = new PointF(((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                             (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                            newCategoryRelPos = new PointF(((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                             (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                             break;
                                         case PMOrientation.ROTATE90:
-                                            newRelPos2 = new PointF(((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                             1 - (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                            newCategoryRelPos = new PointF(((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                             1 - (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                             break;
                                         case PMOrientation.ROTATE180:
-                                            newRelPos2 = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width,
-                                                                             1 - (((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height));
+                                            newCategoryRelPos = new PointF(1 - ((float)(clientPoint.X - drawRect.X)) / drawRect.Width,
+                                                                             1 - (((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height));
                                             break;
                                         case PMOrientation.ROTATE270:
-                                            newRelPos2 = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / (float)drawRect.Height,
-                                                                             (((float)(clientPoint.X - drawRect.X)) / (float)drawRect.Width));
+                                            newCategoryRelPos = new PointF(1 - ((float)(clientPoint.Y - drawRect.Y)) / drawRect.Height,
+                                                                             (((float)(clientPoint.X - drawRect.X)) / drawRect.Width));
                                             break;
                                     }
-                                    pi.AddCategory(l, newRelPos2);
+                                    pi.AddCategory(CLI, newCategoryRelPos);
                                 }
                             }
                         }
@@ -899,7 +899,7 @@ namespace NeoPhotoMesaView
                 foreach (PersonLabelInfoWrapper w in photo.GetPeople)
                 {
                     PLI = w.PLI;
-                    LabelLocation = (PointF)w.Pos;
+                    LabelLocation = w.Pos;
 
                     // A stored position of exactly (0,0) means "not placed yet". Such labels are
                     // stacked down the left edge of the photo, one label height apart, in list
@@ -916,20 +916,20 @@ namespace NeoPhotoMesaView
                             case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
-                                locX = (int)(drawRect.Width * (float)LabelLocation.X + drawRect.X) - PLI.Width / 2;
-                                locY = (int)(drawRect.Height * (float)LabelLocation.Y + drawRect.Y) - PLI.Height / 2;
+                                locX = (int)(drawRect.Width * LabelLocation.X + drawRect.X) - PLI.Width / 2;
+                                locY = (int)(drawRect.Height * LabelLocation.Y + drawRect.Y) - PLI.Height / 2;
                                 break;
                             case PMOrientation.ROTATE90:
-                                locX = (int)(drawRect.Width * (1 - (float)LabelLocation.Y) + drawRect.X) - PLI.Width / 2;
-                                locY = (int)(drawRect.Height * (float)LabelLocation.X + drawRect.Y) - PLI.Height / 2;
+                                locX = (int)(drawRect.Width * (1 - LabelLocation.Y) + drawRect.X) - PLI.Width / 2;
+                                locY = (int)(drawRect.Height * LabelLocation.X + drawRect.Y) - PLI.Height / 2;
                                 break;
                             case PMOrientation.ROTATE180:
-                                locX = (int)(drawRect.Width * (1 - (float)LabelLocation.X) + drawRect.X) - PLI.Width / 2;
-                                locY = (int)(drawRect.Height * (1 - (float)LabelLocation.Y) + drawRect.Y) - PLI.Height / 2;
+                                locX = (int)(drawRect.Width * (1 - LabelLocation.X) + drawRect.X) - PLI.Width / 2;
+                                locY = (int)(drawRect.Height * (1 - LabelLocation.Y) + drawRect.Y) - PLI.Height / 2;
                                 break;
                             case PMOrientation.ROTATE270:
-                                locX = (int)(drawRect.Width * (float)LabelLocation.Y + drawRect.X) - PLI.Width / 2;
-                                locY = (int)(drawRect.Height * (1 - (float)LabelLocation.X) + drawRect.Y) - PLI.Height / 2;
+                                locX = (int)(drawRect.Width * LabelLocation.Y + drawRect.X) - PLI.Width / 2;
+                                locY = (int)(drawRect.Height * (1 - LabelLocation.X) + drawRect.Y) - PLI.Height / 2;
                                 break;
                         }
 
@@ -974,7 +974,7 @@ namespace NeoPhotoMesaView
                 foreach (CategoryLabelInfoWrapper w in photo.GetCategories)
                 {
                     CLI = w.CLI;
-                    LabelLocation = (PointF)w.Pos;
+                    LabelLocation = w.Pos;
 
                     // For categories the "not placed yet" position is (1,0). Such labels are
                     // stacked down the right edge of the photo so they do not collide with
@@ -991,20 +991,20 @@ namespace NeoPhotoMesaView
                             case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
-                                locX = (int)(drawRect.Width * (float)LabelLocation.X + drawRect.X) - CLI.Width / 2;
-                                locY = (int)(drawRect.Height * (float)LabelLocation.Y + drawRect.Y) - CLI.Height / 2;
+                                locX = (int)(drawRect.Width * LabelLocation.X + drawRect.X) - CLI.Width / 2;
+                                locY = (int)(drawRect.Height * LabelLocation.Y + drawRect.Y) - CLI.Height / 2;
                                 break;
                             case PMOrientation.ROTATE90:
-                                locX = (int)(drawRect.Width * (1 - (float)LabelLocation.Y) + drawRect.X) - CLI.Width / 2;
-                                locY = (int)(drawRect.Height * (float)LabelLocation.X + drawRect.Y) - CLI.Height / 2;
+                                locX = (int)(drawRect.Width * (1 - LabelLocation.Y) + drawRect.X) - CLI.Width / 2;
+                                locY = (int)(drawRect.Height * LabelLocation.X + drawRect.Y) - CLI.Height / 2;
                                 break;
                             case PMOrientation.ROTATE180:
-                                locX = (int)(drawRect.Width * (1 - (float)LabelLocation.X) + drawRect.X) - CLI.Width / 2;
-                                locY = (int)(drawRect.Height * (1 - (float)LabelLocation.Y) + drawRect.Y) - CLI.Height / 2;
+                                locX = (int)(drawRect.Width * (1 - LabelLocation.X) + drawRect.X) - CLI.Width / 2;
+                                locY = (int)(drawRect.Height * (1 - LabelLocation.Y) + drawRect.Y) - CLI.Height / 2;
                                 break;
                             case PMOrientation.ROTATE270:
-                                locX = (int)(drawRect.Width * (float)LabelLocation.Y + drawRect.X) - CLI.Width / 2;
-                                locY = (int)(drawRect.Height * (1 - (float)LabelLocation.X) + drawRect.Y) - CLI.Height / 2;
+                                locX = (int)(drawRect.Width * LabelLocation.Y + drawRect.X) - CLI.Width / 2;
+                                locY = (int)(drawRect.Height * (1 - LabelLocation.X) + drawRect.Y) - CLI.Height / 2;
                                 break;
                         }
 
@@ -1077,9 +1077,9 @@ namespace NeoPhotoMesaView
             double boxfactor = 0;
 
             if (Globals.CurrentPhotoImage != null && Globals.CurrentPhotoImage.Width > 0)
-                imageAspect = (double)Globals.CurrentPhotoImage.Height / (double)Globals.CurrentPhotoImage.Width;
+                imageAspect = (double)Globals.CurrentPhotoImage.Height / Globals.CurrentPhotoImage.Width;
             if (pictureBoxPV.Width > 0)
-                boxAspect = (double)pictureBoxPV.Height / (double)pictureBoxPV.Width;
+                boxAspect = (double)pictureBoxPV.Height / pictureBoxPV.Width;
             // With no image or a zero-width box the aspects stay 0, so boxfactor stays 0 and the
             // width branch runs with h=0.
             if (boxAspect > 0)
@@ -1256,20 +1256,20 @@ namespace NeoPhotoMesaView
                             case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
-                                pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
-                                pnewMovedRelPos.Y = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
+                                pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
+                                pnewMovedRelPos.Y = (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
                                 break;
                             case PMOrientation.ROTATE90:
-                                pnewMovedRelPos.X = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
-                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
+                                pnewMovedRelPos.X = (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
+                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
                                 break;
                             case PMOrientation.ROTATE180:
-                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
-                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
+                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
+                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
                                 break;
                             case PMOrientation.ROTATE270:
-                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
-                                pnewMovedRelPos.Y = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
+                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
+                                pnewMovedRelPos.Y = (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
                                 break;
                         }
 
@@ -1345,30 +1345,30 @@ namespace NeoPhotoMesaView
                         movedY = drawRect.Y + drawRect.Height - CLI.Height;
 
                     CLI.Location = new Point(movedX, movedY);
-                    CategoryLabelInfoWrapper pi = Globals.CurrentPhoto.ContainsSameCategoryAs(CLI);
-                    if (pi != null)
+                    CategoryLabelInfoWrapper catWrap = Globals.CurrentPhoto.ContainsSameCategoryAs(CLI);
+                    if (catWrap != null)
                     {
-                        pnewMovedRelPos = pi.Pos;
+                        pnewMovedRelPos = catWrap.Pos;
                         pMovedPoint = new Point(CLI.Location.X + CLI.Width / 2, CLI.Location.Y + CLI.Height / 2);
                         switch ((PMOrientation)Globals.CurrentPhoto.Orientation)
                         {
                             case PMOrientation.UNDEFINED:
                             case PMOrientation.NORMAL:
                             case PMOrientation.FLIP_HORIZONTAL:
-                                pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
-                                pnewMovedRelPos.Y = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
+                                pnewMovedRelPos.X = (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
+                                pnewMovedRelPos.Y = (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
                                 break;
                             case PMOrientation.ROTATE90:
-                                pnewMovedRelPos.X = (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
-                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
+                                pnewMovedRelPos.X = (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
+                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
                                 break;
                             case PMOrientation.ROTATE180:
-                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
-                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
+                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
+                                pnewMovedRelPos.Y = 1 - (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
                                 break;
                             case PMOrientation.ROTATE270:
-                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.Y - drawRect.Y) / (float)drawRect.Height;
-                                pnewMovedRelPos.Y = (float)(pMovedPoint.X - drawRect.X) / (float)drawRect.Width;
+                                pnewMovedRelPos.X = 1 - (float)(pMovedPoint.Y - drawRect.Y) / drawRect.Height;
+                                pnewMovedRelPos.Y = (float)(pMovedPoint.X - drawRect.X) / drawRect.Width;
                                 break;
                         }
 
@@ -1414,8 +1414,8 @@ namespace NeoPhotoMesaView
                         int imageX = containerRelPos.X - PLI.Width / 2;
                         int imageY = containerRelPos.Y - PLI.Height / 2;
                         PLI.Location = new Point(imageX, imageY);
-                        float posx = ((float)(containerRelPos.X - drawingRect.X)) / (float)drawingRect.Width;
-                        float posy = ((float)(containerRelPos.Y - drawingRect.Y)) / (float)drawingRect.Height;
+                        float posx = ((float)(containerRelPos.X - drawingRect.X)) / drawingRect.Width;
+                        float posy = ((float)(containerRelPos.Y - drawingRect.Y)) / drawingRect.Height;
 
                         pi.LocatePerson(PLI, posx, posy);
 
