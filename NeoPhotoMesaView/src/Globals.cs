@@ -190,16 +190,12 @@ namespace NeoPhotoMesaView
 			// file without an embedded thumbnail returns null instead of the previous file's
 			// thumbnail.
 			Thumbnail = null;
-			ImageFileIOEventHandler callback = new ImageFileIOEventHandler(ExifGetThumbnail);
 			ExifParser exif = new ExifParser();
-			exif.ThumbnailCallback = callback;
+			exif.ThumbnailCallback = new ImageFileIOEventHandler(ExifGetThumbnail);
 			// The code relies on the callback having run before ParseFromImage returns, because
 			// the field is read right after.
 			exif.ParseFromImage(path, 0);
-			if (Thumbnail != null)
-				return Thumbnail;
-			else
-				return null;
+			return Thumbnail;
 		}
 
 		public static void ExifGetThumbnail(Object sender, ImageStreamEventArgs e)
@@ -255,10 +251,10 @@ namespace NeoPhotoMesaView
 			bool installed = false;
 			try
 			{
-				RegistryKey cuReg = Registry.LocalMachine;
-				cuReg = cuReg.OpenSubKey("SOFTWARE\\Microsoft\\DataAccess");
-				string version = (string)cuReg.GetValue("FullInstallVer");
-				cuReg.Close();
+				RegistryKey regKey = Registry.LocalMachine;
+				regKey = regKey.OpenSubKey("SOFTWARE\\Microsoft\\DataAccess");
+				string version = (string)regKey.GetValue("FullInstallVer");
+				regKey.Close();
 				// This finds the second dot. For "2.81.1117.0" dotpos is 4, the substring is
 				// "2.81", and 2.81 >= 2.6 counts as installed. A string with fewer than two dots
 				// gives -1 and reports false.

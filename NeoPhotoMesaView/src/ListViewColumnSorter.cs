@@ -135,8 +135,7 @@ namespace NeoPhotoMesaView
 				// Column 3 must match "MM/dd/yy HH:mm", otherwise ParseExact throws
 				// FormatException. Example: "03/15/05 14:30" becomes "0503151430", and that string
 				// sorts chronologically.
-				DateTime result = DateTime.ParseExact(orig, "MM/dd/yy HH:mm", null);
-				orig = result.ToString("yyMMddHHmm");
+				orig = DateTime.ParseExact(orig, "MM/dd/yy HH:mm", null).ToString("yyMMddHHmm");
 			}
 			return orig;
 		}

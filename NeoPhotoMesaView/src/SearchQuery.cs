@@ -104,8 +104,8 @@ namespace NeoPhotoMesaView
 		public bool HasCategory(CategoryLabelInfo CLI)
 		{
 			if( SearchCategory!=null )
-				foreach( CategoryLabelInfo pli in SearchCategory )
-					if( pli == CLI )
+				foreach( CategoryLabelInfo cli in SearchCategory )
+					if( cli == CLI )
 						return true;
 			return false;
 		}
@@ -166,8 +166,7 @@ namespace NeoPhotoMesaView
 				for( int i=0; i<arraylist.Count; i++ )
 				{
 					TreeListViewItem tlvi = (TreeListViewItem) arraylist[i];
-					string fullname = (string) tlvi.Tag;
-					SearchFolder[i] = fullname;
+					SearchFolder[i] = (string) tlvi.Tag;
 				}
 			}
 			else
@@ -215,16 +214,13 @@ namespace NeoPhotoMesaView
 		/// </summary>
 		public void UpdateCategory(ArrayList arraylist)
 		{
-			CategoryLabelInfo cat;
-
 			if( arraylist!=null && arraylist.Count>0 )
 			{
 				SearchCategory = new CategoryLabelInfo[arraylist.Count];
 				for( int i=0; i<arraylist.Count; i++ )
 				{
 					TreeListViewItem tlvi = (TreeListViewItem) arraylist[i];
-					cat = (CategoryLabelInfo) tlvi.Tag;
-					SearchCategory[i] = cat;
+					SearchCategory[i] = (CategoryLabelInfo) tlvi.Tag;
 				}
 			}
 			else
@@ -323,8 +319,7 @@ namespace NeoPhotoMesaView
 				for( int i=0; i<arraylist.Count; i++ )
 				{
 					ListViewItem lvi = (ListViewItem) arraylist[i];
-					PersonLabelInfo pi = (PersonLabelInfo) lvi.Tag;
-					SearchPeople[i] = pi;
+					SearchPeople[i] = (PersonLabelInfo) lvi.Tag;
 				}
 			}
 			else

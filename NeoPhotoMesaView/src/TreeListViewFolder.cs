@@ -278,13 +278,13 @@ namespace NeoPhotoMesaView {
                 // Iterates backwards because RemoveAt shifts later indices; a forward loop would
                 // skip siblings.
                 for ( int loop= tlvi.Items.Count - 1;loop>=0;loop--) {
-                    TreeListViewItem tlvi1 = (TreeListViewItem)tlvi.Items[loop];                    
-                    DeleteSubFolders(tlvi1);
+                    TreeListViewItem child = tlvi.Items[loop];                    
+                    DeleteSubFolders(child);
                     // Tag holds the same full path used as the folderList key, so this removes the
                     // matching entry.
-                    folderList.Remove(tlvi1.Tag);
-                    if ( tlvi1.Parent != null ) {
-                        tlvi1.Parent.Items.RemoveAt(loop);
+                    folderList.Remove(child.Tag);
+                    if ( child.Parent != null ) {
+                        child.Parent.Items.RemoveAt(loop);
                     }
                 }
             }
@@ -303,8 +303,7 @@ namespace NeoPhotoMesaView {
         }
 
         public ArrayList GetCheckedItems() {
-            ArrayList result = new ArrayList(this.CheckedItems);
-            return result;
+            return new ArrayList(this.CheckedItems);
         }
 
         private void FindChildCheckedItems(TreeListViewItem tlvi,ArrayList arraylist) {            
