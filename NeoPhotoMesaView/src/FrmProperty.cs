@@ -8,6 +8,7 @@ namespace NeoPhotoMesaView
   using System.Windows.Forms;
   using System.Windows.Forms.Design;
   using SharpLibrary.WinControls;
+  using Fenrofen.PhotoMesaControl;
 
   /// <summary>
   /// Properties dialog for the thumbnail view. Settings pass through the public fields: Initialize
@@ -651,17 +652,17 @@ namespace NeoPhotoMesaView
       // If no radio button is checked, the previous ThumbnailDropShadowStyle is kept.
       if (radioDropShadowNever.Checked)
       {
-        ThumbnailDropShadowStyle = 0;
+        ThumbnailDropShadowStyle = (int)PMControl.DropShadowStyles.Never;
       }
       else
         if (radioDropShadowNotWhileZoom.Checked)
       {
-        ThumbnailDropShadowStyle = 1;
+        ThumbnailDropShadowStyle = (int)PMControl.DropShadowStyles.NotWhileZooming;
       }
       else
         if (radioDropShadowAlways.Checked)
       {
-        ThumbnailDropShadowStyle = 2;
+        ThumbnailDropShadowStyle = (int)PMControl.DropShadowStyles.Always;
       }
       ThumbnailFrame = checkFrame.Checked;
       ThumbnailGroupSpacing = sliderGroupSpacing.Value;
@@ -710,12 +711,12 @@ namespace NeoPhotoMesaView
         // A new list replaces the reference, so the list Initialize took from the window state is
         // not modified here.
         Exclusions = new ArrayList();
-        string[] s = textBoxExclusion.Text.Split(splitter);
-        foreach (string ss in s)
+        string[] lines = textBoxExclusion.Text.Split(splitter);
+        foreach (string line in lines)
         {
-          if (ss != "")
+          if (line != "")
           {
-            Exclusions.Add(ss);
+            Exclusions.Add(line);
           }
         }
       }
@@ -767,17 +768,17 @@ namespace NeoPhotoMesaView
       labelGroupSpacing.Text = ThumbnailGroupSpacing.ToString();
       labelImageSpacing.Text = ThumbnailImageSpacing.ToString();
       // A style outside 0..2 leaves the radio buttons as they were.
-      if (ThumbnailDropShadowStyle == 0)
+      if (ThumbnailDropShadowStyle == (int)PMControl.DropShadowStyles.Never)
       {
         radioDropShadowNever.Checked = true;
       }
       else
-				if (ThumbnailDropShadowStyle == 1)
+				if (ThumbnailDropShadowStyle == (int)PMControl.DropShadowStyles.NotWhileZooming)
       {
         radioDropShadowNotWhileZoom.Checked = true;
       }
       else
-        if (ThumbnailDropShadowStyle == 2)
+        if (ThumbnailDropShadowStyle == (int)PMControl.DropShadowStyles.Always)
       {
         radioDropShadowAlways.Checked = true;
       }

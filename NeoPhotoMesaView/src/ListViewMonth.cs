@@ -50,9 +50,9 @@ namespace NeoPhotoMesaView
 			// ListViewColumnSorter.
 			if (this.ListViewItemSorter != null)
 			{
-				ListViewColumnSorter tsp = (ListViewColumnSorter)this.ListViewItemSorter;
-				tsp.SortColumn = col;
-				tsp.Order = ord;
+				ListViewColumnSorter LVCS = (ListViewColumnSorter)this.ListViewItemSorter;
+				LVCS.SortColumn = col;
+				LVCS.Order = ord;
 				this.ChangeColumnName(col, ord);
 				this.SortColumn = col;
 				this.Order = ord;
@@ -177,28 +177,28 @@ namespace NeoPhotoMesaView
 		{
 			if (this.ListViewItemSorter != null)
 			{
-				ListViewColumnSorter tsp = (ListViewColumnSorter)this.ListViewItemSorter;
-				if (e.Column == tsp.SortColumn)
+				ListViewColumnSorter LVCS = (ListViewColumnSorter)this.ListViewItemSorter;
+				if (e.Column == LVCS.SortColumn)
 				{
-					if (tsp.Order == SortOrder.Ascending)
+					if (LVCS.Order == SortOrder.Ascending)
 					{
-						tsp.Order = SortOrder.Descending;
+						LVCS.Order = SortOrder.Descending;
 						ChangeColumnName(e.Column, SortOrder.Descending);
 					}
 					else
 					{
-						tsp.Order = SortOrder.Ascending;
+						LVCS.Order = SortOrder.Ascending;
 						ChangeColumnName(e.Column, SortOrder.Ascending);
 					}
 				}
 				else
 				{
-					tsp.SortColumn = e.Column;
-					tsp.Order = SortOrder.Ascending;
+					LVCS.SortColumn = e.Column;
+					LVCS.Order = SortOrder.Ascending;
 					ChangeColumnName(e.Column, SortOrder.Ascending);
 				}
-				this.SortColumn = tsp.SortColumn;
-				this.Order = tsp.Order;
+				this.SortColumn = LVCS.SortColumn;
+				this.Order = LVCS.Order;
 				this.Sort();
 			}
 			base.OnColumnClick(e);

@@ -16,7 +16,7 @@ namespace NeoPhotoMesaView
 		{
 			// Ascending by default; Order is derived from the sort type only by the other
 			// constructor.
-			ColumnToSort = (NeoPhotoMesaModel.CollectionSortTypes)0;
+			ColumnToSort = NeoPhotoMesaModel.CollectionSortTypes.StartingDateAsc;
 			OrderOfSort = 1;
 			ObjectCompare = new CaseInsensitiveComparer();
 		}
@@ -57,39 +57,39 @@ namespace NeoPhotoMesaView
 		public int Compare(object x, object y) 
 		{
 			int compareResult = 0;
-			NeoPhotoMesaModel.CollectionInfo pi1 = null, pi2= null ;
+			NeoPhotoMesaModel.CollectionInfo collection1 = null, collection2= null ;
 		
-			Fenrofen.PhotoMesaControl.PMGroup pmimg1, pmimg2;
+			Fenrofen.PhotoMesaControl.PMGroup group1, group2;
 		
-			pmimg1 = (Fenrofen.PhotoMesaControl.PMGroup) x;
-			pmimg2 = (Fenrofen.PhotoMesaControl.PMGroup) y;
+			group1 = (Fenrofen.PhotoMesaControl.PMGroup) x;
+			group2 = (Fenrofen.PhotoMesaControl.PMGroup) y;
 		
 			//x, y can't be null
-			if( pmimg1!=null )
-				pi1 = (NeoPhotoMesaModel.CollectionInfo) pmimg1.Tag ; 
-			if( pmimg2!=null )
-				pi2 = (NeoPhotoMesaModel.CollectionInfo) pmimg2.Tag ; 
+			if( group1!=null )
+				collection1 = (NeoPhotoMesaModel.CollectionInfo) group1.Tag ; 
+			if( group2!=null )
+				collection2 = (NeoPhotoMesaModel.CollectionInfo) group2.Tag ; 
 
 			switch( ColumnToSort )
 			{
 				case NeoPhotoMesaModel.CollectionSortTypes.EndingDateAsc :
 				case NeoPhotoMesaModel.CollectionSortTypes.EndingDateDsc :
-					compareResult = ObjectCompare.Compare(pi1.EndingDate , pi2.EndingDate );
+					compareResult = ObjectCompare.Compare(collection1.EndingDate , collection2.EndingDate );
 					break;
 				case NeoPhotoMesaModel.CollectionSortTypes.StartingDateAsc :
 				case NeoPhotoMesaModel.CollectionSortTypes.StartingDateDsc :
-					compareResult = ObjectCompare.Compare(pi1.StartingDate , pi2.StartingDate );
+					compareResult = ObjectCompare.Compare(collection1.StartingDate , collection2.StartingDate );
 					break;
 				case NeoPhotoMesaModel.CollectionSortTypes.TitleAsc :
 				case NeoPhotoMesaModel.CollectionSortTypes.TitleDsc :
 					// Title sorting alone tolerates a null group, returning 0 for such a pair.
-					if( pmimg1!=null && pmimg2!=null )
-						compareResult = ObjectCompare.Compare(pmimg1.Title , pmimg2.Title );
+					if( group1!=null && group2!=null )
+						compareResult = ObjectCompare.Compare(group1.Title , group2.Title );
 					break;
 				case NeoPhotoMesaModel.CollectionSortTypes.NumberOfPhotosAsc :// Photo
 				case NeoPhotoMesaModel.CollectionSortTypes.NumberOfPhotosDsc ://Photo
-					compareResult = ObjectCompare.Compare(pi1.PhotoCount, pi2.PhotoCount );
-					break;;
+					compareResult = ObjectCompare.Compare(collection1.PhotoCount, collection2.PhotoCount );
+					break;
 			}//switch
 		
 			// Calculate the correct return value based on the object

@@ -20,7 +20,7 @@ namespace NeoPhotoMesaView
 		public PMGroupItemSorter()
 		{
 			// Ascending by default; the parameterless path never derives Order from the sort type.
-			ColumnToSort = (NeoPhotoMesaModel.PhotoSortTypes)0;
+			ColumnToSort = NeoPhotoMesaModel.PhotoSortTypes.DateAsc;
 			OrderOfSort = 1;
 			ObjectCompare = new CaseInsensitiveComparer();
 		}
@@ -91,11 +91,11 @@ namespace NeoPhotoMesaView
 				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfCategoriesAsc :
 				case NeoPhotoMesaModel.PhotoSortTypes.NumberOfCategoriesDsc :
 					compareResult = ObjectCompare.Compare(pi1.GetCategoriesCount , pi2.GetCategoriesCount );
-					break;;
+					break;
 				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioAsc	:
 				case NeoPhotoMesaModel.PhotoSortTypes.AspectRatioDsc	:
 					compareResult = ObjectCompare.Compare(pi1.AspectRatio , pi2.AspectRatio );
-					break;;
+					break;
 			}//switch
 		
 			// Calculate the correct return value based on the object
