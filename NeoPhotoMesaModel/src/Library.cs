@@ -711,10 +711,10 @@ namespace NeoPhotoMesaModel
                                     }
                                     else
                                     {
-                                        int num = Convert.ToInt32(xtr.Value);
+                                        int id = Convert.ToInt32(xtr.Value);
                                         // Unknown IDs are dropped, so a search term whose person
                                         // or category was not loaded is lost.
-                                        pli = (PersonLabelInfo)PersonIDTable[num];
+                                        pli = (PersonLabelInfo)PersonIDTable[id];
                                         if (pli != null)
                                         {
                                             lastSearchContent.SearchPeople.Add(pli);
@@ -732,8 +732,8 @@ namespace NeoPhotoMesaModel
                                     }
                                     else
                                     {
-                                        int num = Convert.ToInt32(xtr.Value);
-                                        cli = (CategoryLabelInfo)CategoryIDTable[num];
+                                        int id = Convert.ToInt32(xtr.Value);
+                                        cli = (CategoryLabelInfo)CategoryIDTable[id];
                                         if (cli != null)
                                         {
                                             lastSearchContent.SearchCategory.Add(cli);
@@ -1192,21 +1192,21 @@ namespace NeoPhotoMesaModel
                 if (personList.Count > 0)
                 {
                     xtw.WriteStartElement("PeopleList");
-                    int num = 0;
-                    foreach (PersonLabelInfo item in personList.Values)
+                    int personID = 0;
+                    foreach (PersonLabelInfo pli in personList.Values)
                     {
-                        if (item != null)
+                        if (pli != null)
                         {
                             // IDs are renumbered from 1 on every save. Photo-level People and
                             // SearchPeople entries write pli.ID further down, so this block must
                             // run before them, or they would refer to stale numbers.
-                            item.ID = ++num;
+                            pli.ID = ++personID;
                             xtw.WriteStartElement("Person");
-                            xtw.WriteAttributeString("PersonID", item.ID.ToString());
-                            xtw.WriteAttributeString("LastName", item.LastName);
-                            xtw.WriteAttributeString("FirstName", item.FirstName);
-                            xtw.WriteAttributeString("LastUsed", item.LastUsed.ToString(Model.cultureinfo));
-                            xtw.WriteAttributeString("Hotkey", item.Hotkey.ToString());
+                            xtw.WriteAttributeString("PersonID", pli.ID.ToString());
+                            xtw.WriteAttributeString("LastName", pli.LastName);
+                            xtw.WriteAttributeString("FirstName", pli.FirstName);
+                            xtw.WriteAttributeString("LastUsed", pli.LastUsed.ToString(Model.cultureinfo));
+                            xtw.WriteAttributeString("Hotkey", pli.Hotkey.ToString());
                             xtw.WriteEndElement(); //Person
                         }
                     }
@@ -1216,27 +1216,27 @@ namespace NeoPhotoMesaModel
                 if (categoryTree.Count > 0)
                 {
                     xtw.WriteStartElement("CategoryList");
-                    int num2 = 0;
-                    foreach (CategoryLabelInfo item2 in categoryTree.GetCategoryList())
+                    int categoryID = 0;
+                    foreach (CategoryLabelInfo cli in categoryTree.GetCategoryList())
                     {
-                        if (item2 != null)
+                        if (cli != null)
                         {
                             // Categories are renumbered the same way. The per-photo Categories and
                             // SearchCategory blocks read these fresh IDs, so this block must stay
                             // ahead of them.
-                            item2.ID = ++num2;
+                            cli.ID = ++categoryID;
                             xtw.WriteStartElement("Category");
-                            xtw.WriteAttributeString("CategoryID", item2.ID.ToString());
-                            xtw.WriteAttributeString("Name", item2.Category);
+                            xtw.WriteAttributeString("CategoryID", cli.ID.ToString());
+                            xtw.WriteAttributeString("Name", cli.Category);
                             // An empty Value is omitted. ReadCategoryList then defaults it to "".
-                            if (item2.Value != "")
-                                xtw.WriteAttributeString("Value", item2.Value);
-                            xtw.WriteAttributeString("Color", item2.CategoryColor.ToArgb().ToString());
+                            if (cli.Value != "")
+                                xtw.WriteAttributeString("Value", cli.Value);
+                            xtw.WriteAttributeString("Color", cli.CategoryColor.ToArgb().ToString());
                             // MutuallyExclusive is always written as true, whatever the category's
                             // actual setting, so the flag is true for every category on the next
                             // load.
                             xtw.WriteAttributeString("MutuallyExclusive", "true");
-                            xtw.WriteAttributeString("Expand", item2.Expanded.ToString());
+                            xtw.WriteAttributeString("Expand", cli.Expanded.ToString());
                             xtw.WriteEndElement(); //Category
                         }
                     }
@@ -1263,14 +1263,14 @@ namespace NeoPhotoMesaModel
                 if (photoList.Count > 0)
                 {
                     xtw.WriteStartElement("PhotoList");
-                    int num3 = 0;
+                    int photoID = 0;
                     foreach (PhotoInfo pinfo in photoList.GetPhotoList)
                     {
                         if (pinfo != null)
                         {
                             // Photo IDs are renumbered sequentially too. Photos loaded from XML or
                             // imported keep their old ID only until the next save.
-                            pinfo.ID = ++num3;
+                            pinfo.ID = ++photoID;
                             xtw.WriteStartElement("Photo");
                             xtw.WriteAttributeString("PhotoID", pinfo.ID.ToString());
                             xtw.WriteAttributeString("Path", pinfo.Path);
