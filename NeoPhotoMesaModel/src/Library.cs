@@ -309,9 +309,7 @@ namespace NeoPhotoMesaModel
                 dr = cmd.ExecuteReader(CommandBehavior.SequentialAccess);
                 dir = System.IO.Path.GetDirectoryName(path);
                 
-                Library.ProgressEventHandler handler = Progress;
-                if (handler != null)
-                    handler(this, new ProgressEventArgs("Loading Photos...",10));
+                OnProgress(new ProgressEventArgs("Loading Photos...",10));
 
                 // There is one row per Photos–Linkage pair. A photo in several collections is
                 // imported on its first row; its further rows add only their collection.
@@ -447,17 +445,13 @@ namespace NeoPhotoMesaModel
                     //プロセスの変更
                     if (++nowCount % 10 == 0 && nowCount < count)
                     {
-                        Library.ProgressEventHandler handler2 = Progress;
-                        if (handler2 != null)
-                            handler2(this, new ProgressEventArgs("Loading Photos..." + nowCount.ToString() + "/" + count.ToString(), nowCount * 40 / count + 10));
+                        OnProgress(new ProgressEventArgs("Loading Photos..." + nowCount.ToString() + "/" + count.ToString(), nowCount * 40 / count + 10));
                     }
                 }
                 dr.Close();
                 cmd.Dispose();
 
-                Library.ProgressEventHandler handler3 = Progress;
-                if (handler3 != null)
-                    handler3(this, new ProgressEventArgs("Loading People...", 50));
+                OnProgress(new ProgressEventArgs("Loading People...", 50));
 
                 // 各写真に人物を追加する。
                 count = piList.Count;
@@ -493,17 +487,13 @@ namespace NeoPhotoMesaModel
                     //プロセスの変更
                     if (++nowCount % 10 == 0 && nowCount < count)
                     {
-                        Library.ProgressEventHandler handler4 = Progress;
-                        if (handler4 != null)
-                            handler4(this, new ProgressEventArgs("Adding People to Photos..." + nowCount.ToString() + "/" + count.ToString(), 50 + nowCount * 50 / count));
+                        OnProgress(new ProgressEventArgs("Adding People to Photos..." + nowCount.ToString() + "/" + count.ToString(), 50 + nowCount * 50 / count));
                     }
                 }
                 cnn.Close();
                 cnn.Dispose();
                 
-                Library.ProgressEventHandler handler5 = Progress;
-                if (handler5 != null)
-                    handler5(this, new ProgressEventArgs("Done !", 100));
+                OnProgress(new ProgressEventArgs("Done !", 100));
             }
             catch (Exception)
             {
