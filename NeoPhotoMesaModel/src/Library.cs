@@ -282,7 +282,7 @@ namespace NeoPhotoMesaModel
                 // The path is placed directly into the Jet connection string, so the database must
                 // be a Jet-readable file.
                 string strCnn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + path + ";";
-                string s;
+                string photoPath;
                 int count = 0;
                 int nowCount = 0;
 
@@ -319,21 +319,21 @@ namespace NeoPhotoMesaModel
                     int photoID = (int)dr["PhotoID"];
                     string strEvent = dr.IsDBNull(1) ? null : (string)dr["Event"];
                     //パスの設定
-                    s = (string)dr["URL"];
+                    photoPath = (string)dr["URL"];
                     // A relative URL starting with ".\" is resolved against the folder that holds
                     // the database file.
-                    if (s.StartsWith(@".\"))
-                        s = s.Replace(@".\", dir + @"\");
-                    if (File.Exists(s))
+                    if (photoPath.StartsWith(@".\"))
+                        photoPath = photoPath.Replace(@".\", dir + @"\");
+                    if (File.Exists(photoPath))
                     {
                         // The path is normalised to the on-disk casing so that it matches the keys
                         // that folder scans put into photoList.
-                        s = GetCaseSensitivePath(s);
-                        pi = photoList[s];
+                        photoPath = GetCaseSensitivePath(photoPath);
+                        pi = photoList[photoPath];
                         if (pi == null)
                         {
                             string strCategory = "";
-                            pi = new PhotoInfo(s);
+                            pi = new PhotoInfo(photoPath);
                             if (pi.NoError)
                             {
                                 //概要の設定
@@ -456,12 +456,12 @@ namespace NeoPhotoMesaModel
                 // 各写真に人物を追加する。
                 count = piList.Count;
                 nowCount = 0;
-                foreach (PhotoInfo pi2 in piList)
+                foreach (PhotoInfo photo in piList)
                 {
                     cmd = new OleDbCommand("SELECT People.FamilyName, People.GivenName, Appearance.X, Appearance.Y FROM People INNER JOIN (Photos INNER JOIN Appearance ON Photos.PhotoID = Appearance.PhotoID) ON People.PersonID = Appearance.PersonID WHERE (((Photos.PhotoID)=?));", cnn);
                     // The Jet OLE DB provider binds parameters by position, so the "?" placeholder
                     // receives this value whatever name it is given.
-                    cmd.Parameters.AddWithValue("@PhotoID", pi2.ID);
+                    cmd.Parameters.AddWithValue("@PhotoID", photo.ID);
                     dr = cmd.ExecuteReader(CommandBehavior.SequentialAccess);
 
                     while (dr.Read()) // 各写真のすべての人物情報取得
@@ -473,12 +473,12 @@ namespace NeoPhotoMesaModel
                         personList.AddPerson(strGivenName, strFamilyName);
 
                         //写真に人物情報を追加
-                        PersonLabelInfo pinfo = personList[strGivenName + " " + strFamilyName];
-                        if (pinfo != null)
+                        PersonLabelInfo pli = personList[strGivenName + " " + strFamilyName];
+                        if (pli != null)
                         {
                             // Database coordinates are treated as hundredths. For example, X = 45
                             // becomes 0.45.
-                            pi2.AddPerson(pinfo, new PointF((int)dr[2] / 100.0F, (int)dr[3] / 100.0F));
+                            photo.AddPerson(pli, new PointF((int)dr[2] / 100.0F, (int)dr[3] / 100.0F));
                         }
                     }
                     dr.Close();
