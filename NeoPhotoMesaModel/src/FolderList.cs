@@ -70,8 +70,7 @@ namespace NeoPhotoMesaModel
 			{
 				if(indexedfolderList.ContainsKey(Path))
 				{
-					Folder folder=(Folder)indexedfolderList[Path];
-					return folder;
+					return (Folder)indexedfolderList[Path];
 				}
 				else 
 					return null;

@@ -232,8 +232,7 @@ namespace NeoPhotoMesaModel
                 int pos = filename.LastIndexOfAny(new char[] { '\\', '/' });
                 if (pos > 0)
                 {
-                    string path = filename.Substring(0, pos);
-                    return path;
+                    return filename.Substring(0, pos);
                 }
             }
             return filename;
@@ -531,7 +530,6 @@ namespace NeoPhotoMesaModel
         /// </summary>
         private string GetCaseSensitiveDirectory(string path, string dir)
         {
-            string tpath = "";
             if(Directory.Exists(path))
             {
                 string[] subdirs = Directory.GetDirectories(path);
@@ -542,8 +540,7 @@ namespace NeoPhotoMesaModel
                     // the same name, the folder is returned.
                     if (System.IO.Path.GetFileName(sd).ToUpper() == dir.ToUpper())
                     {
-                        tpath = sd;
-                        return tpath;
+                        return sd;
                     }
                 }
                 string[] fs = Directory.GetFiles(path);
@@ -551,8 +548,7 @@ namespace NeoPhotoMesaModel
                 {
                     if (System.IO.Path.GetFileName(f).ToUpper() == dir.ToUpper())
                     {
-                        tpath = f;
-                        return tpath;
+                        return f;
                     }
                 }
             }
@@ -1456,8 +1452,7 @@ namespace NeoPhotoMesaModel
 		private void personList_PersonRemoved(object sender, PersonListEventArgs e)
 		{
 			// PhotoListから削除
-			PersonLabelInfo pli = e.PLI;
-			photoList.RemovePerson(pli);
+			photoList.RemovePerson(e.PLI);
 			LibraryInfoChanged = true;
 		}
 
@@ -1483,15 +1478,13 @@ namespace NeoPhotoMesaModel
 
 		private void categoryList_CategoryRemoved(object sender, CategoryListEventArgs e)
 		{
-			CategoryLabelInfo cli = e.CLI;
-			photoList.RemoveCategory(cli);
+			photoList.RemoveCategory(e.CLI);
 			LibraryInfoChanged = true;
 		}
 
 		private void categoryTree_CLIUpdated(object sender, CategoryListEventArgs e)
 		{
-			CategoryLabelInfo cli = e.CLI;
-			photoList.UpdateCategory(cli);
+			photoList.UpdateCategory(e.CLI);
 			LibraryInfoChanged = true;
 		}
 

@@ -43,7 +43,6 @@ namespace NeoPhotoMesaModel
 		{
 			if(firstname != "" || lastname !="")
 			{
-				string fullname = firstname +" "+ lastname;
 				return AddPerson(new PersonLabelInfo(firstname,lastname));
 			}
 
