@@ -195,9 +195,9 @@ namespace NeoPhotoMesaModel
 					{
 						// A photo with several people is added to each person's collection, so
 						// collection counts can add up to more than the number of photos.
-						foreach(PersonLabelInfoWrapper pli in p.GetPeople)
+						foreach(PersonLabelInfoWrapper plw in p.GetPeople)
 						{
-							PersonLabelInfo person=pli.PLI;
+							PersonLabelInfo person=plw.PLI;
 							CollectionInfo col=this.FindCollection(person.Text);
 							if(col==null)
 							{

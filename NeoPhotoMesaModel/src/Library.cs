@@ -972,7 +972,7 @@ namespace NeoPhotoMesaModel
                         switch (String.Intern(xtr.Name))
                         {
                             case "Folder":
-                                bool ex = false;
+                                bool expanded = false;
                                 string lab = "";
                                 DateTime dt = DateTime.Now;
                                 while (xtr.MoveToNextAttribute())
@@ -987,7 +987,7 @@ namespace NeoPhotoMesaModel
                                     }
                                     else if (xtr.Name.Equals("Expand"))
                                     {
-                                        ex = Convert.ToBoolean(xtr.Value.ToLower());
+                                        expanded = Convert.ToBoolean(xtr.Value.ToLower());
                                     }
                                 }
                                 fol = folderList[lab];
@@ -995,7 +995,7 @@ namespace NeoPhotoMesaModel
                                 // with the same label that is already listed is left as it is.
                                 if (fol == null && Directory.Exists(lab))
                                 {
-                                    fol = new Folder(lab, ex, dt);
+                                    fol = new Folder(lab, expanded, dt);
                                     folderList.AddSelectedFolder(fol);
                                 }
                                 break;
@@ -1023,12 +1023,12 @@ namespace NeoPhotoMesaModel
                         switch (String.Intern(xtr.Name))
                         {
                             case "Category":
-                                bool ex = false;
+                                bool expanded = false;
                                 string cat = "";
                                 string val = "";
                                 Color col = Color.White;
                                 int id = 0;
-                                bool mu = true;
+                                bool mutuallyExclusive = true;
                                 while (xtr.MoveToNextAttribute())
                                 {
                                     if (xtr.Name.Equals("CategoryID"))
@@ -1049,11 +1049,11 @@ namespace NeoPhotoMesaModel
                                     }
                                     else if (xtr.Name.Equals("MutuallyExclusive"))
                                     {
-                                        mu = Convert.ToBoolean(xtr.Value.ToLower());
+                                        mutuallyExclusive = Convert.ToBoolean(xtr.Value.ToLower());
                                     }
                                     else if (xtr.Name.Equals("Expand"))
                                     {
-                                        ex = Convert.ToBoolean(xtr.Value.ToLower());
+                                        expanded = Convert.ToBoolean(xtr.Value.ToLower());
                                     }
                                 }
                                 // An element with neither Name nor Value is skipped. When two
@@ -1061,9 +1061,9 @@ namespace NeoPhotoMesaModel
                                 // so later references resolve to that one.
                                 if (cat != "" || val != "")
                                 {
-                                    cli = categoryTree.AddCategory(cat, val, mu);
+                                    cli = categoryTree.AddCategory(cat, val, mutuallyExclusive);
                                     cli.ID = id;
-                                    cli.Expanded = ex;
+                                    cli.Expanded = expanded;
                                     if (!CategoryIDTable.Contains(cli.ID))
                                     {
                                         CategoryIDTable.Add(cli.ID, cli);
