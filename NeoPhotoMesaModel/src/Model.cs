@@ -43,10 +43,10 @@ namespace NeoPhotoMesaModel
 		/// <summary>
 		/// ProgressEventArgs constructor
 		/// </summary>
-		public ProgressEventArgs(string msg, int p)
+		public ProgressEventArgs(string msg, int percent)
 		{
 			Message = msg;
-			Percent = p;
+			Percent = percent;
 		}
 	}
 
