@@ -171,10 +171,10 @@ namespace NeoPhotoMesaView
 				string groupType = "";
 				// ThumbnailShowPhotosOption maps 0 to unhidden, 1 to all, 2 to representative and
 				// 3 to favorites; any other value leaves the label with an empty group type.
-				if (windowstate.ThumbnailShowPhotosOption == 1) groupType = "(All Photos)"; 
-				else if (windowstate.ThumbnailShowPhotosOption == 0) groupType = "(Unhidden Photos)"; 
-				else if (windowstate.ThumbnailShowPhotosOption == 2) groupType = "(Representative Photos)";
-				else if (windowstate.ThumbnailShowPhotosOption == 3) groupType = "(Favorite Photos Only)";
+				if (windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowAllPhotos) groupType = "(All Photos)"; 
+				else if (windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowUnhiddenPhotos) groupType = "(Unhidden Photos)"; 
+				else if (windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowRepresentativePhotos) groupType = "(Representative Photos)";
+				else if (windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowFavoritePhotosOnly) groupType = "(Favorite Photos Only)";
 				lblThumbnailsPanel.Text = "Thumbnails " + groupType + ": " + photos + ((photos == 1)? " Photo ":" Photos ") + groups + ((groups == 1)? " Group":" Groups");
 				sbMessage("Total " + photos + ((photos == 1)? " Photo ":" Photos "));
 			}
@@ -322,7 +322,7 @@ namespace NeoPhotoMesaView
 				PMImage img = pmControlThumbnails.FocusImage;
 				// When the photo panel is visible the focused photo is shown there; otherwise the
 				// people and category checkmarks are synced to it instead.
-				pi = (PhotoInfo) Library.photoList[img.Path];
+				pi = Library.photoList[img.Path];
 				if (mnuPhotoPanel.Checked) 
 				{
 					photopanel.ShowPhoto(pi);
@@ -659,24 +659,24 @@ namespace NeoPhotoMesaView
 			}
 		}
 
-		public void RotatePhotos(ICollection PMImageList, int Angle)
+		public void RotatePhotos(ICollection PMImageList, int degrees)
 		{
 			if (PMImageList != null && PMImageList.Count > 0)
 			{
 				foreach (PMImage img in PMImageList)
 				{
-					RotatePhoto(img,Angle);
+					RotatePhoto(img,degrees);
 				}
 			}
 		}
 
-		void RotatePhoto(PMImage image, int Angle)
+		void RotatePhoto(PMImage image, int degrees)
 		{
 			if (image != null)
 			{
 				PhotoInfo photo = (PhotoInfo) image.Tag;
 				int angle = photo.Angle;
-				angle += Angle;
+				angle += degrees;
 				// Angles are kept in 0 to 359 as long as each step is below 360; left is 270
 				// rather than -90 so the sum never goes negative, e.g. 0 + 270 = 270, then + 270 =
 				// 540 - 360 = 180.
@@ -743,7 +743,7 @@ namespace NeoPhotoMesaView
 						}
 					}
 					// An empty neighbouring group makes this index invalid.
-					pmi = (PMImage) (pmg[index]);
+					pmi = pmg[index];
 					photopanel.ShowPhoto((PhotoInfo) pmi.Tag);
 				}
 			}
@@ -783,7 +783,7 @@ namespace NeoPhotoMesaView
 							index -= pmControlThumbnails.Count;
 						}
 					}
-					return ((PMGroup)pmControlThumbnails[index]);
+					return pmControlThumbnails[index];
 				}
 			}
 			return null;
@@ -805,14 +805,12 @@ namespace NeoPhotoMesaView
 
 		private void mnuNextPhoto_Click(object sender, System.EventArgs e)
 		{
-			PhotoInfo pi = Globals.CurrentPhoto;
-			ShowNextPhoto(pi, false);
+			ShowNextPhoto(Globals.CurrentPhoto, false);
 		}
 
 		private void mnuPreviousPhoto_Click(object sender, System.EventArgs e)
 		{
-			PhotoInfo pi = Globals.CurrentPhoto;
-			ShowNextPhoto(pi, true);
+			ShowNextPhoto(Globals.CurrentPhoto, true);
 		}
 
 		private void tvCategory_ItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e)

@@ -39,7 +39,7 @@ namespace NeoPhotoMesaView
 		{
 			// Set whenever a new empty library is created, so the folder browser is offered once
 			// the splash is gone.
-			bool FirstPM = false;
+			bool newLibraryCreated = false;
 
 			try
 			{
@@ -92,7 +92,7 @@ namespace NeoPhotoMesaView
 							library = new Library(LibraryName);
 							library.Progress+= new Library.ProgressEventHandler(library_Progress);
 							SaveLibrary(LibraryName, false);
-							FirstPM = true;
+							newLibraryCreated = true;
 						}
 					}
 					if (File.Exists(LibraryName))
@@ -110,7 +110,7 @@ namespace NeoPhotoMesaView
 						library.Progress+= new Library.ProgressEventHandler(library_Progress);
 						SaveLibrary(LibraryName, false);
 						OpenLibrary(LibraryName);
-						FirstPM = true;
+						newLibraryCreated = true;
 					}
 				}
 				else
@@ -130,7 +130,7 @@ namespace NeoPhotoMesaView
 						library.Progress+= new Library.ProgressEventHandler(library_Progress);
 						SaveLibrary(LibraryName, false);
 						OpenLibrary(LibraryName);
-						FirstPM = true;
+						newLibraryCreated = true;
 					}
 				}
 
@@ -163,7 +163,7 @@ namespace NeoPhotoMesaView
 				// hidden behind it.
 				Globals.SplashWindow.FadeOut();
 				Globals.SplashWindow = null;
-				if(FirstPM) OpenFolderBrowser();
+				if(newLibraryCreated) OpenFolderBrowser();
 			}
 			catch (Exception ex)
 			{
@@ -274,13 +274,13 @@ namespace NeoPhotoMesaView
 
 			// Values 0 to 3 select one menu item each. Any other value leaves every item
 			// unchecked.
-			if(windowstate.ThumbnailShowPhotosOption == 0)
+			if(windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowUnhiddenPhotos)
 				menuItemShowUnhiddenPhotos.Checked = true;
-			else if(windowstate.ThumbnailShowPhotosOption == 1)
+			else if(windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowAllPhotos)
 				menuItemShowAllPhotos.Checked = true;
-			else if(windowstate.ThumbnailShowPhotosOption == 2)
+			else if(windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowRepresentativePhotos)
 				menuItemShowRepresentativePhotos.Checked = true;
-			else if(windowstate.ThumbnailShowPhotosOption == 3)
+			else if(windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowFavoritePhotosOnly)
 				menuItemShowFavoritePhotosOnly.Checked = true;
 
 			trackBarCVSlider.Value = windowstate.ThumbnailSize;
@@ -367,9 +367,9 @@ namespace NeoPhotoMesaView
 			{
 				foreach(string name in namelist)
 				{
-					PersonLabelInfo plio = Library.personList[name];
-					if(plio != null)
-						list.Add(plio);
+					PersonLabelInfo pli = Library.personList[name];
+					if(pli != null)
+						list.Add(pli);
 				}
 			}
 			return list;
@@ -383,13 +383,13 @@ namespace NeoPhotoMesaView
 		{
 			if(library.lastSearchContent.SearchText.Count > 0)
 			{
-				string text = "";
+				string searchText = "";
 				foreach(string item in library.lastSearchContent.SearchText)
 				{
 					// Joins terms with a trailing space, so "sea" and "sun" become "sea sun ".
-					text += item + " ";
+					searchText += item + " ";
 				}
-				txtSearch.Text = text;
+				txtSearch.Text = searchText;
 			}
 			if(library.lastSearchContent.SearchFolder.Count > 0)
 			{
@@ -431,9 +431,9 @@ namespace NeoPhotoMesaView
 			if(library.lastSearchContent.SearchPeople.Count > 0)
 			{
 				ListViewItem item;
-				foreach(PersonLabelInfo plo in library.lastSearchContent.SearchPeople)
+				foreach(PersonLabelInfo pli in library.lastSearchContent.SearchPeople)
 				{
-					item = lstSearchPeople.FindListViewItem(plo);
+					item = lstSearchPeople.FindListViewItem(pli);
 					if(item != null)
 					{
 						lstSearchPeople.Check(item);
@@ -443,9 +443,9 @@ namespace NeoPhotoMesaView
 			if(library.lastSearchContent.SearchCategory.Count > 0)
 			{
 				TreeListViewItem item;
-				foreach(CategoryLabelInfo clo in library.lastSearchContent.SearchCategory)
+				foreach(CategoryLabelInfo cli in library.lastSearchContent.SearchCategory)
 				{
-					item = treeListViewCategory.FindTreeListViewItem(clo);
+					item = treeListViewCategory.FindTreeListViewItem(cli);
 					if(item != null)
 					{
 						treeListViewCategory.ExpandRootToNode(item);
@@ -602,22 +602,22 @@ namespace NeoPhotoMesaView
 				return;
 			if (this.WindowState == FormWindowState.Normal)
 			{
-				int iTmpCY, iTmpCX;
+				int maxHeight, maxWidth;
 				if (mnuThumbnailsPanel.Checked && mnuPhotoPanel.Checked)
 				{
-					iTmpCY = this.ClientSize.Height - HSplitterPM.Size.Height - statusBarPM.Height;
-					if (iTmpCY < 0) 
-						iTmpCY = 0;
-					if (iTmpCY < panelThumbnailsContainer.Height)
-						panelThumbnailsContainer.Size = new Size(panelThumbnailsContainer.Width, iTmpCY);
+					maxHeight = this.ClientSize.Height - HSplitterPM.Size.Height - statusBarPM.Height;
+					if (maxHeight < 0) 
+						maxHeight = 0;
+					if (maxHeight < panelThumbnailsContainer.Height)
+						panelThumbnailsContainer.Size = new Size(panelThumbnailsContainer.Width, maxHeight);
 				}
 				if (mnuCollectionsPanel.Checked)
 				{
-					iTmpCX = this.ClientSize.Width - VSplitterPM.Size.Width;
-					if (iTmpCX < 0) 
-						iTmpCX = 0;
-					if (iTmpCX < panelCollectionsContainer.Width)
-						panelCollectionsContainer.Size = new Size(iTmpCX, panelCollectionsContainer.Height);
+					maxWidth = this.ClientSize.Width - VSplitterPM.Size.Width;
+					if (maxWidth < 0) 
+						maxWidth = 0;
+					if (maxWidth < panelCollectionsContainer.Width)
+						panelCollectionsContainer.Size = new Size(maxWidth, panelCollectionsContainer.Height);
 				}
 			}
 		}
@@ -753,23 +753,23 @@ namespace NeoPhotoMesaView
 		private ArrayList GetSearchPeopleList()
 		{
 			ArrayList list = new ArrayList();
-			PersonLabelInfo plio;
+			PersonLabelInfo pli;
 			foreach(ListViewItem item in lstSearchPeople.Items)
 			{
-				plio = (PersonLabelInfo) item.Tag;
-				list.Add(plio.Text);
+				pli = (PersonLabelInfo) item.Tag;
+				list.Add(pli.Text);
 			}
 			return list;
 		}
 		private ArrayList GetAnnotationPeopleList()
 		{
 			ArrayList list = new ArrayList();
-			PersonLabelInfo plio;
+			PersonLabelInfo pli;
 			foreach(ListViewItem item in lstPeople.Items)
 			{
-				plio = (PersonLabelInfo) item.Tag;
-				if(plio != null)
-					list.Add(plio.Text);
+				pli = (PersonLabelInfo) item.Tag;
+				if(pli != null)
+					list.Add(pli.Text);
 			}
 			return list;
 		}
