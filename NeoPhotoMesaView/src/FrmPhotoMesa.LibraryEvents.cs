@@ -70,7 +70,7 @@ namespace NeoPhotoMesaView
             TreeNode tn = tvCategory.SelectedNode;
             if (tn != null)
             {
-                TreeNode NewTn;
+                TreeNode newNode;
                 string name = GenerateNewNodeName(tn);
                 CategoryLabelInfo categoryLabelInfo = (CategoryLabelInfo)tn.Tag;
                 if (categoryLabelInfo != null)
@@ -80,21 +80,21 @@ namespace NeoPhotoMesaView
                     if (tn.Parent == null)
                     {
                         Library.categoryTree.AddCategory(categoryLabelInfo.Category, name, true);
-                        NewTn = Library.categoryTree.FindTreeNode(categoryLabelInfo.FullName + name);
+                        newNode = Library.categoryTree.FindTreeNode(categoryLabelInfo.FullName + name);
                     }
                     else
                     {
                         Library.categoryTree.AddCategory(categoryLabelInfo.Category, categoryLabelInfo.Value + "\\" + name, true);
-                        NewTn = Library.categoryTree.FindTreeNode(categoryLabelInfo.FullName + "\\" + name);
+                        newNode = Library.categoryTree.FindTreeNode(categoryLabelInfo.FullName + "\\" + name);
                     }
 
-                    if (NewTn != null)
+                    if (newNode != null)
                     {
                         // The parent is expanded so the new node is visible before label editing
                         // starts.
-                        NewTn.Parent.Expand();
+                        newNode.Parent.Expand();
                         tvCategory.LabelEdit = true;
-                        NewTn.BeginEdit();
+                        newNode.BeginEdit();
                     }
                 }
             }
@@ -290,10 +290,10 @@ private void panelLVInfo_SizeChanged(object sender, EventArgs e)
 
 private void pmControlThumbnails_KeyDown(object sender, KeyEventArgs e)
 {
-    int num = pmControlThumbnails.SelectedImages.Count;
+    int selectedCount = pmControlThumbnails.SelectedImages.Count;
     if (e.KeyCode == Keys.Delete)
     {
-        if (num > 0)
+        if (selectedCount > 0)
         {
             Globals.dlgDeletePhotos.SelectedList = pmControlThumbnails.SelectedImages;
             if (Globals.dlgDeletePhotos.ShowDialog(this) == DialogResult.OK)
@@ -307,9 +307,9 @@ private void pmControlThumbnails_KeyDown(object sender, KeyEventArgs e)
     {
         // This is always true. With zero or several images selected, Enter starts a slideshow, and
         // with exactly one it opens that photo.
-        if (num >= 0)
+        if (selectedCount >= 0)
         {
-            if (num == 1)
+            if (selectedCount == 1)
             {
                 foreach (Fenrofen.PhotoMesaControl.PMImage imgThumb in pmControlThumbnails.SelectedImages)
                 {
@@ -383,22 +383,21 @@ public void DeletePhotos(System.Collections.ICollection photolist)
 private void menuItemChangeWindows_Click(object sender, System.EventArgs e)
 {
     MenuItem mi = (MenuItem)sender;
-    string text = mi.Text;
 
-    switch (text)
+    switch (mi.Text)
     {
         // These cases match the menu item text, including the & accelerator marks, so renaming an
         // item breaks this mapping.
         case "&Thumbnails Only":
-            ChangeWindowForm(1);
+            ChangeWindowForm((int)Globals.WINDOW_MODE.Setup);
             break;
 
         case "Search + Thumbnails(&Zoom)":
-            ChangeWindowForm(2);
+            ChangeWindowForm((int)Globals.WINDOW_MODE.Browsing);
             break;
 
         case "Search + Thumbnails(&Scroll) + Photo":
-            ChangeWindowForm(3);
+            ChangeWindowForm((int)Globals.WINDOW_MODE.Preview);
             break;
     }
 }
@@ -429,7 +428,7 @@ private void menuItemEditSelectAll_Click(object sender, System.EventArgs e)
 
 private void photoList_PhotoAdded(System.Object sender, PhotoListEventArgs e)
 {
-    PhotoInfo p = (PhotoInfo)e.Photo;
+    PhotoInfo p = e.Photo;
     if (p != null)
     {
         p.PersonAdded += new PhotoPersonAddedEventHandler(photo_PersonAdded);
@@ -466,20 +465,20 @@ private void UpdateTreeListViewCategory()
 /// </summary>
 private void UpdateChildListViewCategory(TreeListViewItem tlvi)
 {
-    foreach (TreeListViewItem tlvic in tlvi.Items)
+    foreach (TreeListViewItem child in tlvi.Items)
     {
-        CategoryLabelInfo cli = (CategoryLabelInfo)tlvic.Tag;
+        CategoryLabelInfo cli = (CategoryLabelInfo)child.Tag;
         if (cli != null)
         {
-            tlvic.SubItems[1].Text = cli.Count.ToString();
+            child.SubItems[1].Text = cli.Count.ToString();
         }
-        UpdateChildListViewCategory(tlvic);
+        UpdateChildListViewCategory(child);
     }
 }
 
 private void photoList_PhotoRemoved(System.Object sender, PhotoListEventArgs e)
 {
-    PhotoInfo p = (PhotoInfo)e.Photo;
+    PhotoInfo p = e.Photo;
     if (p != null)
     {
         treeListViewFolder.RemoveFolder(p.Folder);
@@ -494,7 +493,7 @@ private void photoList_PhotoRemoved(System.Object sender, PhotoListEventArgs e)
 
 private void personList_PersonAdded(System.Object sender, PersonListEventArgs e)
 {
-    PersonLabelInfo p = (PersonLabelInfo)e.PLI;
+    PersonLabelInfo p = e.PLI;
     if (p != null)
     {
         p.MouseDown += new MouseEventHandler(PLI_MouseDown);
@@ -511,7 +510,7 @@ private void personList_PersonAdded(System.Object sender, PersonListEventArgs e)
 
 private void personList_PersonRemoved(System.Object sender, PersonListEventArgs e)
 {
-    PersonLabelInfo p = (PersonLabelInfo)e.PLI;
+    PersonLabelInfo p = e.PLI;
     if (p != null)
     {
         lstPeople.SetHotKey(p.Hotkey, null);
@@ -530,7 +529,7 @@ private void personList_PersonRemoved(System.Object sender, PersonListEventArgs 
 
 private void personList_PersonUpdated(System.Object sender, PersonListEventArgs e)
 {
-    PersonLabelInfo p = (PersonLabelInfo)e.PLI;
+    PersonLabelInfo p = e.PLI;
     if (p != null)
     {
         lstPeople.UpdatePerson(p, e.PrevName);
@@ -556,7 +555,7 @@ private void UpdateNumberOfPeople()
 
 private void categoryTree_CategoryAdded(System.Object sender, CategoryListEventArgs e)
 {
-    CategoryLabelInfo cli = (CategoryLabelInfo)e.CLI;
+    CategoryLabelInfo cli = e.CLI;
     if (cli != null)
     {
         cli.MouseDown += new MouseEventHandler(CLI_MouseDown);
@@ -568,7 +567,7 @@ private void categoryTree_CategoryAdded(System.Object sender, CategoryListEventA
 
 private void categoryTree_CategoryRemoved(System.Object sender, CategoryListEventArgs e)
 {
-    CategoryLabelInfo cli = (CategoryLabelInfo)e.CLI;
+    CategoryLabelInfo cli = e.CLI;
     if (cli != null)
     {
         treeListViewCategory.RemoveCategory(cli);
@@ -582,9 +581,7 @@ private void categoryTree_CategoryRemoved(System.Object sender, CategoryListEven
 
 private void categoryTree_CategoryUpdated(System.Object sender, CategoryListEventArgs e)
 {
-    string FullName = (string)e.FullName;
-    string UpdatedName = (string)e.UpdatedName;
-    treeListViewCategory.UpdateCategory(FullName, UpdatedName);
+    treeListViewCategory.UpdateCategory(e.FullName, e.UpdatedName);
 }
 #endregion
 
@@ -611,7 +608,7 @@ private void ShowSearchResults()
     pmControlThumbnails.RemoveAllGroups();
     // Representative mode is taken from the saved view option (2 means representative) before the
     // automatic threshold check below can override it.
-    pmControlThumbnails.RepresentativeImageMode = windowstate.ThumbnailShowPhotosOption == 2 ? true : false;
+    pmControlThumbnails.RepresentativeImageMode = windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowRepresentativePhotos ? true : false;
     if (!manualmode && !pmControlThumbnails.RepresentativeImageMode) // if not in representative image mode
     {
         // A threshold of zero or less turns the automatic switch off. For example, with a
@@ -624,7 +621,7 @@ private void ShowSearchResults()
             menuItemShowUnhiddenPhotos.Checked = false;
             menuItemShowRepresentativePhotos.Checked = true;
             menuItemShowFavoritePhotosOnly.Checked = false;
-            windowstate.ThumbnailShowPhotosOption = 2;
+            windowstate.ThumbnailShowPhotosOption = (int)SearchResultTypes.ShowRepresentativePhotos;
             library.searchPhotoList.SearchResultType = SearchResultTypes.ShowRepresentativePhotos;
             pmControlThumbnails.RepresentativeImageMode = true;
         }
@@ -653,7 +650,7 @@ private void ShowSearchResults()
         pmGroup = new Fenrofen.PhotoMesaControl.PMGroup(pmControlThumbnails, title);
         pmGroup.Tag = col;
         pmGroup.Comparer = new PMGroupItemSorter(library.searchPhotoList.SortType);
-        pmGroup.ShowRepImages = windowstate.ThumbnailShowPhotosOption == 2? true : false;
+        pmGroup.ShowRepImages = windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowRepresentativePhotos? true : false;
 
         foreach (PhotoInfo photo in col.PhotoList)
         {
@@ -683,17 +680,17 @@ private void ShowSearchResults()
 
 private void SetFocusImage()
 {
-    Fenrofen.PhotoMesaControl.PMImage imgLastSelect = null;
+    Fenrofen.PhotoMesaControl.PMImage firstImage = null;
 
     if (pmControlThumbnails.Count > 0)
     {
         Fenrofen.PhotoMesaControl.PMGroup firstGroup = pmControlThumbnails[0];
         if (firstGroup.Count > 0)
         {
-            imgLastSelect = firstGroup[0];
-            if (imgLastSelect != null)
+            firstImage = firstGroup[0];
+            if (firstImage != null)
             {
-                photopanel.ShowPhoto((PhotoInfo)imgLastSelect.Tag);
+                photopanel.ShowPhoto((PhotoInfo)firstImage.Tag);
             }
         }
     }
@@ -701,24 +698,24 @@ private void SetFocusImage()
 
 public Fenrofen.PhotoMesaControl.PMImage CreatePMImage(PhotoInfo photo)
 {
-    Fenrofen.PhotoMesaControl.PMImage nPMImage = null;
+    Fenrofen.PhotoMesaControl.PMImage image = null;
 
     if (photo != null)
     {
-        nPMImage = new Fenrofen.PhotoMesaControl.PMImage(pmControlThumbnails, photo.Path);
-        nPMImage.MouseEnter += new EventHandler(imgThumb_MouseEnter);
-        nPMImage.MouseLeave += new EventHandler(imgThumb_MouseLeave);
-        nPMImage.DoubleClick += new System.Windows.Forms.MouseEventHandler(imgThumb_DoubleClick);
-        nPMImage.DragDrop += new Fenrofen.PhotoMesaControl.PMImage.DragImageEventHandler(imgThumb_DragDrop);
-        nPMImage.DragEnter += new DragEventHandler(imgThumb_DragEnter);
-        nPMImage.CaptionDoubleClick += new Fenrofen.PhotoMesaControl.PMImage.CaptionEventHandler(imgThumb_CaptionDoubleClick);
-        nPMImage.LabelPositionChanged += new Fenrofen.PhotoMesaControl.PMImage.LabelPositionEventHandler(imgThumb_LabelPositionChanged);
-        nPMImage.LabelDeleted += new Fenrofen.PhotoMesaControl.PMImage.LabelPositionEventHandler(imgThumb_LabelDeleted);
-        nPMImage.ContextMenu = this.contextMenuPMImage;
-        nPMImage.Tag = photo;
-        UpdateThumbnail(nPMImage);
+        image = new Fenrofen.PhotoMesaControl.PMImage(pmControlThumbnails, photo.Path);
+        image.MouseEnter += new EventHandler(imgThumb_MouseEnter);
+        image.MouseLeave += new EventHandler(imgThumb_MouseLeave);
+        image.DoubleClick += new System.Windows.Forms.MouseEventHandler(imgThumb_DoubleClick);
+        image.DragDrop += new Fenrofen.PhotoMesaControl.PMImage.DragImageEventHandler(imgThumb_DragDrop);
+        image.DragEnter += new DragEventHandler(imgThumb_DragEnter);
+        image.CaptionDoubleClick += new Fenrofen.PhotoMesaControl.PMImage.CaptionEventHandler(imgThumb_CaptionDoubleClick);
+        image.LabelPositionChanged += new Fenrofen.PhotoMesaControl.PMImage.LabelPositionEventHandler(imgThumb_LabelPositionChanged);
+        image.LabelDeleted += new Fenrofen.PhotoMesaControl.PMImage.LabelPositionEventHandler(imgThumb_LabelDeleted);
+        image.ContextMenu = this.contextMenuPMImage;
+        image.Tag = photo;
+        UpdateThumbnail(image);
     }
-    return nPMImage;
+    return image;
 }
 #endregion
 
@@ -950,14 +947,14 @@ private void explorerTreeFolder_AfterCheck(System.Object sender, System.Windows.
         }
     }
 
-    TreeNodeData tng;
+    TreeNodeData nodeData;
     string folderPath;
     // Each checked folder is loaded into the library before it is recorded as selected, so
     // SearchFolders can find a matching item in the folder view.
     foreach (TreeNode tn in explorerTreeFolder.CheckedNodes)
     {
-        tng = (TreeNodeData)tn.Tag;
-        folderPath = tng.GetPath();
+        nodeData = (TreeNodeData)tn.Tag;
+        folderPath = nodeData.GetPath();
         this.Cursor = Cursors.WaitCursor;
         library.AddPhotosInFolder(folderPath);
         library.folderList.AddSelectedFolder(folderPath);

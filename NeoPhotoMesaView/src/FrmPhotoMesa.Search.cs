@@ -88,20 +88,20 @@ namespace NeoPhotoMesaView
                         {
                             foreach (PMImage pmImage in this.pmControlThumbnails.SelectedImages)
                             {
-                                PhotoInfo PI0 = (PhotoInfo)pmImage.Tag;
+                                PhotoInfo photo = (PhotoInfo)pmImage.Tag;
                                 // Thumbnails whose Tag holds no PhotoInfo, and items whose Tag
                                 // holds no PersonLabelInfo, are skipped without a message.
-                                if (PI0 != null && PLI != null)
-                                    PI0.AddPerson(PLI, new PointF(0, 0));
+                                if (photo != null && PLI != null)
+                                    photo.AddPerson(PLI, new PointF(0, 0));
                             }
                         }
                         else
                         {
                             foreach (PMImage pmImage in this.pmControlThumbnails.SelectedImages)
                             {
-                                PhotoInfo PI1 = (PhotoInfo)pmImage.Tag;
-                                if (PI1 != null && PLI != null)
-                                    PI1.RemovePerson(PLI);
+                                PhotoInfo photo = (PhotoInfo)pmImage.Tag;
+                                if (photo != null && PLI != null)
+                                    photo.RemovePerson(PLI);
                             }
                         }
                     }
@@ -397,9 +397,9 @@ namespace NeoPhotoMesaView
             else
             {
                 string content = "";
-                foreach (int c in searchQuery.SearchYear)
+                foreach (int year in searchQuery.SearchYear)
                 {
-                    content += c.ToString() + " OR ";
+                    content += year.ToString() + " OR ";
                 }
                 this.collapsiblePanelYear.TitleText = AdjustString("Years (" + content.Substring(0, content.Length - 4) + ")");
             }
@@ -411,9 +411,9 @@ namespace NeoPhotoMesaView
             else
             {
                 string content = "";
-                foreach (string c in searchQuery.SearchMonth)
+                foreach (string month in searchQuery.SearchMonth)
                 {
-                    content += c + " OR ";
+                    content += month + " OR ";
                 }
                 this.collapsiblePanelMonth.TitleText = AdjustString("Months (" + content.Substring(0, content.Length - 4) + ")");
             }
@@ -426,20 +426,20 @@ namespace NeoPhotoMesaView
         /// </summary>
         private string AdjustString(string content)
         {
-            Graphics Canvas = this.CreateGraphics();
-            SizeF SIZE = Canvas.MeasureString(content, this.lblCollectionsPanel.Font);
+            Graphics graphics = this.CreateGraphics();
+            SizeF textSize = graphics.MeasureString(content, this.lblCollectionsPanel.Font);
 
             string result;
             if (this.collapsiblePanelFolder.Width > 100)
             {
-                if (SIZE.Width > this.collapsiblePanelFolder.Width - 100)
+                if (textSize.Width > this.collapsiblePanelFolder.Width - 100)
                 {
                     // The cut assumes characters are about the same width, with a further 10
                     // percent margin. For example, with a panel 300 wide (200 usable) and a text
                     // 400 wide and 40 characters long, the ratio is 0.5 and 0.5 * 0.9 * 40 = 18
                     // characters are kept, followed by "...".
-                    float ratio = (float)(this.collapsiblePanelFolder.Width - 100) / (float)SIZE.Width;
-                    int length = Convert.ToInt32(ratio * 0.9 * (double)content.Length);
+                    float ratio = (float)(this.collapsiblePanelFolder.Width - 100) / textSize.Width;
+                    int length = Convert.ToInt32(ratio * 0.9 * content.Length);
                     result = content.Substring(0, length) + "...";
                 }
                 else
@@ -450,7 +450,7 @@ namespace NeoPhotoMesaView
 
             // The Graphics object from CreateGraphics is disposed on every call to release its
             // handle.
-            Canvas.Dispose();
+            graphics.Dispose();
             return result;
         }
 
@@ -572,27 +572,26 @@ namespace NeoPhotoMesaView
                     this.windowstate.ThumbnailPreviewTextFileName || 
                     this.windowstate.ThumbnailPreviewTextResolution)
                 {
-                    string text = "";
+                    string previewText = "";
 
                     if (this.windowstate.ThumbnailPreviewTextFileName)
                     {
                         // The file name follows the last separator, \ or /.
                         int n = photo.Path.LastIndexOfAny(new char[] { '\\', '/' });
-                        string Filename = photo.Path.Substring((n > -1) ? n + 1 : 0);
-                        text += Filename;
+                        previewText += photo.Path.Substring((n > -1) ? n + 1 : 0);
                     }
                     if (this.windowstate.ThumbnailPreviewTextDate)
                     {
-                        text += text == "" ? "" : "\r\n";
-                        text += photo.CreationDate.ToShortDateString() + " " + photo.CreationDate.ToShortTimeString();
+                        previewText += previewText == "" ? "" : "\r\n";
+                        previewText += photo.CreationDate.ToShortDateString() + " " + photo.CreationDate.ToShortTimeString();
                     }
                     if (this.windowstate.ThumbnailPreviewTextResolution)
                     {
-                        text += text == "" ? "" : "\r\n";
-                        text += photo.Width.ToString() + " x " + photo.Height.ToString();
+                        previewText += previewText == "" ? "" : "\r\n";
+                        previewText += photo.Width.ToString() + " x " + photo.Height.ToString();
                     }
 
-                    imgThumb.PreviewText = text;
+                    imgThumb.PreviewText = previewText;
                 }
                 else
                 {
@@ -916,7 +915,7 @@ namespace NeoPhotoMesaView
 
         public void UpdateThumbnailBullet(PMImage imgThumb, PhotoInfo photo)
         {
-            int ccount = 0;
+            int bulletCount = 0;
             if ((imgThumb != null) && (photo != null))
             {
                 imgThumb.RemoveAllBullets();
@@ -924,10 +923,10 @@ namespace NeoPhotoMesaView
                 if (this.windowstate.ThumbnailBullet == true)
                 {
                     // Person bullets go on the left, alternating between the two person colors;
-                    // ccount is raised before the parity test, so the first bullet takes color 2.
+                    // bulletCount is raised before the parity test, so the first bullet takes color 2.
                     // Category bullets go on the right and continue the same numbering.
                     for (int pcount = 0; pcount < photo.GetPeopleCount; pcount++)
-                        imgThumb.AddBullet(++ccount, (ccount % 2 == 0) ? Globals.PersonBulletColor1 : Globals.PersonBulletColor2, Color.LightGreen, PMImage.BulletSides.Left);
+                        imgThumb.AddBullet(++bulletCount, (bulletCount % 2 == 0) ? Globals.PersonBulletColor1 : Globals.PersonBulletColor2, Color.LightGreen, PMImage.BulletSides.Left);
 
                     if (photo.GetCategoriesCount > 0)
                     {
@@ -935,7 +934,7 @@ namespace NeoPhotoMesaView
                         {
                             CategoryLabelInfo CLI = cateWrapper.CLI;
 
-                            imgThumb.AddBullet(++ccount, CLI.CategoryColor, Color.LightGray, PMImage.BulletSides.Right);
+                            imgThumb.AddBullet(++bulletCount, CLI.CategoryColor, Color.LightGray, PMImage.BulletSides.Right);
                         }
                     }
                 }
@@ -948,8 +947,8 @@ namespace NeoPhotoMesaView
             {
                 // Only a PhotoMark of 1 counts as favorite, and it also makes the photo the
                 // representative image.
-                image.Favorite = (photo.PhotoMark == 1) ? true : false;
-                image.RepresentativeImage = (photo.PhotoMark == 1) ? true : false;
+                image.Favorite = (photo.PhotoMark == (int)Globals.PhotoMark.Favorite) ? true : false;
+                image.RepresentativeImage = (photo.PhotoMark == (int)Globals.PhotoMark.Favorite) ? true : false;
             }
         }
 

@@ -139,17 +139,17 @@ namespace NeoPhotoMesaView
                 CollectionInfo folder = (CollectionInfo)group.Tag;
                 if (folder != null)
                 {
-                    string str = folder.Title;
+                    string title = folder.Title;
                     // When full paths are off, only the text after the last separator is kept.
                     // "Trips\2019\Beach" (or with slashes) shows as "Beach".
                     if (!this.windowstate.ThumbnailGroupFullPath)
                     {
-                        if (str.IndexOfAny(new char[] { '\\', '/' }) > -1)
+                        if (title.IndexOfAny(new char[] { '\\', '/' }) > -1)
                         {
-                            str = str.Substring(str.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
+                            title = title.Substring(title.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                         }
                     }
-                    group.Title = str;
+                    group.Title = title;
                 }
             }
         }
@@ -263,11 +263,11 @@ namespace NeoPhotoMesaView
         public ICollection GetSelectedAnnotationPeople()
         {
             ArrayList people = new ArrayList();
-            foreach (ListViewItem Item in lstPeople.SelectedItems)
+            foreach (ListViewItem item in lstPeople.SelectedItems)
             {
-                if (Item.Tag != null)
+                if (item.Tag != null)
                 {
-                    people.Add(Item.Tag);
+                    people.Add(item.Tag);
                 }
             }
             return people;
