@@ -24,50 +24,50 @@ namespace NeoPhotoMesaView
         {
             if (img != null)
             {
-                PhotoInfo info = (PhotoInfo)img.Tag;
+                PhotoInfo photo = (PhotoInfo)img.Tag;
                 if (this.pmControlThumbnails.SelectedImages.Contains(img))
                 {
-                    bool flag = true;
-                    bool flag2 = true;
+                    bool allFavorite = true;
+                    bool allHidden = true;
                     // Every selected photo is checked, so the menu shows Favorite only when all of
                     // them are favourite, Hidden only when all are hidden, and Normal when the
                     // marks are mixed. An empty selection cannot reach this branch, because the
                     // selection contains img.
-                    foreach (PMImage image2 in (CollectionBase)this.pmControlThumbnails.SelectedImages)
+                    foreach (PMImage selected in this.pmControlThumbnails.SelectedImages)
                     {
-                        PhotoInfo info2 = (PhotoInfo)image2.Tag;
-                        if (info2.PhotoMark == 1)
+                        PhotoInfo selectedPhoto = (PhotoInfo)selected.Tag;
+                        if (selectedPhoto.PhotoMark == (int)Globals.PhotoMark.Favorite)
                         {
-                            flag &= true;
-                            flag2 &= false;
+                            allFavorite &= true;
+                            allHidden &= false;
                         }
-                        else if (info2.PhotoMark == 2)
+                        else if (selectedPhoto.PhotoMark == (int)Globals.PhotoMark.Hidden)
                         {
-                            flag &= false;
-                            flag2 &= true;
+                            allFavorite &= false;
+                            allHidden &= true;
                         }
                         else
                         {
-                            flag &= false;
-                            flag2 &= false;
+                            allFavorite &= false;
+                            allHidden &= false;
                         }
                     }
-                    if (flag)
+                    if (allFavorite)
                     {
-                        this.CheckPhotoMark(1);
+                        this.CheckPhotoMark((int)Globals.PhotoMark.Favorite);
                     }
-                    else if (flag2)
+                    else if (allHidden)
                     {
-                        this.CheckPhotoMark(2);
+                        this.CheckPhotoMark((int)Globals.PhotoMark.Hidden);
                     }
                     else
                     {
-                        this.CheckPhotoMark(0);
+                        this.CheckPhotoMark((int)Globals.PhotoMark.Normal);
                     }
                 }
                 else
                 {
-                    this.CheckPhotoMark(info.PhotoMark);
+                    this.CheckPhotoMark(photo.PhotoMark);
                 }
             }
         }
@@ -129,7 +129,7 @@ namespace NeoPhotoMesaView
                 // Option 3 is the favourites-only view, set in menuItemShowPhotos_Click. Unmarking
                 // a favourite there means the search has to run again so the photo leaves the
                 // view.
-                if (this.windowstate.ThumbnailShowPhotosOption == 3)
+                if (this.windowstate.ThumbnailShowPhotosOption == (int)SearchResultTypes.ShowFavoritePhotosOnly)
                 {
                     this.SearchAll(false);
                 }
@@ -151,7 +151,7 @@ namespace NeoPhotoMesaView
                 }
                 // Option 1 is the show-all view, the only one that would still show a hidden
                 // photo. Every other view runs the search again so the photo drops out.
-                if (this.windowstate.ThumbnailShowPhotosOption != 1)
+                if (this.windowstate.ThumbnailShowPhotosOption != (int)SearchResultTypes.ShowAllPhotos)
                 {
                     this.SearchAll(false);
                 }
@@ -170,7 +170,7 @@ namespace NeoPhotoMesaView
         }
         private void MarkPhotos(Globals.PhotoMark mark)
         {
-            foreach (PMImage image in (CollectionBase)this.pmControlThumbnails.SelectedImages)
+            foreach (PMImage image in this.pmControlThumbnails.SelectedImages)
             {
                 this.MarkPhoto((PhotoInfo)image.Tag, mark);
             }
@@ -234,44 +234,44 @@ namespace NeoPhotoMesaView
                 ArrayList searchResult = new ArrayList(this.library.searchPhotoList.SearchResult);
                 // Matches are gathered first and unindexed in a second loop, because unindexing
                 // while enumerating the photo list would change the collection during the loop.
-                ArrayList list2 = new ArrayList();
-                foreach (PhotoInfo info in Library.photoList.GetPhotoList)
+                ArrayList unindexed = new ArrayList();
+                foreach (PhotoInfo photo in Library.photoList.GetPhotoList)
                 {
-                    if (info.IsInFolder(selectedfolderlist, includesubfolder))
+                    if (photo.IsInFolder(selectedfolderlist, includesubfolder))
                     {
-                        list2.Add(info);
+                        unindexed.Add(photo);
                     }
                 }
-                foreach (PhotoInfo info2 in list2)
+                foreach (PhotoInfo photo in unindexed)
                 {
-                    if (info2 != null)
+                    if (photo != null)
                     {
-                        Library.photoList.UnindexPhoto(info2);
-                        this.pmControlThumbnails.RemoveThumb(info2.Path);
+                        Library.photoList.UnindexPhoto(photo);
+                        this.pmControlThumbnails.RemoveThumb(photo.Path);
                     }
-                    if (searchResult.Contains(info2))
+                    if (searchResult.Contains(photo))
                     {
-                        searchResult.Remove(info2);
+                        searchResult.Remove(photo);
                     }
                 }
                 // A folder is removed from the tree when its subfolders are unindexed too. Without
                 // subfolders, it is removed only when it has no child folders, so the children
                 // keep their node.
-                foreach (string str in selectedfolderlist)
+                foreach (string folder in selectedfolderlist)
                 {
                     if (includesubfolder)
                     {
-                        this.treeListViewFolder.DeleteFolder(str);
+                        this.treeListViewFolder.DeleteFolder(folder);
                     }
-                    else if (this.treeListViewFolder.IsLeafFolder(str))
+                    else if (this.treeListViewFolder.IsLeafFolder(folder))
                     {
-                        this.treeListViewFolder.DeleteFolder(str);
+                        this.treeListViewFolder.DeleteFolder(folder);
                     }
                 }
                 // The folder part of the query is rebuilt from the checked items left after the
                 // deletions.
-                ArrayList list4 = new ArrayList(this.treeListViewFolder.CheckedItems);
-                this.searchQuery.UpdateFolder(list4);
+                ArrayList checkedFolders = new ArrayList(this.treeListViewFolder.CheckedItems);
+                this.searchQuery.UpdateFolder(checkedFolders);
                 this.UpdateSearchResultPanel();
                 this.library.searchPhotoList.SearchDomain = searchResult;
                 this.library.searchPhotoList.Search();
@@ -293,10 +293,10 @@ namespace NeoPhotoMesaView
                     // The array is sized to the selection, and every selected image fills one slot
                     // in order.
                     photos = new string[this.pmControlThumbnails.SelectedImages.Count];
-                    int num = 0;
-                    foreach (PMImage image in (CollectionBase)this.pmControlThumbnails.SelectedImages)
+                    int index = 0;
+                    foreach (PMImage image in this.pmControlThumbnails.SelectedImages)
                     {
-                        photos[num++] = image.Path;
+                        photos[index++] = image.Path;
                     }
                 }
                 else
@@ -313,7 +313,7 @@ namespace NeoPhotoMesaView
             {
                 PMImage hilitedImage = this.HilitedImage;
                 FrmDateTime dateTimeFrm = new FrmDateTime();
-                PhotoInfo tag = (PhotoInfo)hilitedImage.Tag;
+                PhotoInfo photo = (PhotoInfo)hilitedImage.Tag;
                 dateTimeFrm.Location = System.Windows.Forms.Cursor.Position;
                 if (this.pmControlThumbnails.SelectedImages.Contains(hilitedImage))
                 {
@@ -326,24 +326,24 @@ namespace NeoPhotoMesaView
                     }
                     else
                     {
-                        dateTimeFrm.CreationDate = tag.CreationDate;
+                        dateTimeFrm.CreationDate = photo.CreationDate;
                     }
                     if (dateTimeFrm.ShowDialog(this) == DialogResult.OK)
                     {
-                        foreach (PMImage image2 in (CollectionBase)this.pmControlThumbnails.SelectedImages)
+                        foreach (PMImage image in this.pmControlThumbnails.SelectedImages)
                         {
-                            tag = (PhotoInfo)image2.Tag;
-                            this.UpdatePhotoDateTime(tag, dateTimeFrm.CreationDate);
+                            photo = (PhotoInfo)image.Tag;
+                            this.UpdatePhotoDateTime(photo, dateTimeFrm.CreationDate);
                         }
                         this.RefreshSearchResult();
                     }
                 }
                 else
                 {
-                    dateTimeFrm.CreationDate = tag.CreationDate;
+                    dateTimeFrm.CreationDate = photo.CreationDate;
                     if (dateTimeFrm.ShowDialog(this) == DialogResult.OK)
                     {
-                        this.UpdatePhotoDateTime(tag, dateTimeFrm.CreationDate);
+                        this.UpdatePhotoDateTime(photo, dateTimeFrm.CreationDate);
                         this.RefreshSearchResult();
                     }
                 }
@@ -423,9 +423,9 @@ namespace NeoPhotoMesaView
             ArrayList selectedFolders = this.treeListViewFolder.GetSelectedFolders(subfolders);
             if (selectedFolders != null)
             {
-                foreach (string str in selectedFolders)
+                foreach (string folder in selectedFolders)
                 {
-                    this.library.AddPhotosInFolder(str);
+                    this.library.AddPhotosInFolder(folder);
                 }
             }
         }
@@ -436,77 +436,77 @@ namespace NeoPhotoMesaView
             // subfolder, is struck from the list. The folders left over have nothing indexed and
             // are removed from the tree and the query. The loop stops early once the list is
             // empty.
-            foreach (PhotoInfo info in NeoPhotoMesaModel.Library.photoList.GetPhotoList)
+            foreach (PhotoInfo photo in NeoPhotoMesaModel.Library.photoList.GetPhotoList)
             {
                 if (selectedFolders.Count <= 0)
                 {
                     break;
                 }
-                if (info.IsInFolder(selectedFolders, true))
+                if (photo.IsInFolder(selectedFolders, true))
                 {
                     // The loop runs backwards so RemoveAt does not shift the indices still to
                     // visit. The match is a plain StartsWith, so "C:\A" also matches a photo under
                     // "C:\AB".
                     for (int i = selectedFolders.Count - 1; i >= 0; i--)
                     {
-                        string str = (string)selectedFolders[i];
-                        if (info.Folder.StartsWith(str))
+                        string folder = (string)selectedFolders[i];
+                        if (photo.Folder.StartsWith(folder))
                         {
                             selectedFolders.RemoveAt(i);
                         }
                     }
                 }
             }
-            foreach (string str2 in selectedFolders)
+            foreach (string folder in selectedFolders)
             {
-                this.treeListViewFolder.DeleteFolder(str2);
-                this.searchQuery.RemoveFolder(str2);
+                this.treeListViewFolder.DeleteFolder(folder);
+                this.searchQuery.RemoveFolder(folder);
             }
         }
         private void UpdateIndexedFolders()
         {
             // This works the same as UpdateSelectedIndexedFolders, but over every folder in the
             // tree rather than the selected ones.
-            ArrayList list = new ArrayList(this.treeListViewFolder.FolderList.Keys);
-            foreach (PhotoInfo info in NeoPhotoMesaModel.Library.photoList.GetPhotoList)
+            ArrayList folders = new ArrayList(this.treeListViewFolder.FolderList.Keys);
+            foreach (PhotoInfo photo in NeoPhotoMesaModel.Library.photoList.GetPhotoList)
             {
-                if (list.Count <= 0)
+                if (folders.Count <= 0)
                 {
                     break;
                 }
-                if (info.IsInFolder(list, true))
+                if (photo.IsInFolder(folders, true))
                 {
-                    for (int i = list.Count - 1; i >= 0; i--)
+                    for (int i = folders.Count - 1; i >= 0; i--)
                     {
-                        string str = (string)list[i];
-                        if (info.Folder.StartsWith(str))
+                        string folder = (string)folders[i];
+                        if (photo.Folder.StartsWith(folder))
                         {
-                            list.RemoveAt(i);
+                            folders.RemoveAt(i);
                         }
                     }
                 }
             }
-            foreach (string str2 in list)
+            foreach (string folder in folders)
             {
-                this.treeListViewFolder.DeleteFolder(str2);
-                this.searchQuery.RemoveFolder(str2);
+                this.treeListViewFolder.DeleteFolder(folder);
+                this.searchQuery.RemoveFolder(folder);
             }
         }
         private void UpdateIndexedPhotos()
         {
-            ArrayList list = new ArrayList();
+            ArrayList missing = new ArrayList();
             // Missing files are collected first and unindexed afterwards, so the photo list is not
             // changed while it is being enumerated.
-            foreach (PhotoInfo info in NeoPhotoMesaModel.Library.photoList.GetPhotoList)
+            foreach (PhotoInfo photo in NeoPhotoMesaModel.Library.photoList.GetPhotoList)
             {
-                if (!File.Exists(info.Path))
+                if (!File.Exists(photo.Path))
                 {
-                    list.Add(info);
+                    missing.Add(photo);
                 }
             }
-            foreach (PhotoInfo info2 in list)
+            foreach (PhotoInfo photo in missing)
             {
-                NeoPhotoMesaModel.Library.photoList.UnindexPhoto(info2);
+                NeoPhotoMesaModel.Library.photoList.UnindexPhoto(photo);
             }
         }
         private void menuItemShowPhotos_Click(object sender, EventArgs e)
@@ -523,19 +523,19 @@ namespace NeoPhotoMesaView
                 item.Checked = true;
                 if (item == this.menuItemShowAllPhotos)
                 {
-                    this.windowstate.ThumbnailShowPhotosOption = 1;
+                    this.windowstate.ThumbnailShowPhotosOption = (int)SearchResultTypes.ShowAllPhotos;
                 }
                 else if (item == this.menuItemShowUnhiddenPhotos)
                 {
-                    this.windowstate.ThumbnailShowPhotosOption = 0;
+                    this.windowstate.ThumbnailShowPhotosOption = (int)SearchResultTypes.ShowUnhiddenPhotos;
                 }
                 else if (item == this.menuItemShowRepresentativePhotos)
                 {
-                    this.windowstate.ThumbnailShowPhotosOption = 2;
+                    this.windowstate.ThumbnailShowPhotosOption = (int)SearchResultTypes.ShowRepresentativePhotos;
                 }
                 else if (item == this.menuItemShowFavoritePhotosOnly)
                 {
-                    this.windowstate.ThumbnailShowPhotosOption = 3;
+                    this.windowstate.ThumbnailShowPhotosOption = (int)SearchResultTypes.ShowFavoritePhotosOnly;
                 }
                 // The option number is cast straight to SearchResultTypes, so values 0 to 3 must
                 // stay in line with that enum.
@@ -665,10 +665,10 @@ namespace NeoPhotoMesaView
                 // The selected folders are replaced by the chosen folder and the folders
                 // Globals.GetFolderList returns for it.
                 this.library.folderList.ClearSelectedFolder();
-                foreach (string str in Globals.GetFolderList(this.folderBrowserDialog1.SelectedPath))
+                foreach (string folder in Globals.GetFolderList(this.folderBrowserDialog1.SelectedPath))
                 {
-                    this.library.AddPhotosInFolder(str);
-                    this.library.folderList.AddSelectedFolder(str);
+                    this.library.AddPhotosInFolder(folder);
+                    this.library.folderList.AddSelectedFolder(folder);
                 }
                 // Pending UI messages are handled before the search is reset and run again.
                 Application.DoEvents();
@@ -704,18 +704,18 @@ namespace NeoPhotoMesaView
             PMImage image = (PMImage)sender;
             if (image != null)
             {
-                PhotoInfo tag = (PhotoInfo)image.Tag;
-                if (tag != null)
+                PhotoInfo photo = (PhotoInfo)image.Tag;
+                if (photo != null)
                 {
-                    PersonLabelInfoWrapper wrapper = tag.ContainsPerson(e.Label);
-                    if (wrapper != null)
+                    PersonLabelInfoWrapper personWrapper = photo.ContainsPerson(e.Label);
+                    if (personWrapper != null)
                     {
-                        tag.RemovePerson(wrapper.PLI);
+                        photo.RemovePerson(personWrapper.PLI);
                     }
-                    CategoryLabelInfoWrapper wrapper2 = tag.ContainsCategory(e.Label, false);
-                    if (wrapper2 != null)
+                    CategoryLabelInfoWrapper categoryWrapper = photo.ContainsCategory(e.Label, false);
+                    if (categoryWrapper != null)
                     {
-                        tag.RemoveCategory(wrapper2.CLI);
+                        photo.RemoveCategory(categoryWrapper.CLI);
                     }
                 }
             }
@@ -805,9 +805,9 @@ namespace NeoPhotoMesaView
                 {
                     if (((string)e.Data.GetData(DataFormats.Text)) == "Person")
                     {
-                        foreach (PMImage image2 in (CollectionBase)this.pmControlThumbnails.SelectedImages)
+                        foreach (PMImage selected in this.pmControlThumbnails.SelectedImages)
                         {
-                            PhotoInfo photo = (PhotoInfo)image2.Tag;
+                            PhotoInfo photo = (PhotoInfo)selected.Tag;
                             if (photo != null)
                             {
                                 foreach (ListViewItem item in this.lstPeople.SelectedItems)
@@ -828,7 +828,7 @@ namespace NeoPhotoMesaView
                                 {
                                     this.photopanel.ShowPhoto(photo);
                                 }
-                                else if (image2 == this.pmControlThumbnails.FocusImage)
+                                else if (selected == this.pmControlThumbnails.FocusImage)
                                 {
                                     this.ChecklstPeople(photo);
                                     this.ChecktvCategory(photo);
@@ -839,34 +839,34 @@ namespace NeoPhotoMesaView
                 }
                 else if (e.Data.GetDataPresent("System.Windows.Forms.TreeNode", false))
                 {
-                    foreach (PMImage image3 in (CollectionBase)this.pmControlThumbnails.SelectedImages)
+                    foreach (PMImage selected in this.pmControlThumbnails.SelectedImages)
                     {
-                        PhotoInfo info2 = (PhotoInfo)image3.Tag;
-                        if (info2 != null)
+                        PhotoInfo photo = (PhotoInfo)selected.Tag;
+                        if (photo != null)
                         {
                             // The dragged node is read inside the loop, once for each selected
                             // photo.
-                            TreeNode data = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
-                            if (data != null)
+                            TreeNode node = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
+                            if (node != null)
                             {
-                                CategoryLabelInfo cli = (CategoryLabelInfo)data.Tag;
+                                CategoryLabelInfo cli = (CategoryLabelInfo)node.Tag;
                                 if (this.pmControlThumbnails.SelectedImages.Count > 1)
                                 {
-                                    info2.AddCategory(cli, new PointF(1f, 0f));
+                                    photo.AddCategory(cli, new PointF(1f, 0f));
                                 }
                                 else
                                 {
-                                    info2.LocateCategory(cli, e.ImageX, e.ImageY);
+                                    photo.LocateCategory(cli, e.ImageX, e.ImageY);
                                 }
                             }
-                            if (Globals.CurrentPhoto == info2)
+                            if (Globals.CurrentPhoto == photo)
                             {
-                                this.photopanel.ShowPhoto(info2);
+                                this.photopanel.ShowPhoto(photo);
                             }
-                            else if (image3 == this.pmControlThumbnails.FocusImage)
+                            else if (selected == this.pmControlThumbnails.FocusImage)
                             {
-                                this.ChecklstPeople(info2);
-                                this.ChecktvCategory(info2);
+                                this.ChecklstPeople(photo);
+                                this.ChecktvCategory(photo);
                             }
                         }
                     }
@@ -876,44 +876,44 @@ namespace NeoPhotoMesaView
             {
                 if (((string)e.Data.GetData(DataFormats.Text)) == "Person")
                 {
-                    PhotoInfo photo2 = (PhotoInfo)image.Tag;
-                    if (photo2 != null)
+                    PhotoInfo photo = (PhotoInfo)image.Tag;
+                    if (photo != null)
                     {
-                        foreach (ListViewItem item2 in this.lstPeople.SelectedItems)
+                        foreach (ListViewItem item in this.lstPeople.SelectedItems)
                         {
-                            PersonLabelInfo pli2 = (PersonLabelInfo)item2.Tag;
-                            photo2.LocatePerson(pli2, e.ImageX, e.ImageY);
+                            PersonLabelInfo pli = (PersonLabelInfo)item.Tag;
+                            photo.LocatePerson(pli, e.ImageX, e.ImageY);
                         }
-                        if (Globals.CurrentPhoto == photo2)
+                        if (Globals.CurrentPhoto == photo)
                         {
-                            this.photopanel.ShowPhoto(photo2);
+                            this.photopanel.ShowPhoto(photo);
                             return;
                         }
-                        this.ChecklstPeople(photo2);
-                        this.ChecktvCategory(photo2);
+                        this.ChecklstPeople(photo);
+                        this.ChecktvCategory(photo);
                         return;
                     }
                 }
             }
             else if (e.Data.GetDataPresent("System.Windows.Forms.TreeNode", false))
             {
-                PhotoInfo info3 = (PhotoInfo)image.Tag;
-                if (info3 != null)
+                PhotoInfo photo = (PhotoInfo)image.Tag;
+                if (photo != null)
                 {
-                    TreeNode node2 = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
-                    if (node2 != null)
+                    TreeNode node = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
+                    if (node != null)
                     {
-                        CategoryLabelInfo info4 = (CategoryLabelInfo)node2.Tag;
-                        info3.LocateCategory(info4, e.ImageX, e.ImageY);
+                        CategoryLabelInfo cli = (CategoryLabelInfo)node.Tag;
+                        photo.LocateCategory(cli, e.ImageX, e.ImageY);
                     }
-                    if (Globals.CurrentPhoto == info3)
+                    if (Globals.CurrentPhoto == photo)
                     {
-                        this.photopanel.ShowPhoto(info3);
+                        this.photopanel.ShowPhoto(photo);
                     }
                     else
                     {
-                        this.ChecklstPeople(info3);
-                        this.ChecktvCategory(info3);
+                        this.ChecklstPeople(photo);
+                        this.ChecktvCategory(photo);
                     }
                 }
             }
@@ -990,11 +990,11 @@ namespace NeoPhotoMesaView
             if (File.Exists(path))
             {
                 // High-resolution images are unloaded before the file is handed to its associated
-                // program. Exited is raised through p_Exited when that process ends.
+                // program. Exited is raised through process_Exited when that process ends.
                 this.pmControlThumbnails.UnloadHiresImages();
                 Process process = new Process();
                 process.EnableRaisingEvents = true;
-                process.Exited += new EventHandler(this.p_Exited);
+                process.Exited += new EventHandler(this.process_Exited);
                 process.StartInfo.FileName = path;
                 process.Start();
             }

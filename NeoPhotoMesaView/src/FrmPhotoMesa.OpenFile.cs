@@ -58,11 +58,11 @@ namespace NeoPhotoMesaView
 		/// The program that had the photo open has ended (raised on a worker thread): the photo's
 		/// data is read again when the file changed, and its thumbnails are rebuilt.
 		/// </summary>
-		private void p_Exited(object sender, EventArgs e)
+		private void process_Exited(object sender, EventArgs e)
 		{
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new EventHandler(p_Exited), new object[] { sender, e });
+				this.BeginInvoke(new EventHandler(process_Exited), new object[] { sender, e });
 				return;
 			}
 			PMImage image = this.edittedimage;
