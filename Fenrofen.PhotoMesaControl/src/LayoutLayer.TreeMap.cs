@@ -115,16 +115,16 @@ namespace Fenrofen.PhotoMesaControl
 			private Size GridSizeOf(int count, float width, float height)
 			{
 				PMControl control = layoutLayer.pmControl;
-				int num = Math.Max(1, count);
+				int cells = Math.Max(1, count);
 				float w = width - control.SpaceBetweenGroups;
 				float h = height - control.SpaceBetweenGroups;
-				Size best = new Size(num, 1);
+				Size best = new Size(cells, 1);
 				float bestWidth = -1;
-				for (int rows = 1; rows <= num; rows++)
+				for (int rows = 1; rows <= cells; rows++)
 				{
-					int cols = (int)Math.Ceiling((float)num / rows);
+					int cols = (int)Math.Ceiling((float)cells / rows);
 					// A grid that leaves a whole row empty is skipped.
-					if (cols * (rows - 1) >= num)
+					if (cols * (rows - 1) >= cells)
 						continue;
 					float imageWidth = Math.Min(w / cols, h / rows * control.ImageAspectRatio);
 					if (imageWidth > bestWidth)

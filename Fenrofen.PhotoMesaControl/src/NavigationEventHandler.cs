@@ -1271,10 +1271,10 @@ namespace Fenrofen.PhotoMesaControl {
 								}
 							}
 							else if (pressImage != null && focusImage != null) {
-								PMGroup la = focusImage.ParentGroup;
-								PMGroup lb = pressImage.ParentGroup;
-								if (la == lb) {
-									int gridXDim = la.GridSize.Width;
+								PMGroup focusGroup = focusImage.ParentGroup;
+								PMGroup pressGroup = pressImage.ParentGroup;
+								if (focusGroup == pressGroup) {
+									int gridXDim = focusGroup.GridSize.Width;
 									int sx = focusImage.GridPosition.X;
 									int sy = focusImage.GridPosition.Y;
 									int ex = pressImage.GridPosition.X;
@@ -1299,28 +1299,28 @@ namespace Fenrofen.PhotoMesaControl {
 									if (nrow == lrow) {
 										for (int i = ncol + 1; i < rcol; i++) {
 											PMImage im =
-												la.GetImageAtPosition(nrow, i);
+												focusGroup.GetImageAtPosition(nrow, i);
 											if (im != null)
 												ims.Add(im);
 										}
 									} else {
 										for (int i = ncol + 1; i < gridXDim; i++) {
 											PMImage im =
-												la.GetImageAtPosition(nrow, i);
+												focusGroup.GetImageAtPosition(nrow, i);
 											if (im != null)
 												ims.Add(im);
 										}
 										for (int i = nrow + 1; i < lrow; i++) {
 											for (int j = 0; j < gridXDim; j++) {
 												PMImage im =
-													la.GetImageAtPosition(i, j);
+													focusGroup.GetImageAtPosition(i, j);
 												if (im != null)
 													ims.Add(im);
 											}
 										}
 										for (int i = 0; i < rcol; i++) {
 											PMImage im =
-												la.GetImageAtPosition(lrow, i);
+												focusGroup.GetImageAtPosition(lrow, i);
 											if (im != null)
 												ims.Add(im);
 										}

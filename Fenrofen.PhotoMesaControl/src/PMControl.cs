@@ -532,10 +532,10 @@ namespace Fenrofen.PhotoMesaControl {
       // x and y are screen coordinates. The result is null unless an image node is under the
       // point.
       Point p = Canvas.PointToClient(new Point(x, y));
-      PPickPath view = Canvas.Camera.Pick((float)p.X, ((float)p.Y), 0);
+      PPickPath pickPath = Canvas.Camera.Pick((float)p.X, ((float)p.Y), 0);
       PMImage pmImage = null;
-      if (view.PickedNode is PMImage.PMImageNode) {
-        pmImage = (view.PickedNode as PMImage.PMImageNode).PMImage;
+      if (pickPath.PickedNode is PMImage.PMImageNode) {
+        pmImage = (pickPath.PickedNode as PMImage.PMImageNode).PMImage;
       }
       return pmImage;
     }
@@ -1357,8 +1357,8 @@ namespace Fenrofen.PhotoMesaControl {
         // SpaceBetweenImages is a fraction of image height, so one scroll step covers an image
         // plus the gap above and below it. For example, a height of 100 with spacing 0.1 gives 100
         // + 2 * 0.1 * 100 = 120 pixels.
-        float gapSize = image.Height + 2 * SpaceBetweenImages * image.Height;
-        scrollableControl.VSmallChangePixels = (int)gapSize;
+        float stepSize = image.Height + 2 * SpaceBetweenImages * image.Height;
+        scrollableControl.VSmallChangePixels = (int)stepSize;
       }
     }
 
@@ -1505,19 +1505,19 @@ namespace Fenrofen.PhotoMesaControl {
       RectangleF viewBounds = Canvas.Camera.ViewBounds;
       bool first = true;
       foreach(PMGroup group in LayoutLayer) {
-        foreach(PMImage imageNode in group) {
-          RectangleF b = imageNode.GlobalFullBounds;
+        foreach(PMImage image in group) {
+          RectangleF b = image.GlobalFullBounds;
           if (b.IntersectsWith(viewBounds)) {
             if (first) {
               topLeft = b;
-              topLeftImage = imageNode;
+              topLeftImage = image;
               first = false;
             } else if (b.Y < topLeft.Y - 1) {
               topLeft = b;
-              topLeftImage = imageNode;
+              topLeftImage = image;
             } else if (b.Y == topLeft.Y && b.X < topLeft.X - 1) {
               topLeft = b;
-              topLeftImage = imageNode;
+              topLeftImage = image;
             }
           }
         }

@@ -722,19 +722,19 @@ namespace Fenrofen.PhotoMesaControl {
 					}
 				}
 
-				int num = repImages.Count;
+				int imageCount = repImages.Count;
 				int groupSpace = pmControl.SpaceBetweenGroups / 3;
 				float imageSpace = Constants.REPRESENTATIVE_IMAGE_WIDTH * pmControl.SpaceBetweenImages / 3;
 				float aspect = (Width - groupSpace) / (Height - groupSpace) / pmControl.ImageAspectRatio;
 				// Picks the row count so the grid's shape matches the group's aspect ratio,
 				// measured in image-aspect units. Example: 12 images with aspect 3 gives
 				// round(sqrt(4)) = 2 rows and ceil(12/2) = 6 columns.
-				int rows = (int)Math.Max(1, Math.Round(Math.Sqrt(num / aspect)));
+				int rows = (int)Math.Max(1, Math.Round(Math.Sqrt(imageCount / aspect)));
 				// Rows never exceed the image count, so no row is entirely empty.
-				if (rows > num) {
-					rows = num;
+				if (rows > imageCount) {
+					rows = imageCount;
 				}
-				int cols = (int)Math.Ceiling((double)num / (double)rows);
+				int cols = (int)Math.Ceiling((double)imageCount / (double)rows);
 
 				// Find scale of rep images within group viewport
 				float w = Constants.REPRESENTATIVE_IMAGE_WIDTH;
@@ -747,9 +747,9 @@ namespace Fenrofen.PhotoMesaControl {
 					repScale = (Width - groupSpace) / (w * cols);
 				}
 				if (h * rows > Height - groupSpace) {
-					float repScale2 = (Height - groupSpace) / (h * rows);
-					if (repScale2 < repScale) {
-						repScale = repScale2;
+					float heightScale = (Height - groupSpace) / (h * rows);
+					if (heightScale < repScale) {
+						repScale = heightScale;
 					}
 				}
 				w *= repScale;

@@ -1307,12 +1307,12 @@ namespace Fenrofen.PhotoMesaControl
                 // space before testing against that image's frame bounds.
                 this.localBounds = image.GlobalToLocal(this.localBounds);
                 
-                bool val = image.FrameBounds.IntersectsWith(this.localBounds);
+                bool inLocalBounds = image.FrameBounds.IntersectsWith(this.localBounds);
                 // Non-pickable image nodes are never selected by the marquee, even when they
                 // overlap it.
                 if (node.Pickable)
                 {
-                    return val;
+                    return inLocalBounds;
                 }
                 else
                 {

@@ -293,15 +293,15 @@ namespace Fenrofen.PhotoMesaControl
 					{
 						foreach (PMImage image in imageLists[listNo]) 
 						{
-							int headThumbLevel = image.ThumbLevel;
+							int targetThumbLevel = image.ThumbLevel;
 
 							// -- Hires 
 							//
 							if (onscreenImages) 
 							{
-								float thumbScale = pmControl.ThumbnailManager.SafeViewScale();
-								headThumbLevel = pmControl.ThumbnailManager.ComputeLevel(image, thumbScale);
-								float currentSize = image.Width * thumbScale;
+								float viewScale = pmControl.ThumbnailManager.SafeViewScale();
+								targetThumbLevel = pmControl.ThumbnailManager.ComputeLevel(image, viewScale);
+								float currentSize = image.Width * viewScale;
 							
 								// Load large image if the image size times scale greater
 								// than LOAD hires load size
@@ -323,7 +323,7 @@ namespace Fenrofen.PhotoMesaControl
 										// really load the high res image
 										if (HiresImages.Count <= 1 || HiresImages[0] == image) 
 										{
-											headThumbLevel = Constants.HIRES_LOADED_LEVEL;
+											targetThumbLevel = Constants.HIRES_LOADED_LEVEL;
 										}
 									}
 								}
@@ -332,22 +332,22 @@ namespace Fenrofen.PhotoMesaControl
 							{
 								// Off-screen images, and images in the change check, are set back
 								// to level 0.
-								headThumbLevel = 0;
+								targetThumbLevel = 0;
 							}
 
 							// Keep track of image that have been loaded hires level
 							// images
 							lock(this)
 							{
-								if (headThumbLevel == Constants.HIRES_LOADED_LEVEL && 
-									image.ThumbLevel != headThumbLevel) 
+								if (targetThumbLevel == Constants.HIRES_LOADED_LEVEL && 
+									image.ThumbLevel != targetThumbLevel) 
 								{
 									HiresImages.Add(image);
 								} 
 								// Or clear from the hires images images that do not
 								// have the hires level
 								else if (image.ThumbLevel == Constants.HIRES_LOADED_LEVEL && 
-									image.ThumbLevel != headThumbLevel) 
+									image.ThumbLevel != targetThumbLevel) 
 								{
 									HiresImages.Remove(image);
 								}
@@ -358,9 +358,9 @@ namespace Fenrofen.PhotoMesaControl
 							{
 								// Has thumb listed 
 								case 0:
-									if (image.ThumbLevel != headThumbLevel) 
+									if (image.ThumbLevel != targetThumbLevel) 
 									{
-										pmControl.ThumbnailManager.SafeImageLevel(image, headThumbLevel);
+										pmControl.ThumbnailManager.SafeImageLevel(image, targetThumbLevel);
 									}
 									break;
 								// Just has raw exif data
@@ -370,12 +370,12 @@ namespace Fenrofen.PhotoMesaControl
 								// No exif or thumbnail 
 								case 2:
 									pmControl.ThumbnailManager.CreateThumbs(image);
-									pmControl.ThumbnailManager.SafeImageLevel(image, headThumbLevel);
+									pmControl.ThumbnailManager.SafeImageLevel(image, targetThumbLevel);
 									break;
 								// Check if the image has been modified
 								case 3:
 									pmControl.ThumbnailManager.CreateThumbs(image);
-									pmControl.ThumbnailManager.SafeImageLevel(image, headThumbLevel);
+									pmControl.ThumbnailManager.SafeImageLevel(image, targetThumbLevel);
 									break;
 							}
 

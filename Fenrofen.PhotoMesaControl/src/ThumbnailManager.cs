@@ -438,12 +438,12 @@ namespace Fenrofen.PhotoMesaControl {
 			return image.ImageBounds; 
 		}
 
-		internal delegate RectangleF CameraBoundsMethodInvoker(PCamera cameraimage);
+		internal delegate RectangleF CameraBoundsMethodInvoker(PCamera camera);
 		internal RectangleF ViewBoundsAccessor(PCamera camera) {
 			return camera.ViewBounds; 
 		}
 
-		internal delegate float CameraScaleMethodInvoker(PCamera cameraimage);
+		internal delegate float CameraScaleMethodInvoker(PCamera camera);
 		internal float ViewScaleAccessor(PCamera camera) {
 			return camera.ViewScale; 
 		}
