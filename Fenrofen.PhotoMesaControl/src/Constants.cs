@@ -152,8 +152,8 @@ namespace Fenrofen.PhotoMesaControl
 		internal static Color NAV_INDICATOR_FADE_COLOR = Color.FromArgb(0, 255, 0, 0);
 
 		// Flickr decorations.
-		internal static Color FLICKR_BLUE = Color.FromArgb(255, 0, 132); // "#FF0084";
-		internal static Color FLICKR_PINK = Color.FromArgb(0, 99, 220); // "#0063DC";
+		internal static Color FLICKR_PINK = Color.FromArgb(255, 0, 132); // "#FF0084";
+		internal static Color FLICKR_BLUE = Color.FromArgb(0, 99, 220); // "#0063DC";
 		internal static int FLICKR_HEIGHT = 20;  // size of the Flickr logo
 
 	}

@@ -866,8 +866,8 @@ namespace Fenrofen.PhotoMesaControl {
             public PTitleBarNode(PMGroupNode groupNode) {
                 this.groupNode = groupNode;
                 this.text = null;
-                this.color = Constants.FLICKR_BLUE;
-                this.colorSelected = Constants.FLICKR_PINK;
+                this.color = Constants.FLICKR_PINK;
+                this.colorSelected = Constants.FLICKR_BLUE;
                 // Re-adds the group's existing controls to the canvas when the bar is created
                 // again, for example after the title bar was cleared and then set once more.
                 if (groupNode.PMGroup.titleBarControls != null) {
