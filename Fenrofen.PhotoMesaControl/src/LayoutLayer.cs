@@ -191,7 +191,7 @@ namespace Fenrofen.PhotoMesaControl
 							Math.Floor(viewWidth / (Constants.DEFAULT_THUMB_DISPLAY_WIDTH * control.Magnification)));
 					// 20 images at 9 per row give 3 rows; an empty group gives 0 rows and height
 					// 0.
-					int numRows = (int)Math.Ceiling((float)g.Count / (float)maxImagesPerRow);
+					int numRows = (int)Math.Ceiling((float)g.Count / maxImagesPerRow);
 					// 3 rows at magnification 1.0 and ratio 1.25 give 3 * 100 * 1.0 / 1.25 = 240.
 					float groupHeight = numRows * Constants.DEFAULT_THUMB_DISPLAY_WIDTH * control.Magnification / control.ImageAspectRatio;
 					g.GridSize = new Size(maxImagesPerRow, numRows);

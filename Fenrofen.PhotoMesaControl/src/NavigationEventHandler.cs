@@ -841,8 +841,8 @@ namespace Fenrofen.PhotoMesaControl {
 							int navCellsX = (int)System.Math.Round(viewBounds.Width/hCellSize);
 							int navCellsY = (int)System.Math.Round(viewBounds.Height/vCellSize);
 		
-							int navCellsBase = (int)System.Math.Max(navCellsX, navCellsY);
-							int navCellsBaseInflated = (int)(System.Math.Max(1, (int)System.Math.Round(navCellsBase / 2f)));
+							int navCellsBase = System.Math.Max(navCellsX, navCellsY);
+							int navCellsBaseInflated = System.Math.Max(1, (int)System.Math.Round(navCellsBase / 2f));
 							// navInflation shrinks or grows the block by two cells per step,
 							// keeping it centered on the mouse cell. Forcing an odd count keeps it
 							// symmetric, so a base of 7 with inflation 1 gives 5 cells.

@@ -532,7 +532,7 @@ namespace Fenrofen.PhotoMesaControl {
       // x and y are screen coordinates. The result is null unless an image node is under the
       // point.
       Point p = Canvas.PointToClient(new Point(x, y));
-      PPickPath pickPath = Canvas.Camera.Pick((float)p.X, ((float)p.Y), 0);
+      PPickPath pickPath = Canvas.Camera.Pick(p.X, p.Y, 0);
       PMImage pmImage = null;
       if (pickPath.PickedNode is PMImage.PMImageNode) {
         pmImage = (pickPath.PickedNode as PMImage.PMImageNode).PMImage;

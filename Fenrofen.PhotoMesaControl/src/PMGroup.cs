@@ -734,7 +734,7 @@ namespace Fenrofen.PhotoMesaControl {
 				if (rows > imageCount) {
 					rows = imageCount;
 				}
-				int cols = (int)Math.Ceiling((double)imageCount / (double)rows);
+				int cols = (int)Math.Ceiling((double)imageCount / rows);
 
 				// Find scale of rep images within group viewport
 				float w = Constants.REPRESENTATIVE_IMAGE_WIDTH;

@@ -186,7 +186,7 @@ namespace Fenrofen.PhotoMesaControl {
 			if (encoder != null) {
 				EncoderParameters encoderParms = new EncoderParameters(1);
 				encoderParms.Param[0] = new EncoderParameter(Encoder.Quality,
-					(long) Constants.THUMB_JPEG_QUALITY); 
+					Constants.THUMB_JPEG_QUALITY); 
 
 				try {
 					// A failed encode stores nothing, so the thumbnail is made again next time.
