@@ -101,8 +101,7 @@ namespace Fenrofen.PhotoMesaControl {
 	        /// normal node.
 	        /// </summary>
 	        public override bool SetBounds(float x, float y, float width, float height) {
-		        bool boundsChanged = base.SetBounds(x, y, width, height);
-		        return boundsChanged;
+		        return base.SetBounds(x, y, width, height);
 	        }
    
 	        protected override void Paint(PPaintContext paintContext) {
@@ -904,8 +903,7 @@ namespace Fenrofen.PhotoMesaControl {
 		
 							// navInflation is reset to match the size that actually fits, so the
 							// next wheel step changes the visible block at once.
-							int adjustedNavInflation = (int)System.Math.Floor((navCellsBaseInflated - newInflationFactor) / 2.0);
-							navInflation = adjustedNavInflation;
+							navInflation = (int)System.Math.Floor((navCellsBaseInflated - newInflationFactor) / 2.0);
 		
 							bounds = boundingBoxRectF;
 		

@@ -649,8 +649,7 @@ namespace Fenrofen.PhotoMesaControl
                     return null;
 
                 // each image is a child node of its parent group
-                PMGroup group = (imageNode.Parent as PMGroup.PMGroupNode).PMGroup;
-                return group;
+                return (imageNode.Parent as PMGroup.PMGroupNode).PMGroup;
             }
         }
 
@@ -669,8 +668,7 @@ namespace Fenrofen.PhotoMesaControl
             { 
                 // Float division: an image with zero height gives infinity or NaN here, not an
                 // exception.
-                float aspectRatio = ImageBounds.Width / ImageBounds.Height;
-                return aspectRatio;
+                return ImageBounds.Width / ImageBounds.Height;
             }
         }
 
@@ -690,9 +688,8 @@ namespace Fenrofen.PhotoMesaControl
         public Image GetThumb(int desiredWidth)
         {
             // get the thumb
-            Image thumb = pmControl.ThumbnailManager.GetThumbByWidth(
+            return pmControl.ThumbnailManager.GetThumbByWidth(
                 this, desiredWidth);
-            return thumb;
         }
 
         // this image is being set to either be valid or invalid.  An image
@@ -1502,8 +1499,7 @@ namespace Fenrofen.PhotoMesaControl
             {
                 // Picking uses the frame bounds, not the image bounds, so clicks on the frame or
                 // on text areas inside it still reach this node.
-                bool pick = frameBounds.IntersectsWith(pickPath.PickBounds);
-                return pick;
+                return frameBounds.IntersectsWith(pickPath.PickBounds);
             }
 
             internal PTransformActivity EnsureVisible()
@@ -2198,8 +2194,7 @@ namespace Fenrofen.PhotoMesaControl
                 Font font)
             {
                 Graphics g = paintContext.Graphics;
-                SizeF stringSize = g.MeasureString(text, font);
-                return stringSize;
+                return g.MeasureString(text, font);
             }
 
             // PaintHilite -- paints a hilite around the image, to mark it as

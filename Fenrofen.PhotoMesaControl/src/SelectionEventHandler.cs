@@ -1256,8 +1256,7 @@ namespace Fenrofen.PhotoMesaControl
 
             public override bool SetBounds(float x, float y, float width, float height)
             {
-                bool result = base.SetBounds(x, y, width, height);
-                return result;
+                return base.SetBounds(x, y, width, height);
             }
 
             protected override void Paint(PPaintContext paintContext)

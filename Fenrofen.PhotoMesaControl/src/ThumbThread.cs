@@ -427,9 +427,8 @@ namespace Fenrofen.PhotoMesaControl
 			RectangleF imageBounds = image.imageNode.ImageBounds;
 			RectangleF intersection = imageBounds;
 			intersection.Intersect(viewBounds);
-			float percent = (100 * (intersection.Width * intersection.Height) / 
+			return (100 * (intersection.Width * intersection.Height) / 
 				(viewBounds.Width * viewBounds.Height));
-			return percent;
 		}
 
 		protected struct ImageLevel

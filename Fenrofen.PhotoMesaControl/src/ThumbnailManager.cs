@@ -195,9 +195,7 @@ namespace Fenrofen.PhotoMesaControl {
 				}
 			}
 
-			Image image = GetThumb(pmImage, level);
-
-			return image;
+			return GetThumb(pmImage, level);
 		}
 
 		internal Image GetThumbBySize(PMImage pmImage, int width) {
@@ -271,8 +269,7 @@ namespace Fenrofen.PhotoMesaControl {
 		}
 
 		internal Image CreateScaledImage(Image origImage, int level) {
-			int scaledSize = Constants.THUMB_WIDTHS[level];
-			return CreateScaledImageBySize(origImage, scaledSize);
+			return CreateScaledImageBySize(origImage, Constants.THUMB_WIDTHS[level]);
 		}
 
 		/// <summary>
