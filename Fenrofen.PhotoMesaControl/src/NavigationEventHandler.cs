@@ -182,7 +182,7 @@ namespace Fenrofen.PhotoMesaControl {
 
 			this.MinAutopanSpeed = 0.1f;
 			this.MaxAutopanSpeed = 2f;
-			this.MinDragStartDistance = 5f;
+			this.MinDragStartDistance = Constants.MIN_DRAG_START_DISTANCE;
 
 			repImageMode = pmControl.RepresentativeImageMode;
 
