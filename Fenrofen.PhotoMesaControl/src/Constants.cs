@@ -73,7 +73,7 @@ namespace Fenrofen.PhotoMesaControl
 		internal static long THUMB_JPEG_QUALITY = 75;  // 0 (best compression) to 100 (low compression)
 
 		internal static int EMPTY_GROUP_SIZE = 4;
-		internal static float DEFAULT_IMAGE_ASPECT_RATIO = 1.25f;  // height/width
+		internal static float DEFAULT_IMAGE_ASPECT_RATIO = 1.25f;  // width/height
 		internal static int DEFAULT_THUMB_DISPLAY_WIDTH = 100;
 		internal static int REPRESENTATIVE_IMAGE_WIDTH = 200;
 

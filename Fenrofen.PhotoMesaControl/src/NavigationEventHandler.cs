@@ -1166,8 +1166,6 @@ namespace Fenrofen.PhotoMesaControl {
 							if (pmControl.SelectedImagesReference.Count > 0) {
 								if (!dragAndDropping) {
 									DataObject data = new DataObject();
-									// SelectedImagesReference is the control's own list rather
-									// than a copy, so it is only read here.
 									ICollection selectedImagesCollection = pmControl.SelectedImagesReference;
 									// The paths are deduplicated, so the same file is never listed
 									// twice in the drop data.
