@@ -577,7 +577,6 @@ namespace NeoPhotoMesaModel
                     switch (xtr.NodeType)
                     {
                         case XmlNodeType.Element:
-                            Library.ProgressEventHandler handler = Progress;
                             switch (String.Intern(xtr.Name))
                             {
                                 // Both the Software and Version attributes must match exactly. Any
@@ -599,28 +598,23 @@ namespace NeoPhotoMesaModel
                                     }
                                     break;
                                 case "PeopleList":
-                                    if (handler != null)
-                                        handler(this, new ProgressEventArgs("Loading People...",10));
+                                    OnProgress(new ProgressEventArgs("Loading People...",10));
                                     ReadPeopleList(xtr);
                                     break;
                                 case "CategoryList":
-                                    if (handler != null)
-                                        handler(this, new ProgressEventArgs("Loading Categories...",30));
+                                    OnProgress(new ProgressEventArgs("Loading Categories...",30));
                                     ReadCategoryList(xtr);
                                     break;
                                 case "FolderList":
-                                    if (handler != null)
-                                        handler(this, new ProgressEventArgs("Loading FolderList...",50));
+                                    OnProgress(new ProgressEventArgs("Loading FolderList...",50));
                                     ReadFolderList(xtr);
                                     break;
                                 case "PhotoList":
-                                    if (handler != null)
-                                        handler(this, new ProgressEventArgs("Loading PhotoList...",60));
+                                    OnProgress(new ProgressEventArgs("Loading PhotoList...",60));
                                     ReadPhotoList(xtr);
                                     break;
                                 case "LastSearchContents":
-                                    if (handler != null)
-                                        handler(this, new ProgressEventArgs("Loading Last Search Contents...", 90));
+                                    OnProgress(new ProgressEventArgs("Loading Last Search Contents...", 90));
                                     ReadLastSearchContent(xtr);
                                     break;
                             }

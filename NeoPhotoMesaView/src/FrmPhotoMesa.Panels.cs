@@ -65,8 +65,6 @@ namespace NeoPhotoMesaView
 			// The library name is updated only after the copy succeeds, so a thrown exception
 			// leaves the previous name in place.
 			LibraryName = filename;
-			// An autosave leaves the changed flag cleared, so the next cycle saves only new changes.
-			if (auto) library.LibraryInfoChanged = false;
 			UpdateLibraryInfo();
 		}
 

@@ -779,19 +779,13 @@ namespace NeoPhotoMesaView
             this.ChangeCursor();
         }
 
-        private Cursor hotkeyCursor = null;
-
         private void ChangeCursor()
         {
-            // Tab 1 is used for hotkey tagging and gets a custom cursor, loaded once from an
-            // embedded resource. The other tabs use the hand cursor.
+            // Tab 1 is used for hotkey tagging and gets the custom cursor of Globals.HotkeyCursor.
+            // The other tabs use the hand cursor.
             if (tabControlLV.SelectedIndex == 1)
             {
-                if (hotkeyCursor == null)
-                {
-                    hotkeyCursor = new Cursor(this.GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"));
-                }
-                pmControlThumbnails.Cursor = hotkeyCursor;
+                pmControlThumbnails.Cursor = Globals.HotkeyCursor;
                 pmControlThumbnails.NavCursor = pmControlThumbnails.Cursor;
             }
             else

@@ -42,6 +42,25 @@ namespace NeoPhotoMesaView
 		public static string WindowStateFileName = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\PhotoMesa.state";
 		public static string SerialNumber = "Trial Version";
 		public static bool DirectX3D = false;
+
+		private static Cursor hotkeyCursor = null;
+		/// <summary>
+		/// The cursor of hotkey tagging, shared by the thumbnails and the photo panel. It is loaded
+		/// once from an embedded resource, so the resource name must match the project's default
+		/// namespace and folder path.
+		/// </summary>
+		public static Cursor HotkeyCursor
+		{
+			get
+			{
+				if (hotkeyCursor == null)
+				{
+					using (Stream cursorStream = typeof(Globals).Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"))
+						hotkeyCursor = new Cursor(cursorStream);
+				}
+				return hotkeyCursor;
+			}
+		}
 		
 
 		/// <summary>

@@ -1307,19 +1307,9 @@ namespace NeoPhotoMesaView
             panelPhotoPanel.Focus();
             if (Globals.MainWindow.SelectedTab == 1)
             {
-                // The custom cursor is loaded from an embedded resource, so the resource name must
-                // match the project's default namespace and folder path. It is loaded once, the
-                // first time the main window's tab index is 1.
-                if (annotationCursor == null)
-                {
-                    using (System.IO.Stream cursorStream = this.GetType().Module.Assembly.GetManifestResourceStream("NeoPhotoMesaView.Resources.hotkeyannotation.cur"))
-                        annotationCursor = new Cursor(cursorStream);
-                }
-                this.pictureBoxPV.Cursor = annotationCursor;
+                this.pictureBoxPV.Cursor = Globals.HotkeyCursor;
             }
         }
-
-        private Cursor annotationCursor;
 
         public void MoveLabel(CategoryLabelInfo CLI, int XDiff, int YDiff)
         {
